@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class C2_1 : BaseC2 {
+	public override void BuildBody() {
+		Transform body = transform.Find("body");
+		Transform gun = transform.Find("gun");
+
+		body.localPosition = Vector3.zero;
+        // Offsets are negated by direction so the sprite mirrors for the left-facing team; facing
+        // right puts the muzzle 32 units ahead.
+        gun.GetComponent<PackedSprite>().SetOffset(new Vector3(-15 * -__direction, 0, 0));
+		gun.localPosition = new Vector3(-8 * -__direction, 7, 0);
+		gun.Find("firePos").localPosition = new Vector3(-32 * -__direction, 0, 0);
+		
+		// Mirroring flips the triangles, so the winding order must flip too or the sprite is
+		// culled.
+		if (__direction == 1) {
+			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CLOCKWISE);
+			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CLOCKWISE);
+		} else {
+			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.COUNTER_CLOCKWISE);
+			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.COUNTER_CLOCKWISE);
+		}
+        body.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.PLANE_XY);
+        gun.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.PLANE_XY);
+	}
+}

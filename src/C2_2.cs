@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class C2_2 : BaseC2 {
+	public override void BuildBody() {
+		Transform body = transform.Find("body");
+		Transform gun = transform.Find("gun");
+
+		body.localPosition = Vector3.zero;
+        // Same mirroring rule as the other variants; this gun is shorter, with the muzzle 20 units
+        // ahead.
+        gun.GetComponent<PackedSprite>().SetOffset(new Vector3(-10 * -__direction, 0, 0));
+		gun.localPosition = new Vector3(-10 * -__direction, 7, 0);
+		gun.Find("firePos").localPosition = new Vector3(-20 * -__direction, 0, 0);
+		
+		// Winding order flips with direction so the mirrored sprite stays visible.
+		if (__direction == 1) {
+			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CLOCKWISE);
+			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CLOCKWISE);
+		} else {
+			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.COUNTER_CLOCKWISE);
+			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.COUNTER_CLOCKWISE);
+		}
+        body.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.PLANE_XY);
+        gun.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.PLANE_XY);
+	}
+}

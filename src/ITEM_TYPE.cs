@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Shop item categories.
+/// </summary>
+public enum ITEM_TYPE {
+	SUPER,
+	NORMAL,
+	AIRCRAFT,
+	DEFENCE
+}
