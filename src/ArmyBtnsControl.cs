@@ -89,13 +89,13 @@ public class ArmyBtnsControl : MonoBehaviour
                     tempObj.name = "LockSprite";
                     tempObj.transform.parent = tObj.transform;
                     tempObj.transform.localPosition = -Vector3.forward;
-                    if (GameController._instance.deviceGen == GameController.DeviceGen._normal)
+                    if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
                     {
                         tempObj.GetComponent<PackedSprite>().SetSize(tempObj.GetComponent<PackedSprite>().width * GameController._instance.gameResolution, tempObj.GetComponent<PackedSprite>().height * GameController._instance.gameResolution);
                     }
                 }
 
-                if (GameController._instance.deviceGen == GameController.DeviceGen._normal)
+                if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
                 {
                     tObj.GetComponent<UIButton>().SetSize(tObj.GetComponent<UIButton>().width * GameController._instance.gameResolution, tObj.GetComponent<UIButton>().height * GameController._instance.gameResolution);
                     costText.SetCharacterSize(costText.characterSize * GameController._instance.gameResolution);
@@ -152,14 +152,14 @@ public class ArmyBtnsControl : MonoBehaviour
                     tempObj.name = "LockSprite";
                     tempObj.transform.parent = tObj.transform;
                     tempObj.transform.localPosition = -Vector3.forward;
-                    if (GameController._instance.deviceGen == GameController.DeviceGen._normal)
+                    if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
                     {
                         tempObj.GetComponent<PackedSprite>().SetSize(tempObj.GetComponent<PackedSprite>().width * GameController._instance.gameResolution, tempObj.GetComponent<PackedSprite>().height * GameController._instance.gameResolution);
                         costText.SetCharacterSize(costText.characterSize * GameController._instance.gameResolution);
                     }
                 }
 
-                if (GameController._instance.deviceGen == GameController.DeviceGen._normal)
+                if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
                 {
                     tObj.GetComponent<UIButton>().SetSize(tObj.GetComponent<UIButton>().width * GameController._instance.gameResolution, tObj.GetComponent<UIButton>().height * GameController._instance.gameResolution);
                     costText.SetCharacterSize(costText.characterSize * GameController._instance.gameResolution);

@@ -105,7 +105,7 @@ public class ArmyInfoControl : MonoBehaviour
 		// Texts for the current unit are filled before the font sizes below are applied.
 		RefreshArmy(currentArmyName);
 		
-		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.RUSSIA)
+		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru)
 		{
 			// Russian sizes scale with gameResolution, while Korean sizes below are fixed values.
 			_t_label_cmdName.SetCharacterSize((float)GameController._instance.gameResolution*26);
@@ -125,7 +125,7 @@ public class ArmyInfoControl : MonoBehaviour
 			_label_cost_val.SetCharacterSize((float)GameController._instance.gameResolution*20);
 			_label_speed_from.SetCharacterSize((float)GameController._instance.gameResolution*20);
 		}
-		else if(GameController._instance.languageMgr.GetLanguage() == LanguageType.KOREAN)
+		else if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ko)
 		{
 			_t_label_cmdName.SetCharacterSize(26f);
 			_t_label_gold.SetCharacterSize(22f);

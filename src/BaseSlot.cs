@@ -41,8 +41,8 @@ public class BaseSlot : MonoBehaviour
 					go.name = "Btn_Lock";
 					go.transform.parent = slots[i];
 					go.transform.localPosition = -Vector3.forward*2;
-					//320*480Unity5 特殊处理
-					if(GameController._instance.deviceGen==DEVICE_CONNECTION.UNITY5)
+					//320*480 _1x 特殊处理
+					if(GameController._instance.deviceGen==GameController.DeviceGen._1x)
 					{
 						go.GetComponent<UIButton>().SetSize(go.GetComponent<UIButton>().width*GameController._instance.gameResolution,go.GetComponent<UIButton>().height*GameController._instance.gameResolution);
 					}

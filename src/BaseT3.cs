@@ -69,8 +69,8 @@ public abstract class BaseT3 : BaseBody
             body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
             gunTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
         }
-        body.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY_PLANE);
-        gunTrans.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY_PLANE);
+        body.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
+        gunTrans.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
         // Stops any running iTween rotation first, or a tween would overwrite the rotation that is
         // reset next.
         iTween.Stop(gunTrans.gameObject);

@@ -510,7 +510,7 @@ public class Basecamp : MonoBehaviour {
 						if(bodys[i] != null)
 						{
 							//success rate is 50%
-							int sucRate = Random.Range(0,100);
+							sucRate = Random.Range(0,100);
 							if(sucRate < 50)
 							{
 								if(IsTheNearestCamp(-1))
@@ -940,7 +940,7 @@ public class Basecamp : MonoBehaviour {
 
 		
 		//for camp hide
-		if(GameController._instance.battleMode == GameController.BattleMode.Normal)
+		if(GameController._instance.battleMode == GameController.BattleMode.Champion)
 		{			
 			EasyMotion2D.SpriteRenderer r = body.GetComponent<EasyMotion2D.SpriteRenderer>();
 			r.enabled = false;
@@ -982,7 +982,7 @@ public class Basecamp : MonoBehaviour {
 			body.ignoreMoveCommand = false;
 			
 			//for camp hide
-			if(GameController._instance.battleMode == GameController.BattleMode.Normal)
+			if(GameController._instance.battleMode == GameController.BattleMode.Champion)
 			{
 				EasyMotion2D.SpriteRenderer r = body.GetComponent<EasyMotion2D.SpriteRenderer>();
 				r.enabled = true;
@@ -1051,7 +1051,7 @@ public class Basecamp : MonoBehaviour {
 			body.ignoreCamp = false;
 			
 			//for camp hide
-			if(GameController._instance.battleMode == GameController.BattleMode.Normal)
+			if(GameController._instance.battleMode == GameController.BattleMode.Champion)
 			{
 				EasyMotion2D.SpriteRenderer r = body.GetComponent<EasyMotion2D.SpriteRenderer>();
 				r.enabled = true;

@@ -101,9 +101,9 @@ public class BasecampDataHelper : MonoBehaviour
 				
 				curCamp.Init(curDir);
 
-				// Nightmare and Online battles start with empty camps; only the camp sides are
+				// Zombie and Online battles start with empty camps; only the camp sides are
 				// set.
-				if(GameController._instance.battleMode != GameController.BattleMode.Nightmare&&GameController._instance.battleMode != GameController.BattleMode.Online)
+				if(GameController._instance.battleMode != GameController.BattleMode.Zombie&&GameController._instance.battleMode != GameController.BattleMode.Online)
 				if(bastionItemArray[i] != null){
 					string[] campArray = bastionItemArray[i].Split(',');
 					

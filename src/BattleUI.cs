@@ -78,7 +78,7 @@ public class BattleUI : MonoBehaviour {
         curLimitX = touchLimitX = 170f * GameController._instance.gameResolution;
         curLimitY = touchLimitY = 112f * GameController._instance.gameResolution;
 
-        if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+        if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
             Util.ResetUI(transform);
             label_des.maxWidth *= GameController._instance.gameResolution;
 
@@ -116,7 +116,7 @@ public class BattleUI : MonoBehaviour {
             }
         }
 
-        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.Italian) {
+        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.it) {
             label_iap1.SetCharacterSize(label_iap1.characterSize * 0.8f);
             // Packs 2 and 3 are scaled from pack 1's size after it has already been shrunk. For
             // example, a base size of 20 gives 16, then 14.4 and 15.2.
@@ -127,7 +127,7 @@ public class BattleUI : MonoBehaviour {
             iap_panel.transform.localPosition = new Vector3(-420f, 0f, 60f);
             option_panel.transform.localPosition = new Vector3(449f, -6f, 60f);
         }
-        else if (GameController._instance.deviceGen == GameController.DeviceGen._60){
+        else if (GameController._instance.deviceGen == GameController.DeviceGen._1x){
                 iap_panel.transform.localPosition = new Vector3(-207f, 0f, 60f);
             option_panel.transform.localPosition = new Vector3(224f, -6f, 60f);
 
@@ -148,7 +148,7 @@ public class BattleUI : MonoBehaviour {
 
         target_select_obj.SetActiveRecursively(false);
 
-        if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+        if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
             label_iap1.transform.localPosition = label_iap1.transform.localPosition + 4f * Vector3.right;
         }
 
@@ -172,7 +172,7 @@ public class BattleUI : MonoBehaviour {
         // the name back into level_select.
         for (int i = 0; i < BaseData.MAX_SAVE_LEVEL; i++) {
             //关卡界面上标签位置修正
-            if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+            if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
                 // The label is detached before the 1.12 horizontal stretch and then reattached, so
                 // the stretch applies to the button and not to its text.
                 Transform labelTrans = levels[i].transform.Find("Label");
@@ -197,7 +197,7 @@ public class BattleUI : MonoBehaviour {
                     //第一次解锁增加闪光效果
                     levels[i].GetComponent<UIStateToggleBtn>().SetToggleState("NEW");
                     spark_normal = Instantiate(Resources.Load("Prefab/GUI/Out/Battle/Spark_Normal")) as GameObject;
-                    if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+                    if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
                         spark_normal.GetComponent<PackedSprite>().SetSize(82.5f, 30f);
                     }
                     spark_normal.transform.parent = levels[i].transform;
@@ -213,7 +213,7 @@ public class BattleUI : MonoBehaviour {
                 else if (BaseData.level_mode[i] == 0) {
                     levels[i].GetComponent<UIStateToggleBtn>().SetToggleState("NEW");
                     spark_train = Instantiate(Resources.Load("Prefab/GUI/Out/Battle/Spark_Train")) as GameObject;
-                    if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+                    if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
                         spark_train.GetComponent<PackedSprite>().SetSize(82.5f, 30f);
                     }
                     spark_train.transform.parent = levels[i].transform;
@@ -508,7 +508,7 @@ public class BattleUI : MonoBehaviour {
         string des_text = string.Empty;
 
         float fixRatio;
-        if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+        if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
             fixRatio = 1.2f;
             target_select_obj.transform.Find("Info/Label_Description/Label_Title").GetComponent<SpriteText>().SetCharacterSize(16f);
         }
@@ -549,7 +549,7 @@ public class BattleUI : MonoBehaviour {
                             forbidObj = Instantiate(Resources.Load("Prefab/GUI/Out/Battle/Forbid")) as GameObject;
                             forbidObj.transform.parent = target_select_obj.transform.Find("Info");
                             forbidObj.transform.localPosition = new Vector3(0f, -40f, -20f);
-                            if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+                            if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
                                 Util.ResetUI(forbidObj.transform);
                             }
 
@@ -558,7 +558,7 @@ public class BattleUI : MonoBehaviour {
                             tmpSt.maxWidth *= GameController._instance.gameResolution;
                             Util.ConfigTextWithFinalSize(tmpSt, FontType.Inail);
                             string tmpStr = string.Format(GameController._instance.languageMgr.TextStrings["NEED_MORE_MEDAL"], needMedalArr[spInfo - 1]);
-                            if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+                            if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
                                 tmpStr = tmpStr.ToUpper();
                             }
                             tmpSt.Text = tmpStr;
@@ -647,7 +647,7 @@ public class BattleUI : MonoBehaviour {
                 }
         }
 
-        if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+        if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
             des_text = des_text.ToUpper();
         }
 
@@ -834,7 +834,7 @@ public class BattleUI : MonoBehaviour {
             tmpButton.methodToInvoke = "OnTapSoundBtn";
             tmpButton.scriptWithMethodToInvoke = this;
 
-            if (GameController._instance.deviceGen == GameController.DeviceGen._60) {
+            if (GameController._instance.deviceGen == GameController.DeviceGen._1x) {
                 Util.ResetUI(soundCtrPanel.transform);
             }
 

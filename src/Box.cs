@@ -14,8 +14,8 @@ public class Box : MonoBehaviour
 		_boxSprite = this.GetComponent<PackedSprite>();
 		currentColor = Color.white;
 		
-		//Unity5 320*480
-		if(GameController._instance.deviceGen==DEVICE_CONNECTION.UNITY5)
+		//_1x 320*480
+		if(GameController._instance.deviceGen==GameController.DeviceGen._1x)
 		{
 			_boxSprite.SetSize(_boxSprite.width*GameController._instance.gameResolution,_boxSprite.height*GameController._instance.gameResolution);
 		}

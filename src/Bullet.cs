@@ -68,7 +68,7 @@ public class Bullet : MonoBehaviour{
 			sprite.SetWindingOrder (SpriteRoot.WINDING_ORDER.CCW);
 		}
 
-		sprite.SetPlane (SpriteRoot.SPRITE_PLANE.PN_XY);
+		sprite.SetPlane (SpriteRoot.SPRITE_PLANE.XY);
 
 		_transform.Rotate (0, 0, direction * angle);
 

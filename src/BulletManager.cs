@@ -206,7 +206,7 @@ public class BulletManager : MonoBehaviour
 				else
 					gunFireArr[i].SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
 
-				gunFireArr[i].SetPlane(SpriteRoot.SPRITE_PLANE.PN_XY);
+				gunFireArr[i].SetPlane(SpriteRoot.SPRITE_PLANE.XY);
 				gunFireArr[i].PlayAnim(0);
 
 				return;

@@ -15,13 +15,13 @@ public class C2_1 : BaseC2 {
 		// Mirroring flips the triangles, so the winding order must flip too or the sprite is
 		// culled.
 		if (__direction == 1) {
-			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CLOCKWISE);
-			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CLOCKWISE);
+			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
+			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 		} else {
-			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.COUNTER_CLOCKWISE);
-			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.COUNTER_CLOCKWISE);
+			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
+			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
 		}
-        body.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.PLANE_XY);
-        gun.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.PLANE_XY);
+        body.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
+        gun.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
 	}
 }

@@ -13,13 +13,13 @@ public class C2_4 : BaseC2 {
 		
 		// Winding order flips with direction so the mirrored sprite stays visible.
 		if (__direction == 1) {
-			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CLOCKWISE);
-			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CLOCKWISE);
+			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
+			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 		} else {
-			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.COUNTER_CLOCKWISE);
-			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.COUNTER_CLOCKWISE);
+			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
+			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
 		}
-        body.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.PLANE_XY);
-        gun.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.PLANE_XY);
+        body.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
+        gun.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
 	}
 }

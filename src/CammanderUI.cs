@@ -32,7 +32,7 @@ public class CammanderUI : MonoBehaviour {
     /// </summary>
     public int StartUI() {
         label_exp = transform.Find("Exp").GetComponent<SpriteText>();
-        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.JP) {
+        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.ja) {
             label_exp.SetCharacterSize(label_exp.characterSize * 0.8f);
         }
         bar_exp = transform.Find("expBar").GetComponent<UIProgressBar>();

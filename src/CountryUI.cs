@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Holoville.HOTween;
 using EasyMotion2D;
 
  
@@ -62,7 +61,7 @@ public class CountryUI : MonoBehaviour {
 
     }
 	void Start () {
-        if (GameController._instance.deviceGen == GameController.DeviceGen._normal)
+        if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
         {       
             Util.ResetUI(transform);
             SimpleSprite bg = transform.Find("BG").GetComponent<SimpleSprite>();

@@ -86,13 +86,13 @@ public class DeployUI : MonoBehaviour {
 				Util.ConfigTextWithSourceSize(l, FontType.Usaf);
 			}
 		}
-		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.Rus){
+		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru){
 			label_price_up.SetCharacterSize(label_price_up.characterSize*0.8f);
 			label_price_up.CharacterSpacing *= 0.9f;
 			label_name_up.SetCharacterSize(26);
 		}
 
-		if(GameController._instance.deviceGen == GameController.DeviceGen._iPhone){
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 			Util.ResetUI(transform);
 			BoxCollider[] cs = t_left.GetComponentsInChildren<BoxCollider>();
 			for(int i=0; i<cs.Length; i++){
@@ -116,7 +116,7 @@ public class DeployUI : MonoBehaviour {
 		string armyStr = GameController._instance.languageMgr.TextStrings["ARMY"]+":";
 		string superStr = GameController._instance.languageMgr.TextStrings["SUPER"];
 		string skillStr = GameController._instance.languageMgr.TextStrings["SKILL"]+":";
-		if(GameController._instance.deviceGen == GameController.DeviceGen._iPhone){
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 			armyStr = armyStr.ToUpper();
 			superStr = superStr.ToUpper();
 			skillStr = skillStr.ToUpper();
@@ -211,7 +211,7 @@ public class DeployUI : MonoBehaviour {
 				GameObject go = (GameObject)Instantiate(Resources.Load("Prefab/GUI/Out/Card/"+armySlots[j]));
 				go.transform.parent = label_army_right.transform;
 				go.transform.localPosition = new Vector3(100+70*x, -35+y*(-70), 10);
-				if(GameController._instance.deviceGen == GameController.DeviceGen._iPhone){
+				if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 					Util.ResetUI(go.transform);
 				}
 				card = go.GetComponentInChildren<BaseCard>();
@@ -249,7 +249,7 @@ public class DeployUI : MonoBehaviour {
 				GameObject go = (GameObject)Instantiate(Resources.Load("Prefab/GUI/Out/Card/"+superSlots[j]));
 				go.transform.parent = label_super_right.transform;
 				go.transform.localPosition = new Vector3(100+70*x, -35, 10);
-				if(GameController._instance.deviceGen == GameController.DeviceGen._iPhone){
+				if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 					Util.ResetUI(go.transform);
 				}
 				card = go.GetComponentInChildren<BaseCard>();
@@ -298,7 +298,7 @@ public class DeployUI : MonoBehaviour {
 
 						blank.transform.parent = label_skill_right.transform;
 						blank.transform.localPosition = new Vector3(100+70*x, -50, 10);
-						if(GameController._instance.deviceGen == GameController.DeviceGen._iPhone){
+						if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 							Util.ResetUI(blank.transform);
 						}
 						
@@ -350,7 +350,7 @@ public class DeployUI : MonoBehaviour {
 			Util.Center(infoPanelObj.transform.Find("Btn_Get"));
 		}
 		Destroy(infoPanelObj.transform.Find("Btn_Cancel").gameObject);
-		if(GameController._instance.deviceGen == GameController.DeviceGen._iPhone){
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 			Util.ResetUI(infoPanelObj.transform);
 		}
 		infoPanelObj.transform.Find("Label_Text").GetComponent<SpriteText>().Text = 
@@ -392,7 +392,7 @@ public class DeployUI : MonoBehaviour {
 				}
 			}
 			infoPanelObj.transform.Translate(Vector3.up*50);
-			if(GameController._instance.deviceGen == GameController.DeviceGen._iPhone){
+			if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 				Util.ResetUI(infoPanelObj.transform);
 			}
 		}
@@ -496,7 +496,7 @@ public class DeployUI : MonoBehaviour {
 			Transform sp = transform.Find("Zone_Up");
 			sp.Find("Sprite_Attack").GetComponent<PackedSprite>().Hide(true);
 			sp.Find("Sprite_Amor").GetComponent<PackedSprite>().Hide(true);
-			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.Rus){
+			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru){
 				label_lv_up.SetCharacterSize(20.8f);
 			}
 			label_name_up.Text = GameController._instance.languageMgr.TextStrings[card.cardName]+ 
@@ -516,7 +516,7 @@ public class DeployUI : MonoBehaviour {
 			pic.DoAnim(strData[6].ToString());
 			pic = sp2.Find("Sprite_Amor").GetComponent<PackedSprite>();
 			pic.Hide(true);
-			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.Rus){
+			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru){
 				label_lv_up.SetCharacterSize(26);
 			}
 			label_name_up.Text = GameController._instance.languageMgr.TextStrings[card.cardName];
@@ -551,7 +551,7 @@ public class DeployUI : MonoBehaviour {
 			}else{
 				label_name_up.Text = name;
 			}
-			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.Rus){
+			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru){
 				label_lv_up.SetCharacterSize(26);
 			}
 			break;

@@ -291,8 +291,8 @@ public class E1 : BaseBody
             }
             else
             {
-                int num = Random.Range(0, 100);
-                _shootState = num < 30 ? (byte)2 : (byte)1;
+                int roll = Random.Range(0, 100);
+                _shootState = roll < 30 ? (byte)2 : (byte)1;
             }	
 		}
 		

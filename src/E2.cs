@@ -231,14 +231,14 @@ public class E2 : BaseBody
 
         if (__ifA)
         {
-            UpgradeBuff buff = TeamA._instance.buff;
+            Buff buff = TeamA._instance.buff;
             // Upgrading recomputes only attack. The new maximum health takes effect through
             // GrowHealth, which computes it from the current level.
             __attack = Util.CalLevelUp(initAttack, attackRatio, __level, buff.attackBuff);
         }
         else
         {
-            UpgradeBuff buff = TeamB._instance.buff;
+            Buff buff = TeamB._instance.buff;
             __attack = Util.CalLevelUp(initAttack, attackRatio, __level, buff.attackBuff);
         }
 

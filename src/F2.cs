@@ -50,14 +50,14 @@ public abstract class BaseF2 : BaseBody {
 		pos.y = initHeight + UnityEngine.Random.Range (-10, 10);
 		__transform.position = pos;
 		if (direction == 1) {
-			__enermyLayer = BaseData.SCAN_LAYER_B;
+			__enermyLayer = (ushort)BaseData.SCAN_LAYER_B;
 			__attack = Util.CalLevelUp (initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);
 			__health = Util.CalLevelUp (initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
 			//设置小地图坦克位置
 			MiniMap._instance.teamATrans2.Add(GetInstanceID(), __transform);
 			So.und.playSound (Resources.Load ("Sound/2_Build/F2") as AudioClip);
 		} else {
-			__enermyLayer = BaseData.SCAN_LAYER_A;
+			__enermyLayer = (ushort)BaseData.SCAN_LAYER_A;
 			__attack = Util.CalLevelUp (initAttack, attackRatio, __level, TeamB._instance.buff.attackBuff);
 			__health = Util.CalLevelUp (initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
 			//设置小地图坦克位置

@@ -73,11 +73,11 @@ public class HelpUI : MonoBehaviour
         Vector3 popu_pos = transform.parent.Find("Label_Popu").localPosition;
         popu_pos.x = 424.0f * GameController._instance.gameResolution;
 
-        if (GameController._instance.deviceGen == GameController.DeviceGen._sd)
+        if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
         {
             Util.ResetUI(transform);
 
-            // On _sd the intro width is scaled here as well, because the typed text wraps against
+            // On _1x the intro width is scaled here as well, because the typed text wraps against
             // maxWidth.
             _introText.maxWidth *= GameController._instance.gameResolution;
         }
@@ -300,7 +300,7 @@ public class HelpUI : MonoBehaviour
        // H5/Sprite1 has one animation per language. English uses 0, and every other language uses
        // its LanguageType value as the index, so that value must be a valid animation index.
        int anim0;
-       if (GameController._instance.languageMgr.GetLanguage() == LanguageType.kLanguageEnglish)
+       if (GameController._instance.languageMgr.GetLanguage() == LanguageType.en)
        {
             anim0 = 0;
        }

@@ -47,7 +47,7 @@ public class IAPUI : MonoBehaviour
 												,new float[] {6,30,68,128,328}};
 		
 		string currency_type;
-        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.kLanguageChinese)
+        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.zh_Hans)
         {
             currency_type = "RMB ";
         }
@@ -64,7 +64,7 @@ public class IAPUI : MonoBehaviour
         // The price row is the LanguageType value, with English forced to 0. Any language whose
         // value is not 0 or 1 would index past cost_list.
         int cost_index;
-        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.kLanguageEnglish)
+        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.en)
         {
             cost_index = 0;
 
@@ -139,7 +139,7 @@ public class IAPUI : MonoBehaviour
 		transform.Find("Btn_Back").GetComponentInChildren<SpriteText>().Text=GameController._instance.languageMgr.TextStrings["BACK"];
 
 		
-		if(GameController._instance.deviceGen==GameController.DeviceGen._sd)
+		if(GameController._instance.deviceGen==GameController.DeviceGen._1x)
 		{
 			Util.ResetUI(transform);
 		}

@@ -25,7 +25,7 @@ public class InGameHelpPanelUI : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		for(int i=1;i<=4;i++) {
-			if(GameController._instance.languageMgr.GetLanguage () == LanguageType.Eng ) {
+			if(GameController._instance.languageMgr.GetLanguage () == LanguageType.en ) {
 				label_arr4[i-1].characterSize = 26 ;
 				Util.ConfigTextWithSourceSize(label_arr4[i-1], FontType.Usaf) ;
 			} else {
@@ -33,18 +33,18 @@ public class InGameHelpPanelUI : MonoBehaviour {
 				Util.ConfigTextWithSourceSize(label_arr4[i-1], FontType.Inail) ;
 			}
 		}
-		// Non-English text on non-_n devices gets small per-label horizontal nudges; _n devices
+		// Non-English text on non-_1x devices gets small per-label horizontal nudges; _1x devices
 		// take their own offsets below instead.
-		if(GameController._instance.deviceGen!=GameController.DeviceGen._n && GameController._instance.languageMgr.GetLanguage() != LanguageType.Eng) {
+		if(GameController._instance.deviceGen!=GameController.DeviceGen._1x && GameController._instance.languageMgr.GetLanguage() != LanguageType.en) {
 			label_arr4[0].transform.localPosition +=  Vector3.right *  - 10 ;
 			label_arr4[1].transform.localPosition +=  Vector3.right *  1 ;
 			label_arr4[2].transform.localPosition +=  Vector3.right *  - 18 ;
 			label_arr4[3].transform.localPosition +=  Vector3.right *  28 ;
 		}
 		
-		// On _n devices the labels are upper-cased and shifted, then Util.ResetUI runs after those
+		// On _1x devices the labels are upper-cased and shifted, then Util.ResetUI runs after those
 		// shifts so it sees the final positions.
-		if(GameController._instance.deviceGen==GameController.DeviceGen._n) {
+		if(GameController._instance.deviceGen==GameController.DeviceGen._1x) {
 			label_arr4[0].Text =  GameController._instance.languageMgr.TextStrings["LEFT_BACK"].ToUpper();
 			label_arr4[1].Text = GameController._instance.languageMgr.TextStrings["RIGHT_FORWARD"].ToUpper();
 			label_arr4[2].Text = GameController._instance.languageMgr.TextStrings["DOWN_STOP"].ToUpper();

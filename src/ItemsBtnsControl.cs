@@ -67,11 +67,11 @@ public class ItemsBtnsControl : MonoBehaviour {
 					lockSprt.name = "LockSprite";
 					lockSprt.transform.parent = btnObj.transform;
 					lockSprt.transform.localPosition = -(Vector3.forward);
-					if(GameController._instance.deviceGen == DEVICE_GEN.NON_RETINA){
+					if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 						lockSprt.GetComponent<PackedSprite>().SetSize(lockSprt.GetComponent<PackedSprite>().width * GameController._instance.gameResolution, lockSprt.GetComponent<PackedSprite>().height * GameController._instance.gameResolution);
 					}
 				}
-				if(GameController._instance.deviceGen == DEVICE_GEN.NON_RETINA){
+				if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
 					btnObj.GetComponent<UIButton>().SetSize(btnObj.GetComponent<UIButton>().width * GameController._instance.gameResolution, btnObj.GetComponent<UIButton>().height * GameController._instance.gameResolution);
 				}
 			}

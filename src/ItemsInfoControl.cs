@@ -56,7 +56,7 @@ public class ItemsInfoControl : MonoBehaviour {
 		// Needs the labels set above and the static instance set in Awake.
 		RefreshItemsInfo(curSkillName);
 		
-		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.RUSSIAN){
+		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru){
 			_t_label_cmdName.SetCharacterSize(GameController._instance.gameResolution * 26);
 			_label_item_val.SetCharacterSize(GameController._instance.gameResolution * 20);
 			_label_item.SetCharacterSize(GameController._instance.gameResolution * 20);
@@ -124,7 +124,7 @@ public class ItemsInfoControl : MonoBehaviour {
 		if(limitLvl > curLevel){
 			requiredObj.SetActiveRecursively(true);
 			requiredObj.transform.Find("Label").GetComponent<SpriteText>().Text = string.Format(GameController._instance.languageMgr.TextStrings["NEED_LV"],limitLvl);
-			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.GERMAN ){
+			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.de ){
 				requiredObj.transform.Find("Label").GetComponent<SpriteText>().SetCharacterSize(22);
 			}
 		}else{

@@ -20,10 +20,10 @@ public class MainUI : MonoBehaviour {
 			MainUIBGMat.mainTexture = Resources.Load ("Atlas/"+GameController._instance.resolutionAppend+"/"+MainUIBGMat.name)  as Texture ;
 		}
 		if(MainTitleMat==null) {
-			// Usaf has no title of its own and reuses the Usa title material; the logo prefab
+			// Every language, en included, loads its own title material; the logo prefab
 			// below follows the same rule.
-			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.Usaf) {
-				MainTitleMat = Resources.Load ("Material/GUI/Out/Title"+LanguageType.Usa)  as Material ;
+			if(GameController._instance.languageMgr.GetLanguage() == LanguageType.en) {
+				MainTitleMat = Resources.Load ("Material/GUI/Out/Title"+LanguageType.en)  as Material ;
 			} else {
 				MainTitleMat = Resources.Load ("Material/GUI/Out/Title"+GameController._instance.languageMgr.GetLanguage())  as Material ;
 			}
@@ -52,8 +52,8 @@ public class MainUI : MonoBehaviour {
 			}
 		}
 		
-		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.Usaf) {
-			_obj_logo = Instantiate(Resources.Load ("Prefab/GUI/Out/Title/Title1"+LanguageType.Usa)) as GameObject ;
+		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.en) {
+			_obj_logo = Instantiate(Resources.Load ("Prefab/GUI/Out/Title/Title1"+LanguageType.en)) as GameObject ;
 		} else {
 			_obj_logo = Instantiate(Resources.Load ("Prefab/GUI/Out/Title/Title1"+GameController._instance.languageMgr.GetLanguage()))  as GameObject ;
 		}
@@ -63,7 +63,7 @@ public class MainUI : MonoBehaviour {
 		_obj_logo.transform.localPosition = new Vector3(0,210,50) ;
 		_obj_logo.transform.parent = transform.Find("BG") ;
 
-		if(GameController._instance.deviceGen == GameController.DeviceGen._n) {
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 			Util.ResetUI(transform) ;
 			_label_version.transform.localPosition = new Vector3(210,-140,50) ;
 		} else if(GameController._instance.deviceGen == GameController.DeviceGen._2x) {

@@ -52,7 +52,7 @@ public class MessageManager : MonoBehaviour {
 		if(_instance!=null || _instance!=this){
 			_instance=this;
 		}
-		if(GameController._instance.deviceGen==DeviceGeneration.iPhone){
+		if(GameController._instance.deviceGen==GameController.DeviceGen._1x){
 			transform.Translate(Vector3.up*15);
 			}
 		
@@ -70,7 +70,7 @@ public class MessageManager : MonoBehaviour {
 			transform.Translate(Vector3.up*5);
 		}
 
-		if(GameController._instance.battleMode!=BATTLE_MODE.NONE)
+		if(GameController._instance.battleMode!=GameController.BattleMode.None)
 		{
 			// First call after 5 seconds, then every 300 seconds, only while a battle mode is
 			// active.

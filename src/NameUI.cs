@@ -19,7 +19,7 @@ public class NameUI : MonoBehaviour {
 	}
 	
 	void Start() {
-		if(GameController._instance.deviceGen == GameController.DeviceGen._n) {
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 			Util.ResetUI(transform) ;
 		}
 		

@@ -25,7 +25,7 @@ public class OutUIMgr : MonoBehaviour {
         // Each device class gets its own orthographic size; only _kindle turns off aspect
         // adjustment and fixes the width at 1024.
         EasyMotion2D.Camera2D in_cam = GameObject.Find("UI").GetComponent<Camera2D>();
-        if(GameController._instance.deviceGen == GameController.DeviceGen._n){
+        if(GameController._instance.deviceGen == GameController.DeviceGen._1x){
             in_cam.autoAdjustAspect = true;
             in_cam.stretchMode = Camera2DStretchMode.Stretch;
             in_cam.orthographicSize = 160;

@@ -41,7 +41,7 @@ public class PackUI : MonoBehaviour
 		label_content = transform.Find("Label_Content").GetComponent<SpriteText>();
 		(transform.Find("Sprite_Pack").GetComponent<PackedSprite>()).DoAnim(cur_iap_index);
 		
-		if(GameController._instance.deviceGen==GameController.DeviceGen._sd)
+		if(GameController._instance.deviceGen==GameController.DeviceGen._1x)
 		{Util.ResetUI(transform);
 		label_content.maxWidth*=GameController._instance.gameResolution;
 		}
@@ -65,14 +65,14 @@ public class PackUI : MonoBehaviour
 				new float[]{6f,12f,12f}
 			};
 		
-		if(GameController._instance.languageMgr.GetLanguage()== LanguageType.TW){
+		if(GameController._instance.languageMgr.GetLanguage()== LanguageType.zh_Hans){
 			label_cost.Text = iapCost[1][packIndex].ToString();
 		label_unit.Text = "RMB";
 		}
 		else{
 		label_cost.Text = iapCost[0][packIndex].ToString();
 		label_unit.Text = "USD";
-		if(GameController._instance.languageMgr.GetLanguage()==LanguageType.KO)
+		if(GameController._instance.languageMgr.GetLanguage()==LanguageType.ko)
 		{		label_cost.transform.Translate(Vector3.right*5);
 			label_content.transform.Translate(Vector3.up*10);
 		}

@@ -30,7 +30,7 @@ public class PauseUI : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		if(GameController._instance.deviceGen==GameController.DeviceGen._sd){
+		if(GameController._instance.deviceGen==GameController.DeviceGen._1x){
 		Util.ResetUI(transform);}
 		SpriteText[] labels = transform.GetComponentsInChildren<SpriteText>();
 		foreach(SpriteText label in labels)

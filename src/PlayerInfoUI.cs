@@ -53,7 +53,7 @@ public class PlayerInfoUI : MonoBehaviour
 		TextAsset textAsset = GameController._instance.textAssetInail;
 		Material material = GameController._instance.fontInailMat;
 		float fontSize = 18;
-		if(GameController._instance.languageMgr.GetLanguage()==LanguageType.KO)
+		if(GameController._instance.languageMgr.GetLanguage()==LanguageType.ko)
 		{
 			fontSize =15;
 		}

@@ -33,7 +33,7 @@ public class PowerText : MonoBehaviour {
 	
 	public void Init(int coin, Vector3 startPos)
 	{
-		if(GameController._instance.deviceGen == Generation.G4)
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x)
 		{
 			textSprite.SetCharacterSize(10);
 		}
@@ -67,7 +67,7 @@ public class PowerText : MonoBehaviour {
 	
 	public void Init(string text, Vector3 startPos)
 	{
-		if(GameController._instance.deviceGen == Generation.G4)
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x)
 		{
 			textSprite.SetCharacterSize(10);
 		}
@@ -104,7 +104,7 @@ public class PowerText : MonoBehaviour {
 		
 		textSprite.SetFont(GameController._instance.textAssetInail, GameController._instance.fontInailMat);
 		
-		if(GameController._instance.deviceGen == Generation.G4)
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x)
 		{
 			textSprite.SetCharacterSize(10);
 		}

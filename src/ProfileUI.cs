@@ -49,9 +49,9 @@ public class ProfileUI : MonoBehaviour
 		_items = transform.Find("InfoBG/List_Army").GetComponentsInChildren<UIListItemContainer>();
 		
 		// update ui----------------------------
-		if (GameController._instance.deviceGen == GameController.DeviceGen._normal)
+		if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
 		{
-			// Only the normal device generation rescales the list, slider and title width by
+			// Only the _1x device generation rescales the list, slider and title width by
 			// gameResolution. The other generations only resize the background.
 			Util.ResetUI (transform);
 			
@@ -106,7 +106,7 @@ public class ProfileUI : MonoBehaviour
 		transform.Find("InfoBG/Btn_Back/Label_Back").GetComponent<SpriteText>().Text = GameController._instance.languageMgr.TextStrings["BACK"];
 		
 		// In German the kill and medal labels are shrunk to 90% so the longer text fits.
-		if( GameController._instance.languageMgr.GetLanguage() == LanguageType.GERMAN ){
+		if( GameController._instance.languageMgr.GetLanguage() == LanguageType.de ){
 			SpriteText _gold_medal = transform.Find("InfoBG/Label_Kill").GetComponent<SpriteText>();
 			_gold_medal.SetCharacterSize(_gold_medal.characterSize*0.9f);
 			

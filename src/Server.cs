@@ -55,7 +55,7 @@ public class Server : MonoBehaviour {
     void Start()
     {
 
-        if (GameController._instance.deviceGen == GameController.DeviceGen._default)
+        if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
         {
             Util.ResetUI(transform);
             // The viewable area is scaled by gameResolution first, and the pixel dimensions take
@@ -282,7 +282,7 @@ public class Server : MonoBehaviour {
             Hashtable ht = (serverList[i] as Hashtable);
             GameObject item = Instantiate(Resources.Load("Prefab/GUI/Out/PlayerElement")) as GameObject;
             SpriteText[] sts = item.transform.GetComponentsInChildren<SpriteText>();
-            if (GameController._instance.deviceGen == GameController.DeviceGen._default)
+            if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
             {
                 Util.ResetUI(item.transform);
             }
@@ -368,7 +368,7 @@ public class Server : MonoBehaviour {
             btn = playerInfoPanel.transform.Find("Btn_Attack").GetComponent<UIButton>();
             btn.scriptWithMethodToInvoke = this;
             btn.methodToInvoke = "OnTapAttackInPlayerInfoUI";
-            if (GameController._instance.deviceGen == GameController.DeviceGen._default)
+            if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
             {
                 Util.ResetUI(playerInfoPanel.transform);
             }

@@ -97,7 +97,7 @@ public class ShopUI : MonoBehaviour
 	void Start ()
 	{
 		
-		if(GameController._instance.deviceGen == GameController.DeviceGen._iphone)
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x)
 		{
 			Util.ResetUI(transform);
 			
@@ -372,7 +372,7 @@ public class ShopUI : MonoBehaviour
 					sp.SetFont(GameController._instance.textAssetUsaf,GameController._instance.fontUsafMat);
 			}
 			
-			if(GameController._instance.deviceGen == GameController.DeviceGen._iphone)
+			if(GameController._instance.deviceGen == GameController.DeviceGen._1x)
 			{
 				Util.ResetUI(warnInfo.transform);
 				

@@ -27,7 +27,7 @@ public class SkillCard : BaseCard {
 	public void OnEZDragDrop(EZDragDropParams parms){
 		switch(parms.evt){
 			//开始拖动
-			case EZDragDropEvent.START_DRAG:
+			case EZDragDropEvent.DragStart:
 				_dragTarget = _originTarget;
 				
 				// Pulls the card 100 units toward the camera while it is dragged, so it draws over
@@ -42,7 +42,7 @@ public class SkillCard : BaseCard {
 				//显示slot
 			break;
 			//拖动过程中
-			case EZDragDropEvent.OVER:
+			case EZDragDropEvent.Drag:
 				if(parms.dragObj.gameObject != gameObject){
 					return;	
 				}
@@ -72,7 +72,7 @@ public class SkillCard : BaseCard {
 				break;
 				
 			//找到碰撞物体
-			case EZDragDropEvent.DROP:
+			case EZDragDropEvent.DragEnd:
 				if(parms.dragObj.gameObject != gameObject){
 					return;	
 				}

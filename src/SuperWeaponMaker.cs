@@ -111,7 +111,7 @@ public class SuperWeaponMaker : MonoBehaviour {
         {
             instance._lineV = (Instantiate(Resources.Load("Prefab/GUI/In/Line")) as GameObject).transform;
             instance._lineH = (Instantiate(Resources.Load("Prefab/GUI/In/Line"), Vector3.zero, Quaternion.Euler(0, 0, 90)) as GameObject).transform;
-            if(GameController._instance.deviceGen == default(DeviceGeneration))
+            if(GameController._instance.deviceGen == GameController.DeviceGen._1x)
             {
                 instance._lineH.GetComponent<PackedSprite>().SetSize(960, 1.5f);
                 instance._lineV.GetComponent<PackedSprite>().SetSize(960, 1.5f);

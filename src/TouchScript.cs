@@ -54,7 +54,7 @@ public class TouchScript : MonoBehaviour
 
         // Touches at or below limitY screen pixels never pan or select, which keeps the bottom
         // strip free for the HUD; the height is scaled per device class.
-        if (GameController._instance.deviceGen == GameController.DeviceGen._normal)
+        if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
         {
             limitY = 80;
         }

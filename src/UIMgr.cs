@@ -253,7 +253,7 @@ public class UIMgr : MonoBehaviour {
 		gamePanelTrans.Find("Label_Power_").GetComponent<SpriteText>().Text = GameController._instance.languageMgr.TextStrings["CREDIT"] + ":";
 		
 		// Russian labels are scaled to 80% and moved down 3 units so the longer words fit.
-		if(GameController._instance.languageMgr.GetLanguage() == LanguageType._ru) {
+		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru) {
 			SpriteText temp = gamePanelTrans.Find("Label_Power_").GetComponent<SpriteText>();
 			temp.SetCharacterSize(temp.characterSize * 0.8f);
 			temp.CharacterSpacing *= 0.9f;
@@ -305,9 +305,9 @@ public class UIMgr : MonoBehaviour {
 		gamePanelTrans.Find("FlagA").GetComponent<PackedSprite>().DoAnim(TeamA._instance.countryId-1);
 		gamePanelTrans.Find("FlagB").GetComponent<PackedSprite>().DoAnim(TeamB._instance.countryId-1);
 
-		// In forest mode skills are never equipped, so no skill buffs or skill rows exist in that
+		// In Train mode skills are never equipped, so no skill buffs or skill rows exist in that
 		// mode.
-		if(GameController._instance.battleMode != BATTLE_MODE.FOREST) {
+		if(GameController._instance.battleMode != GameController.BattleMode.Train) {
 			EuipSkill();
 		}
 
@@ -505,7 +505,7 @@ public class UIMgr : MonoBehaviour {
 				
 				newPriceControlerText.Text = myItem.buildPrice.ToString();
 				float value = 1;
-				if(GameController._instance.languageMgr.GetLanguage() == LanguageType._ru) {
+				if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru) {
 					value = 0.9f;
 				}		
 				newPriceControlerText.CharacterSpacing*=value;
@@ -599,7 +599,7 @@ public class UIMgr : MonoBehaviour {
 				newPriceControlerText.Text = "$" + myItem.buildPrice;
 				
 				float value = 1;
-				if(GameController._instance.languageMgr.GetLanguage() == LanguageType._ru) {
+				if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru) {
 					value = 0.9f;
 				}		
 				newPriceControlerText.CharacterSpacing*=value;

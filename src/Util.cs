@@ -238,7 +238,7 @@ public class Util
 	}
 
 	// 方程1，升级公式	
-	public static float CalLevelUp(int initVal,float ratio,int nextLevel,float buffRatio)
+	public static float CalLevelUp(int initVal,float ratio,int nextLevel,float buffRatio = 1)
 	{
 		if(nextLevel == 1)
 		{
@@ -658,9 +658,9 @@ public class Util
 	
 	public static void ConfigTextWithFinalSize(SpriteText spriteText, FontType fontType)
 	{
-		// Non-iPhone devices use the chosen font at its own size; iPhone always uses an Inail font
+		// Non-_1x devices use the chosen font at its own size; _1x always uses an Inail font
 		// and ignores fontType.
-		if(GameController._instance.deviceGen!=DeviceGeneration.iPhone)
+		if(GameController._instance.deviceGen!=GameController.DeviceGen._1x)
 		{
 			switch(fontType)
 			{
@@ -693,7 +693,7 @@ public class Util
 	}
 	public static void ConfigTextWithSourceSize(SpriteText spriteText, FontType fontType)
 	{
-		if(GameController._instance.deviceGen!=DeviceGeneration.iPhone)
+		if(GameController._instance.deviceGen!=GameController.DeviceGen._1x)
 		{
 			switch(fontType)
 			{
