@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The player's side: faces right (direction 1) on layer "A" with the player's country buff. It
-/// counts the battle's exp, kills, losses and pillbox orders for the end of the battle.
+/// counts the battle's exp, kills, losses and pillbox orders for the end of the battle, and the
+/// battle's unit factory (BaseBodyMaker) starts with it.
 /// </summary>
 public class TeamA : BaseTeam {
 	public static TeamA _instance;
@@ -28,6 +29,7 @@ public class TeamA : BaseTeam {
 		hitLayer = (ushort)(1 << LayerMask.NameToLayer("B"));
 		countryId = Player._instance.countryId;
 		buff.AddCountryBuff(countryId);
+		new BaseBodyMaker();
 	}
 	
 	void OnDestroy() {

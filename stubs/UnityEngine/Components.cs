@@ -147,7 +147,7 @@ namespace UnityEngine
 
         static IEnumerable<Collider> Live(int layerMask)
         {
-            return colliders.ToArray().Where(c => !c.destroyed && c.enabled && c.gameObject.active && (layerMask & (1 << c.gameObject.layer)) != 0);
+            return colliders.ToArray().Where(c => !c.destroyed && c.enabled && c.gameObject.active && c.gameObject.InScene && (layerMask & (1 << c.gameObject.layer)) != 0);
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)

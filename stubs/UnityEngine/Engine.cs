@@ -22,6 +22,7 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
 
         internal static readonly List<GameObject> Objects = new List<GameObject>();
+        internal static IEnumerable<GameObject> Scene { get { return Objects.ToArray().Where(go => go.InScene); } }
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static string levelToLoad;
@@ -68,8 +69,8 @@ namespace UnityEngine
             if (levelToLoad != null)
             {
                 levelToLoad = null;
-                foreach (GameObject go in Objects.ToArray())
-                    if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
+                foreach (GameObject go in Scene)
+                    if (go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
             }
             Screen.ApplyResolution();
         }
@@ -83,7 +84,7 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> All()
         {
-            return Objects.ToArray().Where(go => !go.destroyed)
+            return Scene
                 .SelectMany(go => go.components.ToArray()).OfType<MonoBehaviour>().Where(mb => !mb.destroyed);
         }
 
@@ -130,6 +131,17 @@ namespace UnityEngine
         }
 
         // ---- objects ----
+
+        /// <summary>
+        /// Serves an asset through Resources.Load at that path, as the assets the editor builds into the game: a
+        /// test or the host makes a prefab in code and adds it here. A game object added is out of the scene from
+        /// then on, with everything under it; its scripts wake only in the copies Instantiate makes.
+        /// </summary>
+        public static void AddAsset(string path, Object asset)
+        {
+            if (asset is GameObject go) go.assetRoot = true;
+            Resources.cache[path] = asset;
+        }
 
         internal static void Register(GameObject go) { Objects.Add(go); }
 

@@ -10,6 +10,10 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf = true;
         internal bool keepOnLoad;
+        internal bool assetRoot;
+
+        /// <summary>Whether the object is in the scene: alive, and not part of an asset (see Engine.AddAsset).</summary>
+        internal bool InScene { get { return !destroyed && !transform.root.gameObject.assetRoot; } }
         public int layer;
         public string tag = "Untagged";
 
@@ -42,7 +46,7 @@ namespace UnityEngine
                 activeSelf = value;
                 foreach (Component c in components.ToArray())
                 {
-                    if (c is MonoBehaviour mb && !c.destroyed)
+                    if (c is MonoBehaviour mb && !c.destroyed && InScene)
                     {
                         if (value)
                         {
@@ -78,7 +82,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             Component c = AddComponentRaw(type);
-            if (c is MonoBehaviour mb && active)
+            if (c is MonoBehaviour mb && active && InScene)
             {
                 Engine.AwakeOnce(mb);
                 if (mb.enabled && !mb.destroyed) Engine.Send(mb, "OnEnable");
@@ -147,7 +151,7 @@ namespace UnityEngine
                 string path = name.TrimStart('/');
                 int slash = path.IndexOf('/');
                 string rootName = slash < 0 ? path : path.Substring(0, slash);
-                foreach (GameObject go in Engine.Objects)
+                foreach (GameObject go in Engine.Scene)
                 {
                     if (go.destroyed || go.transform.parent != null || go.name != rootName) continue;
                     if (slash < 0) return go.active ? go : null;
@@ -156,14 +160,14 @@ namespace UnityEngine
                 }
                 return null;
             }
-            foreach (GameObject go in Engine.Objects)
+            foreach (GameObject go in Engine.Scene)
                 if (!go.destroyed && go.active && go.name == name) return go;
             return null;
         }
 
         public static GameObject FindWithTag(string tag)
         {
-            foreach (GameObject go in Engine.Objects)
+            foreach (GameObject go in Engine.Scene)
                 if (!go.destroyed && go.active && go.tag == tag) return go;
             return null;
         }

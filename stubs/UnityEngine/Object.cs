@@ -82,9 +82,9 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
-            foreach (GameObject go in Engine.Objects)
+            foreach (GameObject go in Engine.Scene)
             {
-                if (go.destroyed || !go.active) continue;
+                if (!go.active) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (Component c in go.components)
                     if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
