@@ -14,6 +14,7 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Environment.SetEnvironmentVariable("STANDIN_DATA_PATH", dataPath);
+        Environment.SetEnvironmentVariable("STANDIN_SCREEN", null);
         Engine.Reset();
     }
 
