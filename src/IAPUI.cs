@@ -12,6 +12,21 @@ public class IAPUI : MonoBehaviour
 		
 		label_name=transform.Find("Label_Name").GetComponent<SpriteText>();
 		label_gold=transform.Find("Label_Gold").GetComponent<SpriteText>();
+		
+		BillingAndroidManager.purchaseSucceededEvent += ValidateReceipt;
+		BillingAndroidManager.purchaseFailedEvent += PurchaseFailed;
+		GameController.ValidateSuccess += OnValidateSuccess;
+		GameController.ValidateFailed += PurchaseFailed;
+		GameController.ValidateResponseError += PurchaseFailed;
+	}
+	
+	void OnDestroy()
+	{
+		BillingAndroidManager.purchaseSucceededEvent -= ValidateReceipt;
+		BillingAndroidManager.purchaseFailedEvent -= PurchaseFailed;
+		GameController.ValidateSuccess -= OnValidateSuccess;
+		GameController.ValidateFailed -= PurchaseFailed;
+		GameController.ValidateResponseError -= PurchaseFailed;
 	}
 	
     void Start()
@@ -195,8 +210,8 @@ public class IAPUI : MonoBehaviour
             return;
         }
 
-        // Ignores taps while a purchase is running. The flag is cleared when a receipt validates
-        // or when the app resumes from pause.
+        // Ignores taps while a purchase is running. The flag is cleared when a receipt validates,
+        // when the purchase or its validation fails, or when the app resumes from pause.
         if (isPurchasing) return;
         
         isPurchasing = true;
@@ -289,6 +304,27 @@ public class IAPUI : MonoBehaviour
         // The analytics event name uses a 1-based pack number, GOLD_#1 to GOLD_#5.
         FlurryManager.ReportIAP("GOLD_#" + (productIndex + 1));
 		
+        iap_id = gold_pack_id[productIndex];
+        BillingAndroid.purchaseProduct(iap_id);
+    }
+
+    /// <summary>
+    /// A paid purchase's receipt goes to the validator; only its ValidateSuccess credits the pack.
+    /// </summary>
+    void ValidateReceipt(string receipt)
+    {
+        GameController._instance.StartCoroutine(GameController._instance.ValidateDravinixReceipt(receipt, false));
+    }
+
+    void OnValidateSuccess(string response)
+    {
+        ReceiptValidationSuccessful();
+    }
+
+    void PurchaseFailed()
+    {
+        isPurchasing = false;
+        EtceteraAndroid.showAlert("ERROR", GameController._instance.languageMgr.TextStrings["CONN_ERROR"], "Ok");
     }
 
     /// <summary>

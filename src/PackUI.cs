@@ -16,6 +16,20 @@ public class PackUI : MonoBehaviour
 	void Start()
 	{
 		(transform.Find("Btn_Buy").GetComponent<UIButton>()).scriptWithMethodToInvoke = this;
+		BillingAndroidManager.purchaseSucceededEvent += ValidateReceipt;
+		BillingAndroidManager.purchaseFailedEvent += PurchaseFailed;
+		GameController.ValidateSuccess += OnValidateSuccess;
+		GameController.ValidateFailed += PurchaseFailed;
+		GameController.ValidateResponseError += PurchaseFailed;
+	}
+	
+	void OnDestroy()
+	{
+		BillingAndroidManager.purchaseSucceededEvent -= ValidateReceipt;
+		BillingAndroidManager.purchaseFailedEvent -= PurchaseFailed;
+		GameController.ValidateSuccess -= OnValidateSuccess;
+		GameController.ValidateFailed -= PurchaseFailed;
+		GameController.ValidateResponseError -= PurchaseFailed;
 	}
 	
 	void OnDisable()
@@ -121,13 +135,34 @@ public class PackUI : MonoBehaviour
 			EtceteraAndroid.showAlert("ERROR",GameController._instance.languageMgr.TextStrings["CONN_ERROR"],"Ok");
 			return;
 		}
-		// Ignores taps while a purchase is in flight. The flag is cleared on close or when the app
-		// resumes.
+		// Ignores taps while a purchase is in flight. The flag is cleared on close, when the
+		// purchase or its validation fails, or when the app resumes.
 		if(ifPurchasing){
 			return;
 		}
 		ifPurchasing = true;
 		FlurryManager.ReportIAP("PACK_#" + cur_iap_index);
+		iap_id = BaseData.iap_pack_id[cur_iap_index];
+		BillingAndroid.purchaseProduct(iap_id);
+	}
+	
+	/// <summary>
+	/// A paid purchase's receipt goes to the validator; only its ValidateSuccess grants the pack.
+	/// </summary>
+	void ValidateReceipt(string receipt)
+	{
+		GameController._instance.StartCoroutine(GameController._instance.ValidateDravinixReceipt(receipt, false));
+	}
+	
+	void OnValidateSuccess(string response)
+	{
+		ReceiptValidationSuccessful();
+	}
+	
+	void PurchaseFailed()
+	{
+		ifPurchasing = false;
+		EtceteraAndroid.showAlert("ERROR",GameController._instance.languageMgr.TextStrings["CONN_ERROR"],"Ok");
 	}
 	
 	void ClosePanel()

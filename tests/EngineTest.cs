@@ -16,6 +16,7 @@ public abstract class EngineTest : IDisposable
         Environment.SetEnvironmentVariable("STANDIN_DATA_PATH", dataPath);
         Environment.SetEnvironmentVariable("STANDIN_SCREEN", null);
         Engine.Reset();
+        PluginLog.Reset();
     }
 
     public void Dispose()

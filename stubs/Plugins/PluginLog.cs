@@ -6,6 +6,28 @@ public static class PluginLog
 {
     public static readonly List<string> Calls = new List<string>();
 
+    /// <summary>Forgets the calls and every handler added to the plug-ins' events, as a new run of the program would.</summary>
+    public static void Reset()
+    {
+        Calls.Clear();
+        AdMobAndroidManager.receivedAdEvent = null;
+        AdMobAndroidManager.leavingApplicationEvent = null;
+        EtceteraAndroidManager.twoFieldPromptFinishedWithTextEvent = null;
+        TwitterAndroidManager.twitterInitializedEvent = null;
+        TwitterAndroidManager.loginDidSucceedEvent = null;
+        TwitterAndroidManager.loginDidFailEvent = null;
+        TwitterAndroidManager.requestSucceededEvent = null;
+        TwitterAndroidManager.requestFailedEvent = null;
+        FacebookManager.loginSucceededEvent = null;
+        FacebookManager.loginFailedEvent = null;
+        FacebookManager.dialogFailedEvent = null;
+        FacebookManager.dialogCompletedEvent = null;
+        FacebookManager.dialogDidNotCompleteEvent = null;
+        BillingAndroidManager.purchaseSucceededEvent = null;
+        BillingAndroidManager.purchaseFailedEvent = null;
+        BillingAndroid.paidReceipt = null;
+    }
+
     internal static void Add(string call)
     {
         Calls.Add(call);
