@@ -134,6 +134,27 @@ public class BasecampDataHelper : MonoBehaviour
 					
 			}
 		}
+		
+		StartModule();
+	}
+	
+	/// <summary>
+	/// The battle mode's module watches the camps from here on, to start the end timer when one
+	/// side holds them all, and turns back the enemies that leave a team's base area.
+	/// </summary>
+	private void StartModule()
+	{
+		BaseModule module;
+		if(GameController._instance.battleMode == GameController.BattleMode.Zombie) {
+			module = gameObject.AddComponent<EndlessModule>();
+		} else if(GameController._instance.battleMode == GameController.BattleMode.Train) {
+			module = gameObject.AddComponent<TrainModule>();
+		} else {
+			module = gameObject.AddComponent<NormalModule>();
+		}
+		TeamA._instance.enermyEnter += module.OnEnermyEnter;
+		TeamB._instance.enermyEnter += module.OnEnermyEnter;
+		module.OnStart();
 	}
 	
 	/// <summary>

@@ -816,7 +816,7 @@ public class BattleUI : MonoBehaviour {
 
     // Twitter按钮回调 [配置关界面]
     private void OnTapTwitter() {
-        
+        TwitterManager.Instance.PostTwitter(string.Empty);
     }
 
     // 设定按钮按钮回调 [配置关界面]

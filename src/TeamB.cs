@@ -2,8 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The computer's side: faces left (direction -1) on layer "B". Its country is set in the scene,
-/// or comes from the online opponent's row kept by InitRobotInfo.
+/// The computer's side: faces left (direction -1) on layer "B", led by the commander of the battle
+/// mode. Its country is set in the scene, or comes from the online opponent's row kept by
+/// InitRobotInfo.
 /// </summary>
 public class TeamB : BaseTeam {
 	public static TeamB _instance;
@@ -26,10 +27,28 @@ public class TeamB : BaseTeam {
 		teamLayer = (byte)LayerMask.NameToLayer("B");
 		teamLayerVal = (ushort)(1 << teamLayer);
 		hitLayer = (ushort)(1 << LayerMask.NameToLayer("A"));
-		if(GameController._instance.battleMode == GameController.BattleMode.Online) {
-			countryId = (byte)robotCountry;
-		}
+		StartCommander();
 		buff.AddCountryBuff(countryId);
+	}
+	
+	/// <summary>
+	/// The commander the battle mode needs: the online opponent's RobotAI, EndlessAI for the
+	/// zombie nights, BaseAI for the campaign and special levels; training has none.
+	/// </summary>
+	private void StartCommander() {
+		switch(GameController._instance.battleMode) {
+			case GameController.BattleMode.Online:
+				countryId = (byte)robotCountry;
+				gameObject.AddComponent<RobotAI>().Init(robotLevel, robotArmy, robotSuper, robotSkill);
+				break;
+			case GameController.BattleMode.Zombie:
+				gameObject.AddComponent<EndlessAI>();
+				break;
+			case GameController.BattleMode.Champion:
+			case GameController.BattleMode.Special:
+				gameObject.AddComponent<BaseAI>();
+				break;
+		}
 	}
 	
 	void OnDestroy() {
