@@ -3,10 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Text plus colour; as a struct it is copied when passed, so changes to a copy do not reach the
-/// stored list entry.
+/// Text plus colour; a class, so the fade changes the stored list entry that is shown.
 /// </summary>
-public struct Message  {
+public class Message  {
 	public string text;
 	public Color color; 
 }
@@ -125,8 +124,8 @@ public class MessageManager : MonoBehaviour {
 		StartCoroutine(Fademessage(tempMsg));
 	}
 	/// <summary>
-	/// Waits fadeDelay seconds, fades over fadeSpeed seconds, then removes the oldest message,
-	/// which assumes messages expire in the order they were added.
+	/// Waits fadeDelay seconds, fades over fadeSpeed seconds, then removes this message, unless a
+	/// newer one has already pushed it out.
 	/// </summary>
 	private IEnumerator Fademessage(Message thisMessage)
 	{
@@ -141,14 +140,13 @@ public class MessageManager : MonoBehaviour {
 		   	yield return null;
 		}
 		
-		DeleteOldestMessage();
+		DeleteMessage(thisMessage);
 	}
 	
-	private void DeleteOldestMessage()
+	private void DeleteMessage(Message thisMessage)
 	{
-		if(messages.Count>0)
+		if(messages.Remove(thisMessage))
 		{
-			messages.RemoveAt(0);
 			UpdateDisplay();
 		}
 	}

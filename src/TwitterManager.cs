@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Lazy singleton. Instance calls Init on every access; Init returns early only after OnInit has
-/// set ifInit.
+/// Lazy singleton. Instance calls Init on every access; Init returns early once it has made the
+/// plug-in's manager object or OnInit has set ifInit, so each plug-in event is handled once.
 /// </summary>
 public class TwitterManager {
 
@@ -39,7 +39,7 @@ public class TwitterManager {
     private void Init()
     {
         Debug.Log("Do Init");
-        if (ifInit)
+        if (ifInit || twitter_mgr_obj != null)
         {
             return;
         }
