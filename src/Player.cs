@@ -435,7 +435,7 @@ public class Player : MonoBehaviour
         foreach (DictionaryEntry ht in ht_army)
         {
             tempSplits = ((string)ht.Value).Split(',');
-            if (int.Parse(tempSplits[0]) > 9)
+            if (int.Parse(tempSplits[0]) < BaseData.MAX_LEVEL_INSHOP)
             {
                 result = false;
                 break;

@@ -69,8 +69,8 @@ public class PlayerInfoUI : MonoBehaviour
 		label_back.SetFont(textAsset,material);
 
 		label_name.Text = (string)playerInfo["name"];
-		int lose = int.Parse((string)playerInfo["win"]);
-		int win = int.Parse((string)playerInfo["lose"]);
+		int lose = int.Parse((string)playerInfo["lose"]);
+		int win = int.Parse((string)playerInfo["win"]);
 		label_lose.Text = GameController._instance.languageMgr.TextStrings["LOSE"] +":"+ MessageManager.greenColor + lose;
 		label_win.Text = GameController._instance.languageMgr.TextStrings["WIN"] +":"+ MessageManager.greenColor + win;
 		// A record with no games shows 0%. Otherwise, for example, values 3 and 1 give 3/4, which

@@ -66,7 +66,8 @@ public class RobotAI : MonoBehaviour
 		}
 		
 		//军队和据点
-		string[] armys_bastion = slot_army.Split ('&');
+		// An uploaded lineup whose last army slot is empty ends in '&', which leaves no entry.
+		string[] armys_bastion = slot_army.Split (new char[]{'&'}, System.StringSplitOptions.RemoveEmptyEntries);
 		int armyCnt = 0;
 		for(int i = 0; i < armys_bastion.Length; i++)
 		{

@@ -1,0 +1,174 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class OnlineOpponentTests : EngineTest
+{
+    static Material Mat(string name)
+    {
+        Material m = new Material(Shader.Find("Sprite/Vertex Colored"));
+        m.name = name;
+        return m;
+    }
+
+    static void Labels(GameObject parent, params string[] names)
+    {
+        foreach (string name in names) Battle.Child(parent, name, typeof(SpriteText));
+    }
+
+    static GameObject Button(GameObject parent, string name, string label)
+    {
+        GameObject btn = Battle.Child(parent, name, typeof(UIButton));
+        Battle.Child(btn, label, typeof(SpriteText));
+        return btn;
+    }
+
+    /// <summary>The skill icons; the hidden "Level" label tells which skill a copy is.</summary>
+    static void SkillPrefabs()
+    {
+        for (int i = 1; i <= 8; i++)
+        {
+            GameObject level = Battle.Child(Battle.Prefab("Prefab/GUI/In/Skill/I" + i, typeof(PackedSprite)), "Level", typeof(SpriteText));
+            level.GetComponent<SpriteText>().Text = "I" + i;
+        }
+    }
+
+    /// <summary>The opponent's detail panel and what it shows the row's slots with.</summary>
+    static void PlayerInfoPrefabs(params string[] armies)
+    {
+        GameObject info = Battle.Prefab("Prefab/GUI/Out/PlayerInfo", typeof(PlayerInfoUI));
+        Labels(info, "Label_Win", "Label_Lose", "Label_Rate", "Label_Name", "Label_Super", "Label_Army", "Label_Skill");
+        Button(info, "Btn_Cancel", "Label_Cancel");
+        Button(info, "Btn_Attack", "Label_Attack");
+        foreach (string slot in new[] { "Slot_Army", "Slot_Super", "Slot_Skill" })
+        {
+            Battle.Child(info, slot);
+            Battle.Prefab("Prefab/GUI/Out/Slot/" + slot, typeof(PackedSprite));
+        }
+        foreach (string army in armies)
+            Battle.Child(Battle.Prefab("Prefab/GUI/Out/ShopArmy/Army/" + army, typeof(UIButton)), "cost", typeof(SpriteText));
+        SkillPrefabs();
+    }
+
+    /// <summary>The deploy panel's cards of a new player's units and supers.</summary>
+    static void CardPrefabs()
+    {
+        foreach (string army in new[] { "E1", "E2", "T1", "C2" }) Battle.Prefab("Prefab/GUI/Out/Card/" + army, typeof(ArmyCard));
+        foreach (string super in new[] { "M1", "M2" }) Battle.Prefab("Prefab/GUI/Out/Card/" + super, typeof(SuperCard));
+    }
+
+    /// <summary>The menu's panel manager holding the online list panel and the deploy panel it leads to.</summary>
+    static Server OnlinePanel()
+    {
+        GameObject menu = new GameObject("OutUI");
+        menu.AddComponent<UIPanelManager>();
+
+        DeployUI deploy = Battle.SceneObject<DeployUI>("DeployPanel", d =>
+        {
+            d.DeployUIMat = Mat("DeployUI"); d.DeployBGMat = Mat("DeployBG"); d.CardUIMat = Mat("CardUI");
+            d.transform.parent = menu.transform;
+            GameObject left = Battle.Child(d.gameObject, "Zone_Left");
+            Labels(left, "Label_Army", "Label_Super", "Label_Skill", "Label_Left", "Label_Name", "Label_Gold");
+            foreach (string slot in new[] { "Slot_Army", "Slot_Super", "Slot_Skill" }) Battle.Child(left, slot);
+            Labels(Battle.Child(d.gameObject, "Zone_Right"), "Label_Army", "Label_Super", "Label_Skill", "Label_Right");
+            Labels(Battle.Child(d.gameObject, "Zone_Up"), "Label_Name", "Label_LV", "Label_Price", "Label_Attr1", "Label_Attr2", "Label_Attr3");
+            GameObject btns = Battle.Child(d.gameObject, "Btn");
+            Button(btns, "Btn_Back", "Label_Back");
+            Button(btns, "Btn_Launch", "Label_Launch");
+            Battle.Child(d.gameObject, "BG", typeof(SimpleSprite));
+        }, typeof(UIPanel));
+
+        return Battle.SceneObject<Server>("NetPanel", s =>
+        {
+            s.net_bg = Mat("NetBG"); s.net_menu_mat = Mat("NetMenu"); s.net_player_mat = Mat("NetPlayer");
+            s.transform.parent = menu.transform;
+            Labels(s.gameObject, "Label_Player_Name", "Label_Player_Win", "Label_Player_Lose", "Label_Player_Rate", "Label_Player_Credits",
+                "Label_Player_Level", "Label_List_Name", "Label_List_Level", "Label_List_Country", "Label_List_Credit");
+            GameObject btns = Battle.Child(s.gameObject, "Btn");
+            Button(btns, "Btn_Refresh", "Label_Refresh");
+            Button(btns, "Btn_Cancel", "Label_Cancel");
+            Battle.Child(s.gameObject, "PlayerList", typeof(UIScrollList));
+            Battle.Child(s.gameObject, "BG", typeof(SimpleSprite));
+            Battle.Child(s.gameObject, "Sprite_Country", typeof(PackedSprite));
+        }, typeof(UIPanel));
+    }
+
+    /// <summary>The list the server answered, as RefreshServerList keeps it (the server is not reachable from here).</summary>
+    static void ServerAnswered(Server server, string json)
+    {
+        typeof(Server).GetField("serverList", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(server, MiniJsonExtensions.arrayListFromJson(json));
+    }
+
+    static string[] UnitsOfTeamB()
+    {
+        return TeamB._instance.GetComponentsInChildren<BaseBody>().Select(b => b.GetType().Name + "@" + b.__level).Distinct().OrderBy(s => s).ToArray();
+    }
+
+    static void BattleArt()
+    {
+        new GameObject("Basecamps");
+        Battle.Prefab("Prefab/GUI/In/Level", typeof(PackedSprite));
+    }
+
+    [Fact]
+    public void AnAttackedRowBecomesTheOnlineBattlesOpponentWithItsCountryLevelArmyAndGivenSkills()
+    {
+        TeamB.InitRobotInfo(1, "E1,1", "", "", 1); // the opponent of an earlier battle
+        Startup.CreateGameController();
+        GameController._instance.languageMgr.ReadJsonFileWithStrings("menuText", LanguageType.en);
+        GameController._instance.battleMode = GameController.BattleMode.Online;
+        Player._instance.ifFirst = false;
+        Player._instance.countryId = 1;
+        PlayerInfoPrefabs("E2");
+        CardPrefabs();
+        Server net = OnlinePanel();
+        Engine.Step();
+        ServerAnswered(net, "[{\"name\":\"Rival\",\"level\":\"7\",\"credit\":\"120\",\"country\":\"3\",\"win\":\"3\",\"lose\":\"1\"," +
+            "\"slot_army\":\"E2,5\",\"slot_super\":\"\",\"slot_skill\":\"\"}]");
+
+        net.PopPlayerDetail(0);
+        GameObject info = GameObject.Find("PlayerInfo(Clone)");
+        string[] shownSkills = info.transform.Find("Slot_Skill").Cast<Transform>()
+            .Select(t => t.name.Replace("(Clone)", "")).Where(n => n.StartsWith("I")).OrderBy(n => n).ToArray();
+        Assert.Equal(BaseData.SLOTS_SKILL_INITIAL_CNT, shownSkills.Length);
+        Assert.Equal("Rival", info.transform.Find("Label_Name").GetComponent<SpriteText>().Text);
+        Assert.EndsWith("3", info.transform.Find("Label_Win").GetComponent<SpriteText>().Text);
+        Assert.EndsWith("1", info.transform.Find("Label_Lose").GetComponent<SpriteText>().Text);
+        Assert.EndsWith("75%", info.transform.Find("Label_Rate").GetComponent<SpriteText>().Text);
+
+        info.transform.Find("Btn_Attack").GetComponent<UIButton>().Tap();
+        Engine.Step();
+
+        // Off to the battle, which Battle.Start builds with a game controller of its own.
+        Application.LoadLevel("Loading");
+        Engine.Step();
+        UnityEngine.Object.DestroyImmediate(GameController._instance.gameObject);
+        BattleArt();
+        Battle.Start(GameController.BattleMode.Online);
+        Engine.RunFor(60f);
+
+        Assert.Equal(3, TeamB._instance.countryId);
+        string[] battleSkills = UIMgr._instance.transform.Find("GamePanel/SkillB").Cast<Transform>()
+            .Select(t => t.Find("Level").GetComponent<SpriteText>().Text).OrderBy(n => n).ToArray();
+        Assert.Equal(shownSkills, battleSkills);
+        // Waves of the row's army at its level, and the commander's E1 at half its level 7.
+        Assert.Equal(new[] { "E1@3", "E2@5" }, UnitsOfTeamB());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheOpponentsArmyTakesUnitsOnlyClampsTheirLevelsAndBearsTheTrailingSeparatorOfAnUploadedRow()
+    {
+        // An uploaded lineup whose last army slot is empty ends in '&'; outposts (C...) are no wave units.
+        TeamB.InitRobotInfo(1, "E2,3&C2,2&E1,20&", "", "", 1);
+        BattleArt();
+        Battle.Start(GameController.BattleMode.Online);
+        Engine.RunFor(120f);
+
+        Assert.Empty(Engine.Errors);
+        // The commander's own E1 at level 1 (half of 1, at least 1), and waves at the row's levels, at most MAX_LEVEL_INGAME.
+        Assert.Equal(new[] { "E1@1", "E1@" + BaseData.MAX_LEVEL_INGAME, "E2@3" }, UnitsOfTeamB());
+    }
+}
