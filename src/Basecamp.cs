@@ -589,7 +589,7 @@ public class Basecamp : MonoBehaviour {
 		
 		for(int i=0;i<buildPosCnt;i++)
 		{
-			if(baolei[i] == null)
+			if(baolei[i] == null&&i != 2)//is not occupy and not C1
 			{
 				cnt++;
 			}

@@ -30,8 +30,10 @@ namespace UnityEngine
         /// <summary>Removes every object and restarts time; settings are read again from the environment.</summary>
         public static void Reset(int seed = 0)
         {
-            foreach (GameObject go in Objects.ToArray())
-                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+            // Again while any is left: an OnDestroy may have taken a child out of its tree, which makes it a root.
+            while (Objects.Any(go => !go.destroyed && go.transform.parent == null))
+                foreach (GameObject go in Objects.ToArray())
+                    if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             Objects.Clear();
             pendingDestroy.Clear();
             coroutines.Clear();
@@ -184,8 +186,11 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
+                // As Unity: the object's scripts get OnDestroy before its children go, so one can still take a child
+                // out of the tree to keep it.
+                foreach (Component c in go.components.ToArray()) if (!(c is Transform)) DestroyComponent(c);
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyComponent(c);
+                DestroyComponent(go.transform);
                 go.destroyed = true;
                 go.transform.SetParentRaw(null);
                 Objects.Remove(go);

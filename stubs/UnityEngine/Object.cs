@@ -89,7 +89,10 @@ namespace UnityEngine
                 foreach (Component c in go.components)
                     if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
             }
-            return found.ToArray();
+            // As Unity's, the array is of the type asked for, so callers may cast it to that type's array.
+            Object[] result = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+            found.CopyTo(result);
+            return result;
         }
     }
 

@@ -1,0 +1,169 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CampTests : EngineTest
+{
+    static string MessageLine { get { return GameObject.Find("Message").GetComponent<SpriteText>().Text; } }
+
+    /// <summary>
+    /// A campaign battle on map 1 (camp 1 the player's, camp 2 the enemy's): the HUD's minimap, the forts'
+    /// prefabs and the Basecamps object whose helper sets the camps up at the first frame.
+    /// </summary>
+    static Basecamp[] CampBattle(Action<Player> deploy = null)
+    {
+        Battle.Start(GameController.BattleMode.Champion, p =>
+        {
+            p.countryId = 1;
+            p.level_Selected = 1;
+            p.levels[1] = (byte)BaseData.LEVEL.NEW;
+            if (deploy != null) deploy(p);
+        });
+        GameController._instance.scene_to_load = "1";
+
+        GameObject map = Battle.Child(UIMgr._instance.transform.Find("GamePanel").gameObject, "MiniMap");
+        Battle.Child(map, "Btn_MapTouch", typeof(UIButton));
+        Battle.Child(map, "LEdge");
+        Battle.Child(map, "REdge");
+        map.AddComponent<MiniMap>();
+        new GameObject("MiniMapMesh").AddComponent<MeshFilter>().gameObject.AddComponent<MeshTest>();
+
+        Battle.Prefab("Prefab/GUI/In/Level", typeof(PackedSprite));
+        GameObject c1 = Battle.Prefab("Prefab/Enermy/C1/C1", typeof(BoxCollider), typeof(C1));
+        Battle.Child(Battle.Child(c1, "gun", typeof(PackedSprite)), "firePos");
+        GameObject cnts = Battle.Child(c1, "cnts");
+        for (int i = 1; i <= 3; i++) Battle.Child(cnts, i.ToString(), typeof(PackedSprite));
+        cnts.AddComponent<CntsControl>();
+        GameObject c2 = Battle.Prefab("Prefab/Enermy/C2/1", typeof(BoxCollider), typeof(C2_1));
+        Battle.Child(c2, "body", typeof(PackedSprite));
+        Battle.Child(Battle.Child(c2, "gun", typeof(PackedSprite)), "firePos");
+
+        GameObject camps = new GameObject("Basecamps");
+        Basecamp[] camp = new Basecamp[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject go = Battle.Child(camps, (i + 1).ToString());
+            go.transform.position = new Vector3(1500 + 1000 * i, 0, 0);
+            camp[i] = go.AddComponent<Basecamp>();
+        }
+        camps.AddComponent<BasecampDataHelper>();
+        Engine.Step();
+        return camp;
+    }
+
+    /// <summary>Every fort of the camp takes a deadly shot.</summary>
+    static void DestroyForts(Basecamp camp)
+    {
+        foreach (Transform fort in camp.baolei)
+            if (fort != null) Kill(fort.GetComponent<BaseBody>());
+    }
+
+    static void Kill(BaseBody body)
+    {
+        BeHitInfo hit = new BeHitInfo();
+        body.BeHit(body.__health, ref hit);
+        Engine.Step();
+    }
+
+    static BaseBody EntersCamp(BaseTeam team, Basecamp camp)
+    {
+        BaseBody body = team.AddMemberObj("E1", null, 1).GetComponent<BaseBody>();
+        body.transform.position = camp.transform.position;
+        camp.SendMessage("OnTriggerEnter", body.collider);
+        return body;
+    }
+
+    /// <summary>What the end of the battle tears down and brings in: the world camera's touch panning and the win panel.</summary>
+    static void EndScreens(string panel)
+    {
+        GameObject camera = GameObject.Find("Camera2D");
+        Battle.Child(camera, "farBG");
+        Battle.Child(camera, "midBG");
+        Battle.Child(camera, "fogObj", typeof(Renderer)).renderer.material = new Material(Shader.Find("Sprite/Vertex Colored"));
+        camera.AddComponent<TouchScript>();
+        Battle.Prefab("Prefab/GUI/In/Panel/EndBG", typeof(SimpleSprite));
+        GameObject end = Battle.Prefab("Prefab/GUI/In/Panel/" + panel, typeof(UIPanel), typeof(GameEndUI));
+        Battle.Child(end, "UpTitle");
+        GameObject commander = Battle.Child(end, "Cammander", typeof(CammanderUI));
+        Battle.Child(commander, "Exp", typeof(SpriteText));
+        Battle.Child(commander, "expBar", typeof(UIProgressBar));
+    }
+
+    [Fact]
+    public void TakingTheLastEnemyCampAndHoldingItForTheEndTimeWinsTheBattle()
+    {
+        Basecamp[] camps = CampBattle();
+        EndScreens("SuccessPanel");
+        DestroyForts(camps[1]);
+        EntersCamp(TeamA._instance, camps[1]);
+
+        Assert.Equal(1, camps[1]._direction);
+        Assert.Contains("We took a base from the enemy!", MessageLine);
+        Engine.RunFor(GameController.END_WAIT_TIME - 0.5f);
+        Assert.Contains("All bases are ours! Victory in 3 seconds.", MessageLine);
+        Assert.DoesNotContain("You win!", MessageLine);
+        Engine.RunFor(1f);
+        Assert.Contains("You win!", MessageLine);
+        Engine.RunFor(3.5f);
+        Assert.NotNull(UIMgr._instance.transform.Find("SuccessPanel"));
+        Assert.Null(GameObject.Find("TeamB"));
+        Assert.Equal((byte)BaseData.LEVEL.DONE_0_0_0, Player._instance.levels[1]);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ACampLostInTheCountdownStopsItAndTheEnemyHoldingEveryCampWins()
+    {
+        Basecamp[] camps = CampBattle();
+        EndScreens("FailedPanel");
+        DestroyForts(camps[1]);
+        BaseBody soldier = EntersCamp(TeamA._instance, camps[1]);
+        Engine.RunFor(1f);
+
+        // The enemy takes the emptied camp back only once no soldier of ours stands by.
+        DestroyForts(camps[1]);
+        EntersCamp(TeamB._instance, camps[1]);
+        Assert.Equal(1, camps[1]._direction);
+        Kill(soldier);
+        EntersCamp(TeamB._instance, camps[1]);
+        Assert.Equal(-1, camps[1]._direction);
+        Assert.Contains("We lost a base!", MessageLine);
+        Engine.RunFor(3f);
+
+        DestroyForts(camps[0]);
+        EntersCamp(TeamB._instance, camps[0]);
+        Assert.Equal(-1, camps[0]._direction);
+        Engine.RunFor(GameController.END_WAIT_TIME + 3.5f);
+
+        Assert.Contains("You lose!", MessageLine);
+        Assert.NotNull(UIMgr._instance.transform.Find("FailedPanel"));
+        Assert.Null(UIMgr._instance.transform.Find("SuccessPanel"));
+        Assert.Equal((byte)BaseData.LEVEL.NEW, Player._instance.levels[1]);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ABunkerBuildTakesAFreeSpotOfOurCampAndWithNoneLeftKeepsThePower()
+    {
+        Basecamp[] camps = CampBattle(p => { p.armySlots[1] = "C2"; Battle.ItemPrefab("C2", ITEM_TYPE.DEFENCE, 2f); });
+        UIButton bunker = UIMgr._instance.items.First(i => i.itemCode == "C2").GetComponent<UIButton>();
+        camps[0].BuildBody("C2", 1, 1); // a third bunker, as a level's data may give
+        Engine.RunFor(2.1f);
+        PowerScript._instance.currentPower = 250;
+
+        bunker.Tap();
+        Assert.Equal(5, camps[0].baolei.Count(fort => fort != null));
+        Assert.Equal(150, PowerScript._instance.currentPower);
+        Assert.Contains("Bunker built!", MessageLine);
+
+        // With the camp's C1 fort down, its four bunker spots are still all taken.
+        Kill(camps[0].baolei[2].GetComponent<BaseBody>());
+        Engine.RunFor(2.1f);
+        int power = PowerScript._instance.currentPower;
+        bunker.Tap();
+        Assert.Equal(power, PowerScript._instance.currentPower);
+        Assert.Contains("No free place to build.", MessageLine);
+        Assert.Empty(Engine.Errors);
+    }
+}
