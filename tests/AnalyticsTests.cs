@@ -18,11 +18,7 @@ public class AnalyticsTests : EngineTest
         team.unitsLost = lost;
         team.pillboxChangeState = stayClicks;
 
-        GameEndUI end = Battle.SceneObject<GameEndUI>("SuccessPanel");
-        Battle.Child(end.gameObject, "UpTitle");
-        GameObject commander = Battle.Child(end.gameObject, "Cammander", typeof(CammanderUI));
-        Battle.Child(commander, "Exp", typeof(SpriteText));
-        Battle.Child(commander, "expBar", typeof(UIProgressBar));
+        GameEndUI end = Battle.SceneObject<GameEndUI>("SuccessPanel", e => Battle.EndPanelParts(e.gameObject));
         return end;
     }
 

@@ -49,11 +49,36 @@ public static class Battle
         return c;
     }
 
-    static Material Mat(string name)
+    public static Material Mat(string name)
     {
         Material m = new Material(Shader.Find("Sprite/Vertex Colored"));
         m.name = name;
         return m;
+    }
+
+    public static void Labels(GameObject parent, params string[] names)
+    {
+        foreach (string name in names) Child(parent, name, typeof(SpriteText));
+    }
+
+    /// <summary>What the end panel's commander part reads: the exp label and bar, and the level-up title.</summary>
+    public static void EndPanelParts(GameObject end)
+    {
+        Child(end, "UpTitle");
+        GameObject commander = Child(end, "Cammander", typeof(CammanderUI));
+        Child(commander, "Exp", typeof(SpriteText));
+        Child(commander, "expBar", typeof(UIProgressBar));
+    }
+
+    /// <summary>The HUD's minimap, which units and forts report to, and the mesh it draws its dots with.</summary>
+    public static void MiniMap()
+    {
+        GameObject map = Child(UIMgr._instance.transform.Find("GamePanel").gameObject, "MiniMap");
+        Child(map, "Btn_MapTouch", typeof(UIButton));
+        Child(map, "LEdge");
+        Child(map, "REdge");
+        map.AddComponent<MiniMap>();
+        new GameObject("MiniMapMesh").AddComponent<MeshFilter>().gameObject.AddComponent<MeshTest>();
     }
 
     /// <summary>A unit prefab: its script, the 2D sprite parts it reads, a collider for the scans and a body.</summary>
@@ -128,5 +153,77 @@ public static class Battle
             ui.matExplo = Mat("Explo");
             ui.ui_game_bg_mat = Mat("GameBG");
         }, typeof(Camera), typeof(UIPanelManager));
+    }
+
+    static GameObject Button(GameObject parent, string name, Type type = null)
+    {
+        GameObject button = Child(parent, name, type ?? typeof(UIButton));
+        Child(button, "Label", typeof(SpriteText));
+        return button;
+    }
+
+    /// <summary>The shop panel with its army and skill tabs, opened as the battle panel's shop button opens it.</summary>
+    public static ShopUI OpenShop(int gold, int exp = 0)
+    {
+        Startup.CreateGameController();
+        GameController._instance.languageMgr.ReadJsonFileWithStrings("menuText", LanguageType.en);
+        Player._instance.playerName = "Ann";
+        Player._instance.countryId = 1;
+        Player._instance.gold = gold;
+        Player._instance.exp = exp;
+
+        Prefab("Prefab/GUI/Mask", typeof(UIButton));
+        Prefab("Prefab/GUI/Out/LockSprite", typeof(PackedSprite));
+        GameObject warn = Prefab("Prefab/GUI/Out/InfoPanel");
+        Labels(warn, "Label_Text");
+        Button(warn, "Btn_Cancel");
+        Button(warn, "Btn_Get");
+        foreach (string unit in new[] { "E1", "E3" })
+            Child(Prefab("Prefab/GUI/Out/ShopArmy/Army/" + unit, typeof(UIButton)), "cost", typeof(SpriteText));
+        foreach (string item in new[] { "I1_1", "I3_1" })
+            Prefab("Prefab/GUI/Out/ShopItems/" + item, typeof(UIButton));
+
+        ShopUI shop = SceneObject<ShopUI>("ShopPanel", ui =>
+        {
+            ui.shopUIMat = Mat("ShopUI");
+            ui.shopUIBGMat = Mat("ShopUIBG");
+            ui.shop_bg_mat = Mat("ShopBG");
+            ui.shop_box_bg_mat = Mat("ShopBoxBG");
+            GameObject go = ui.gameObject;
+            Labels(go, "Label_Info");
+            Child(go, "SelectSprite");
+            Child(go, "ShopMainBG", typeof(SimpleSprite));
+            GameObject box = Child(go, "ShopBoxBG");
+            Labels(Child(box, "Btn_Back", typeof(UIButton)), "Label_Back");
+            Labels(Child(box, "BtnArmy", typeof(UIRadioBtn)), "Label_Army");
+            Labels(Child(box, "BtnItems", typeof(UIRadioBtn)), "Label_Items");
+            box.transform.Find("Btn_Back").GetComponent<UIButton>().scriptWithMethodToInvoke = ui;
+            box.transform.Find("Btn_Back").GetComponent<UIButton>().methodToInvoke = "GoBack";
+
+            GameObject army = Child(box, "ArmyInfo");
+            Labels(army, "Label_CommanderName", "Label_Gold", "Label_Exp", "Label_Lv2", "Label_Attack", "Label_Armor", "Label_Speed",
+                "Label_Cost", "Label_Name", "Label_Lv_From", "Label_Lv_To", "Label_Armor_From", "Label_Armor_To", "Label_Speed_From",
+                "Label_Attack_From", "Label_Attack_To", "Label_Cost_Val");
+            foreach (string sprite in new[] { "ArrowBlueArmor", "ArrowBlueAttack", "Sprite_Icon", "Sprite_Armor", "Sprite_Attack" })
+                Child(army, sprite, typeof(PackedSprite));
+            Child(army, "ExpBar", typeof(UIProgressBar));
+            Child(Button(army, "GetMoreBtn"), "Sprite", typeof(PackedSprite));
+            Button(army, "UpgradeBtn");
+            army.AddComponent<ArmyInfoControl>();
+            Child(box, "ArmyTable", typeof(ArmyBtnsControl));
+
+            GameObject items = Child(box, "ItemsInfo");
+            Labels(items, "Label_CommanderName", "Label_Gold", "Label_Name", "Label_Gold_Cost", "Label_Item_Val", "Label_Item", "Label_Cost_Value");
+            Child(items, "Icon", typeof(PackedSprite));
+            Labels(Child(items, "Required"), "Label");
+            Child(Button(items, "GetMoreBtn"), "Sprite", typeof(PackedSprite));
+            Button(items, "BuyBtn");
+            items.AddComponent<ItemsInfoControl>();
+            Child(box, "ItemTable", typeof(ItemsBtnsControl));
+        });
+        Engine.Step();
+        shop.GetIn();
+        Engine.RunFor(0.6f);
+        return shop;
     }
 }

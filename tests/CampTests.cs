@@ -22,12 +22,7 @@ public class CampTests : EngineTest
         });
         GameController._instance.scene_to_load = "1";
 
-        GameObject map = Battle.Child(UIMgr._instance.transform.Find("GamePanel").gameObject, "MiniMap");
-        Battle.Child(map, "Btn_MapTouch", typeof(UIButton));
-        Battle.Child(map, "LEdge");
-        Battle.Child(map, "REdge");
-        map.AddComponent<MiniMap>();
-        new GameObject("MiniMapMesh").AddComponent<MeshFilter>().gameObject.AddComponent<MeshTest>();
+        Battle.MiniMap();
 
         Battle.Prefab("Prefab/GUI/In/Level", typeof(PackedSprite));
         GameObject c1 = Battle.Prefab("Prefab/Enermy/C1/C1", typeof(BoxCollider), typeof(C1));
@@ -83,11 +78,7 @@ public class CampTests : EngineTest
         Battle.Child(camera, "fogObj", typeof(Renderer)).renderer.material = new Material(Shader.Find("Sprite/Vertex Colored"));
         camera.AddComponent<TouchScript>();
         Battle.Prefab("Prefab/GUI/In/Panel/EndBG", typeof(SimpleSprite));
-        GameObject end = Battle.Prefab("Prefab/GUI/In/Panel/" + panel, typeof(UIPanel), typeof(GameEndUI));
-        Battle.Child(end, "UpTitle");
-        GameObject commander = Battle.Child(end, "Cammander", typeof(CammanderUI));
-        Battle.Child(commander, "Exp", typeof(SpriteText));
-        Battle.Child(commander, "expBar", typeof(UIProgressBar));
+        Battle.EndPanelParts(Battle.Prefab("Prefab/GUI/In/Panel/" + panel, typeof(UIPanel), typeof(GameEndUI)));
     }
 
     [Fact]

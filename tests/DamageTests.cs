@@ -38,12 +38,7 @@ public class DamageTests : EngineTest
     static void MapAndForts()
     {
         Battle.Prefab("Prefab/GUI/In/Level", typeof(PackedSprite));
-        GameObject map = Battle.Child(UIMgr._instance.transform.Find("GamePanel").gameObject, "MiniMap");
-        Battle.Child(map, "Btn_MapTouch", typeof(UIButton));
-        Battle.Child(map, "LEdge");
-        Battle.Child(map, "REdge");
-        map.AddComponent<MiniMap>();
-        new GameObject("MiniMapMesh").AddComponent<MeshFilter>().gameObject.AddComponent<MeshTest>();
+        Battle.MiniMap();
         GameObject c2 = Battle.Prefab("Prefab/Enermy/C2/1", typeof(BoxCollider), typeof(C2_1));
         Battle.Child(c2, "body", typeof(PackedSprite));
         Battle.Child(Battle.Child(c2, "gun", typeof(PackedSprite)), "firePos");

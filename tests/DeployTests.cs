@@ -5,18 +5,6 @@ using Xunit;
 
 public class DeployTests : EngineTest
 {
-    static Material Mat(string name)
-    {
-        Material m = new Material(Shader.Find("Sprite/Vertex Colored"));
-        m.name = name;
-        return m;
-    }
-
-    static void Labels(GameObject parent, params string[] names)
-    {
-        foreach (string name in names) Battle.Child(parent, name, typeof(SpriteText));
-    }
-
     static void Card(string path, Type card, string name, CARD_SLOT_TYPE type)
     {
         BaseCard c = (BaseCard)Battle.Prefab("Prefab/GUI/Out/Card/" + path, typeof(UIButton), card).GetComponent(card);
@@ -50,31 +38,31 @@ public class DeployTests : EngineTest
         Battle.Prefab("Prefab/GUI/Mask", typeof(UIButton));
         Battle.Prefab("Prefab/GUI/Out/Btn_Lock", typeof(UIButton));
         GameObject info = Battle.Prefab("Prefab/GUI/Out/InfoPanel");
-        Labels(info, "Label_Text");
-        Labels(Battle.Child(info, "Btn_Get", typeof(UIButton)), "Label_Get");
-        Labels(Battle.Child(info, "Btn_Cancel", typeof(UIButton)), "Label_Cancel");
+        Battle.Labels(info, "Label_Text");
+        Battle.Labels(Battle.Child(info, "Btn_Get", typeof(UIButton)), "Label_Get");
+        Battle.Labels(Battle.Child(info, "Btn_Cancel", typeof(UIButton)), "Label_Cancel");
         foreach (string unit in new[] { "E1", "E2", "T1", "C2" }) Card(unit, typeof(ArmyCard), unit, CARD_SLOT_TYPE.ARMY);
         foreach (string super in new[] { "M1", "M2" }) Card(super, typeof(SuperCard), super, CARD_SLOT_TYPE.SUPER);
         Card("I1_2", typeof(SkillCard), "I1", CARD_SLOT_TYPE.SKILL);
-        Labels(Battle.Prefab("Prefab/GUI/In/Skill/I1", typeof(PackedSprite)), "Level");
+        Battle.Labels(Battle.Prefab("Prefab/GUI/In/Skill/I1", typeof(PackedSprite)), "Level");
 
         DeployUI deploy = Battle.SceneObject<DeployUI>("DeployPanel", ui =>
         {
-            ui.DeployUIMat = Mat("DeployUI");
-            ui.DeployBGMat = Mat("DeployBG");
-            ui.CardUIMat = Mat("CardUI");
+            ui.DeployUIMat = Battle.Mat("DeployUI");
+            ui.DeployBGMat = Battle.Mat("DeployBG");
+            ui.CardUIMat = Battle.Mat("CardUI");
             GameObject go = ui.gameObject;
             GameObject left = Battle.Child(go, "Zone_Left");
-            Labels(left, "Label_Army", "Label_Super", "Label_Skill", "Label_Left", "Label_Name", "Label_Gold");
+            Battle.Labels(left, "Label_Army", "Label_Super", "Label_Skill", "Label_Left", "Label_Name", "Label_Gold");
             Slots(left, "Slot_Army", BaseData.SLOTS_ARMY_MAX_CNT, CARD_SLOT_TYPE.ARMY);
             Slots(left, "Slot_Super", BaseData.SLOTS_SUPER_MAX_CNT, CARD_SLOT_TYPE.SUPER);
             Slots(left, "Slot_Skill", BaseData.SLOTS_SKILL_MAX_CNT, CARD_SLOT_TYPE.SKILL, LayerMask.NameToLayer("Missile"));
-            Labels(Battle.Child(go, "Zone_Right"), "Label_Army", "Label_Super", "Label_Skill", "Label_Right");
-            Labels(Battle.Child(go, "Zone_Up"), "Label_Name", "Label_LV", "Label_Price", "Label_Attr1", "Label_Attr2", "Label_Attr3");
+            Battle.Labels(Battle.Child(go, "Zone_Right"), "Label_Army", "Label_Super", "Label_Skill", "Label_Right");
+            Battle.Labels(Battle.Child(go, "Zone_Up"), "Label_Name", "Label_LV", "Label_Price", "Label_Attr1", "Label_Attr2", "Label_Attr3");
             GameObject btn = Battle.Child(go, "Btn");
-            Labels(Battle.Child(btn, "Btn_Back", typeof(UIButton)), "Label_Back");
+            Battle.Labels(Battle.Child(btn, "Btn_Back", typeof(UIButton)), "Label_Back");
             GameObject launch = Battle.Child(btn, "Btn_Launch", typeof(UIButton));
-            Labels(launch, "Label_Launch");
+            Battle.Labels(launch, "Label_Launch");
             launch.GetComponent<UIButton>().scriptWithMethodToInvoke = ui;
             launch.GetComponent<UIButton>().methodToInvoke = "StartGame";
             Battle.Child(go, "BG", typeof(SimpleSprite));
@@ -131,7 +119,7 @@ public class DeployTests : EngineTest
         Item super = (Item)Battle.Prefab("Prefab/GUI/In/Super/M1", typeof(UIButton)).AddComponent(typeof(Item));
         super.itemCode = "M1";
         super.itemType = ITEM_TYPE.SUPER;
-        Labels(Battle.Prefab("Prefab/GUI/In/Skill/I1", typeof(PackedSprite)), "Level");
+        Battle.Labels(Battle.Prefab("Prefab/GUI/In/Skill/I1", typeof(PackedSprite)), "Level");
         Engine.Step();
 
         Assert.Equal(new[] { "E2", "E1", "M1" }, UIMgr._instance.items.Select(i => i.itemCode));

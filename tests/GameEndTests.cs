@@ -10,11 +10,7 @@ public class GameEndTests : EngineTest
         TeamA._instance.expAdd = 249.6f;
         TeamA._instance.unitsKilled = 5;
         TeamA._instance.unitsLost = 2;
-        GameEndUI end = Battle.SceneObject<GameEndUI>("SuccessPanel");
-        Battle.Child(end.gameObject, "UpTitle");
-        GameObject commander = Battle.Child(end.gameObject, "Cammander", typeof(CammanderUI));
-        Battle.Child(commander, "Exp", typeof(SpriteText));
-        Battle.Child(commander, "expBar", typeof(UIProgressBar));
+        GameEndUI end = Battle.SceneObject<GameEndUI>("SuccessPanel", e => Battle.EndPanelParts(e.gameObject));
 
         end.Init(true);
 
@@ -22,6 +18,6 @@ public class GameEndTests : EngineTest
         Assert.Equal(350, Player._instance.exp);
         Assert.Equal(5, Player._instance.killed);
         Assert.Equal((byte)BaseData.LEVEL.DONE_0_0_0, Player._instance.levels[3]);
-        Assert.Contains("Lv1 (350/", commander.transform.Find("Exp").GetComponent<SpriteText>().Text);
+        Assert.Contains("Lv1 (350/", end.transform.Find("Cammander/Exp").GetComponent<SpriteText>().Text);
     }
 }

@@ -5,18 +5,6 @@ using Xunit;
 
 public class OnlineOpponentTests : EngineTest
 {
-    static Material Mat(string name)
-    {
-        Material m = new Material(Shader.Find("Sprite/Vertex Colored"));
-        m.name = name;
-        return m;
-    }
-
-    static void Labels(GameObject parent, params string[] names)
-    {
-        foreach (string name in names) Battle.Child(parent, name, typeof(SpriteText));
-    }
-
     static GameObject Button(GameObject parent, string name, string label)
     {
         GameObject btn = Battle.Child(parent, name, typeof(UIButton));
@@ -38,7 +26,7 @@ public class OnlineOpponentTests : EngineTest
     static void PlayerInfoPrefabs(params string[] armies)
     {
         GameObject info = Battle.Prefab("Prefab/GUI/Out/PlayerInfo", typeof(PlayerInfoUI));
-        Labels(info, "Label_Win", "Label_Lose", "Label_Rate", "Label_Name", "Label_Super", "Label_Army", "Label_Skill");
+        Battle.Labels(info, "Label_Win", "Label_Lose", "Label_Rate", "Label_Name", "Label_Super", "Label_Army", "Label_Skill");
         Button(info, "Btn_Cancel", "Label_Cancel");
         Button(info, "Btn_Attack", "Label_Attack");
         foreach (string slot in new[] { "Slot_Army", "Slot_Super", "Slot_Skill" })
@@ -66,13 +54,13 @@ public class OnlineOpponentTests : EngineTest
 
         DeployUI deploy = Battle.SceneObject<DeployUI>("DeployPanel", d =>
         {
-            d.DeployUIMat = Mat("DeployUI"); d.DeployBGMat = Mat("DeployBG"); d.CardUIMat = Mat("CardUI");
+            d.DeployUIMat = Battle.Mat("DeployUI"); d.DeployBGMat = Battle.Mat("DeployBG"); d.CardUIMat = Battle.Mat("CardUI");
             d.transform.parent = menu.transform;
             GameObject left = Battle.Child(d.gameObject, "Zone_Left");
-            Labels(left, "Label_Army", "Label_Super", "Label_Skill", "Label_Left", "Label_Name", "Label_Gold");
+            Battle.Labels(left, "Label_Army", "Label_Super", "Label_Skill", "Label_Left", "Label_Name", "Label_Gold");
             foreach (string slot in new[] { "Slot_Army", "Slot_Super", "Slot_Skill" }) Battle.Child(left, slot);
-            Labels(Battle.Child(d.gameObject, "Zone_Right"), "Label_Army", "Label_Super", "Label_Skill", "Label_Right");
-            Labels(Battle.Child(d.gameObject, "Zone_Up"), "Label_Name", "Label_LV", "Label_Price", "Label_Attr1", "Label_Attr2", "Label_Attr3");
+            Battle.Labels(Battle.Child(d.gameObject, "Zone_Right"), "Label_Army", "Label_Super", "Label_Skill", "Label_Right");
+            Battle.Labels(Battle.Child(d.gameObject, "Zone_Up"), "Label_Name", "Label_LV", "Label_Price", "Label_Attr1", "Label_Attr2", "Label_Attr3");
             GameObject btns = Battle.Child(d.gameObject, "Btn");
             Button(btns, "Btn_Back", "Label_Back");
             Button(btns, "Btn_Launch", "Label_Launch");
@@ -81,9 +69,9 @@ public class OnlineOpponentTests : EngineTest
 
         return Battle.SceneObject<Server>("NetPanel", s =>
         {
-            s.net_bg = Mat("NetBG"); s.net_menu_mat = Mat("NetMenu"); s.net_player_mat = Mat("NetPlayer");
+            s.net_bg = Battle.Mat("NetBG"); s.net_menu_mat = Battle.Mat("NetMenu"); s.net_player_mat = Battle.Mat("NetPlayer");
             s.transform.parent = menu.transform;
-            Labels(s.gameObject, "Label_Player_Name", "Label_Player_Win", "Label_Player_Lose", "Label_Player_Rate", "Label_Player_Credits",
+            Battle.Labels(s.gameObject, "Label_Player_Name", "Label_Player_Win", "Label_Player_Lose", "Label_Player_Rate", "Label_Player_Credits",
                 "Label_Player_Level", "Label_List_Name", "Label_List_Level", "Label_List_Country", "Label_List_Credit");
             GameObject btns = Battle.Child(s.gameObject, "Btn");
             Button(btns, "Btn_Refresh", "Label_Refresh");
