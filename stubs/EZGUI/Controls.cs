@@ -53,7 +53,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
     /// inactive, or while UIManager.blockInput is set; otherwise each input delegate gets it, then the control
     /// reacts (a button invokes its method on TAP). Exceptions are logged to Engine.Errors as Unity logs them.
     /// </summary>
-    public void SendInput(POINTER_INFO.INPUT_EVENT evt)
+    void SendInput(POINTER_INFO.INPUT_EVENT evt)
     {
         if (!isEnabled || IsHidden() || !gameObject.active) return;
         if (UIManager.Exists() && UIManager.instance.blockInput) return;

@@ -14,7 +14,7 @@ public class SpriteRoot : MonoBehaviour
     public SPRITE_PLANE plane = SPRITE_PLANE.XY;
     public WINDING_ORDER winding = WINDING_ORDER.CW;
     public Vector3 offset;
-    public Camera renderCamera;
+    Camera renderCamera;
     bool hidden;
     Rect uvRect;
 
@@ -132,7 +132,7 @@ public class PackedSprite : AutoSpriteBase
 
 public class SimpleSprite : SpriteRoot
 {
-    public Vector2 pixelDimensions;
+    Vector2 pixelDimensions;
 
     public void SetPixelDimensions(int x, int y) { pixelDimensions = new Vector2(x, y); }
 }

@@ -80,9 +80,8 @@ namespace UnityEngine
         public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
         public static void RunFor(float seconds) { float end = Time.time + seconds; while (Time.time < end - 1e-4f) Step(); }
 
-        /// <summary>What the engine sends every script when the application quits or pauses.</summary>
+        /// <summary>What the engine sends every script when the application quits.</summary>
         public static void Quit() { foreach (MonoBehaviour mb in All()) Send(mb, "OnApplicationQuit"); }
-        public static void Pause(bool paused) { foreach (MonoBehaviour mb in All()) Call(mb, "OnApplicationPause", paused); }
 
         static IEnumerable<MonoBehaviour> All()
         {

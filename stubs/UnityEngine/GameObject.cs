@@ -134,15 +134,11 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+        public void BroadcastMessage(string methodName, object value)
         {
             foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
                 Engine.Call(mb, methodName, value);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public static GameObject Find(string name)
         {
@@ -162,13 +158,6 @@ namespace UnityEngine
             }
             foreach (GameObject go in Engine.Scene)
                 if (!go.destroyed && go.active && go.name == name) return go;
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.Scene)
-                if (!go.destroyed && go.active && go.tag == tag) return go;
             return null;
         }
     }

@@ -15,8 +15,8 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float timeScale = 1f;
-        public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
+        internal static int frameCount { get; set; }
+        internal static float realtimeSinceStartup { get; set; }
         /// <summary>Seconds since the last Application.LoadLevel (or the start).</summary>
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         internal static float levelLoadTime;
@@ -81,7 +81,7 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
+        internal bool isDone { get { return true; } }
     }
 
     public struct Resolution
@@ -258,7 +258,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone { get { return task.IsCompleted; } }
+        internal bool isDone { get { return task.IsCompleted; } }
         public string text { get { return isDone ? body : ""; } }
         public string error { get { return isDone ? failure : null; } }
     }

@@ -71,7 +71,7 @@ namespace UnityEngine
             return parentT == null ? world : parentT.TransformPoint(world);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 local = parentT == null ? p : parentT.InverseTransformPoint(p);
             Vector3 v = Quaternion.Inverse(localRotation) * (local - localPosition);
