@@ -118,7 +118,7 @@ namespace UnityEngine
             GameObject root = CopyObjects(original, null, map, pairs);
             root.name = original.name + "(Clone)";
             foreach (var pair in pairs)
-                CopyFields(pair.Key, pair.Value, map, IsEngineType(pair.Key.GetType()));
+                CopyFields(pair.Key, pair.Value, map, false);
             Transform t = root.transform;
             t.SetParentRaw(null);
             t.localPosition = position ?? original.transform.position;
