@@ -38,8 +38,12 @@ public class BuildListControler {
 		RefreshWaitCnt();
 	}
 	
+	/// <summary>
+	/// Queues a tap on one of the army row's buttons (the codes given to SetBuildNames) that could
+	/// not build; a super's button is not queued.
+	/// </summary>
 	public void BuildNameBeClicked(string itemCode) {
-		if(!items.ContainsKey(itemCode)) {
+		if(!buildNames.Contains(itemCode) || !items.ContainsKey(itemCode)) {
 			return;
 		}
 		waitList.Add(itemCode);

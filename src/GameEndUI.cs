@@ -9,7 +9,7 @@ public class GameEndUI : MonoBehaviour {
 	public int _expAdd;
 	
 	/// <summary>
-	/// A won campaign level is marked done, which unlocks the next one on the level map; an
+	/// A won campaign level is marked done and opens the level after it on the level map; an
 	/// online battle counts as a win or a loss.
 	/// </summary>
 	public void Init(bool ifWin) {
@@ -27,8 +27,13 @@ public class GameEndUI : MonoBehaviour {
 			} else {
 				player.lose_online++;
 			}
-		} else if(ifWin && player.levels[player.level_Selected] < (byte)BaseData.LEVEL.DONE_0_0_0) {
-			player.levels[player.level_Selected] = (byte)BaseData.LEVEL.DONE_0_0_0;
+		} else if(ifWin) {
+			if(player.levels[player.level_Selected] < (byte)BaseData.LEVEL.DONE_0_0_0) {
+				player.levels[player.level_Selected] = (byte)BaseData.LEVEL.DONE_0_0_0;
+			}
+			if(player.level_Selected + 1 < BaseData.MAX_SAVE_LEVEL && player.levels[player.level_Selected + 1] == (byte)BaseData.LEVEL.LOCK) {
+				player.levels[player.level_Selected + 1] = (byte)BaseData.LEVEL.NEW;
+			}
 		}
 		player.Save();
 	}

@@ -81,6 +81,30 @@ public static class Battle
         new GameObject("MiniMapMesh").AddComponent<MeshFilter>().gameObject.AddComponent<MeshTest>();
     }
 
+    /// <summary>The level map panel with the children it reads and a button for every saved level.</summary>
+    public static BattleUI LevelMap()
+    {
+        foreach (string spark in new[] { "Spark_Normal", "Spark_Train" }) Prefab("Prefab/GUI/Out/Battle/" + spark, typeof(PackedSprite));
+        return SceneObject<BattleUI>("BattlePanel", ui =>
+        {
+            ui.battleUIMat = Mat("BattleUI");
+            ui.mapBGMat = Mat("MapBG");
+            Child(ui.gameObject, "Map");
+            Labels(Child(ui.gameObject, "Btn_Back", typeof(UIButton)), "Label");
+            GameObject info = Child(Child(ui.gameObject, "Target_Select"), "Info");
+            Labels(info, "Label_Description");
+            Labels(Child(info, "Btn_Cancel"), "Label_Cancel");
+            Labels(Child(info, "Btn_Select"), "Label_Select");
+            GameObject iap = Child(ui.gameObject, "IAP");
+            foreach (string part in new[] { "Pack1", "Pack2", "Pack3", "Country", "Profile", "Shop" })
+                Labels(Child(iap, part), "Label");
+            Child(ui.gameObject, "Options");
+            ui.levels = new GameObject[BaseData.MAX_SAVE_LEVEL];
+            for (int i = 0; i < ui.levels.Length; i++)
+                Labels(ui.levels[i] = Child(ui.gameObject, i.ToString(), typeof(UIStateToggleBtn)), "Label");
+        });
+    }
+
     /// <summary>A unit prefab: its script, the 2D sprite parts it reads, a collider for the scans and a body.</summary>
     public static GameObject Unit(string path, Type body)
     {
@@ -90,16 +114,18 @@ public static class Battle
         return unit;
     }
 
-    /// <summary>A build button prefab of the battle HUD.</summary>
-    public static void ItemPrefab(string code, ITEM_TYPE type, float buildTime)
+    /// <summary>A build button prefab of the battle HUD's army row, or of its super row (a NORMAL item paid in gold).</summary>
+    public static Item ItemPrefab(string code, ITEM_TYPE type, float buildTime, string row = "Army")
     {
-        GameObject item = Prefab("Prefab/GUI/In/Army/" + code, typeof(UIButton));
+        GameObject item = Prefab("Prefab/GUI/In/" + row + "/" + code, typeof(UIButton));
         Item it = (Item)item.AddComponent(typeof(Item));
         it.itemCode = code;
         it.itemType = type;
         it.buildTime = buildTime;
         item.GetComponent<UIButton>().scriptWithMethodToInvoke = it;
         item.GetComponent<UIButton>().methodToInvoke = "TAP";
+        it.ifUseGold = row == "Super";
+        return it;
     }
 
     /// <summary>

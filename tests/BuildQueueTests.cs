@@ -8,11 +8,17 @@ public class BuildQueueTests : EngineTest
     static string WaitCnt(string code) { return ItemOf(code).transform.Find("cnt").GetComponent<SpriteText>().Text; }
 
     [Fact]
-    public void QueuedBuildsWaitForPowerAndLeaveInTheOrderTheyWereAsked()
+    public void QueuedBuildsWaitForPowerAndLeaveInTheOrderTheyWereAskedAndASuperIsBoughtOncePerTap()
     {
-        Battle.Start(GameController.BattleMode.Champion, p => p.armySlots[1] = "E2");
+        Battle.Start(GameController.BattleMode.Champion, p => { p.armySlots[1] = "E2"; p.superSlots[0] = "M1"; p.gold = 1000; });
+        Battle.ItemPrefab("M1", ITEM_TYPE.NORMAL, 2f, "Super");
+        Battle.Prefab("Prefab/GUI/In/SuperSpawn/M1", typeof(UIButton), typeof(SuperSpawner));
         Engine.RunFor(2.5f);
 
+        // The super's price (400) is paid in gold; its tap is not queued ahead of the army's builds.
+        ItemOf("M1").GetComponent<UIButton>().Tap();
+        Assert.Equal(600, Player._instance.gold);
+        Assert.Single(UIMgr._instance.transform.Find("GamePanel/Skill").GetComponentsInChildren<SuperSpawner>());
         PowerScript._instance.currentPower = 0;
         ItemOf("E2").GetComponent<UIButton>().Tap();
         ItemOf("E1").GetComponent<UIButton>().Tap();
@@ -31,6 +37,7 @@ public class BuildQueueTests : EngineTest
         Engine.RunFor(1f);
         Assert.Single(TeamA._instance.GetComponentsInChildren<E1>());
         Assert.Equal("", WaitCnt("E1"));
+        Assert.Equal(600, Player._instance.gold);
         Assert.Empty(Engine.Errors);
     }
 }

@@ -116,9 +116,7 @@ public class DeployTests : EngineTest
             p.skillSlots[0] = "I1_2";
             p.ht_skill["I1_2"] = 2;
         });
-        Item super = (Item)Battle.Prefab("Prefab/GUI/In/Super/M1", typeof(UIButton)).AddComponent(typeof(Item));
-        super.itemCode = "M1";
-        super.itemType = ITEM_TYPE.SUPER;
+        Battle.ItemPrefab("M1", ITEM_TYPE.NORMAL, 0f, "Super");
         Battle.Labels(Battle.Prefab("Prefab/GUI/In/Skill/I1", typeof(PackedSprite)), "Level");
         Engine.Step();
 

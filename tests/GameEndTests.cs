@@ -4,9 +4,16 @@ using Xunit;
 public class GameEndTests : EngineTest
 {
     [Fact]
-    public void AWonBattleTurnsTheTeamsCountersIntoExpAndMarksTheLevelDone()
+    public void AWonMissionTurnsTheTeamsCountersIntoExpAndOpensTheNextMissionOnTheMap()
     {
-        Battle.Start(GameController.BattleMode.Champion, p => { p.exp = 100; p.level_Selected = 3; p.levels[3] = (byte)BaseData.LEVEL.NEW; });
+        Battle.Start(GameController.BattleMode.Champion, p =>
+        {
+            p.playerName = "Ann";
+            p.exp = 100;
+            p.level_Selected = 1;
+            p.levels[0] = (byte)BaseData.LEVEL.DONE_0_0_0;
+            p.levels[1] = (byte)BaseData.LEVEL.NEW;
+        });
         TeamA._instance.expAdd = 249.6f;
         TeamA._instance.unitsKilled = 5;
         TeamA._instance.unitsLost = 2;
@@ -17,7 +24,18 @@ public class GameEndTests : EngineTest
         Assert.Equal(250, end._expAdd);
         Assert.Equal(350, Player._instance.exp);
         Assert.Equal(5, Player._instance.killed);
-        Assert.Equal((byte)BaseData.LEVEL.DONE_0_0_0, Player._instance.levels[3]);
         Assert.Contains("Lv1 (350/", end.transform.Find("Cammander/Exp").GetComponent<SpriteText>().Text);
+
+        // The next run's level map shows mission 2 and nothing after it.
+        Engine.Reset();
+        Startup.CreateGameController();
+        GameController._instance.languageMgr.ReadJsonFileWithStrings("menuText", LanguageType.en);
+        BattleUI map = Battle.LevelMap();
+        Engine.Step();
+        Assert.Equal((byte)BaseData.LEVEL.DONE_0_0_0, Player._instance.levels[1]);
+        Assert.True(map.levels[2].active);
+        Assert.Equal("Mission 02", map.levels[2].transform.Find("Label").GetComponent<SpriteText>().Text);
+        Assert.False(map.levels[3].active);
+        Assert.Empty(Engine.Errors);
     }
 }

@@ -18,29 +18,12 @@ public class TwitterTests : EngineTest
 
     static void ManagerPrefab() { Battle.Prefab("Prefab/PlugIn/Android/TwitterAndroidManager", typeof(TwitterAndroidManager)); }
 
-    /// <summary>The level map panel with the children its Awake reads.</summary>
-    static BattleUI LevelMap()
-    {
-        return Battle.SceneObject<BattleUI>("BattlePanel", ui =>
-        {
-            ui.battleUIMat = new Material(Shader.Find("Sprite/Vertex Colored"));
-            ui.mapBGMat = new Material(Shader.Find("Sprite/Vertex Colored"));
-            Battle.Child(ui.gameObject, "Map");
-            Battle.Child(ui.gameObject, "Btn_Back");
-            Battle.Child(Battle.Child(Battle.Child(ui.gameObject, "Target_Select"), "Info"), "Label_Description", typeof(SpriteText));
-            GameObject iap = Battle.Child(ui.gameObject, "IAP");
-            foreach (string part in new[] { "Pack1", "Pack2", "Pack3", "Country", "Profile", "Shop" })
-                Battle.Child(Battle.Child(iap, part), "Label", typeof(SpriteText));
-            Battle.Child(ui.gameObject, "Options");
-        });
-    }
-
     [Fact]
     public void TheTwitterButtonPostsTheInviteOnceAfterThePluginLogsIn()
     {
         Startup.CreateGameController();
         ManagerPrefab();
-        BattleUI map = LevelMap();
+        BattleUI map = Battle.LevelMap();
 
         map.SendMessage("OnTapTwitter");
         Assert.NotNull(Object.FindObjectOfType(typeof(TwitterAndroidManager)));
