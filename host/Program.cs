@@ -1,5 +1,5 @@
-// Starts the game's code on the stand-in engine: creates the game controller object, runs frames until the start
-// has settled, then prints what the game's code computed and what the plug-in stand-ins were told.
+// Starts the game's code on the stand-in engine: runs the loading scene until it has finished, then prints what the
+// game's code computed and what the plug-in stand-ins were told.
 using System;
 using UnityEngine;
 
@@ -8,14 +8,15 @@ public static class Program
     public static void Main()
     {
         Engine.Reset();
-        Startup.CreateGameController();
-        Engine.RunFor(1f);
+        SpriteText tip = Startup.RunLoadingScene();
         Engine.Quit();
 
         GameController game = GameController._instance;
         Player player = Player._instance;
         Console.WriteLine();
         Console.WriteLine("Language:        " + game.languageMgr.GetLanguage());
+        Console.WriteLine("Tip shown:       " + tip.Text);
+        Console.WriteLine("Level loaded:    " + Application.loadedLevelName);
         Console.WriteLine("Device:          " + game.deviceGen + ", " + Screen.width + "x" + Screen.height
             + ", game resolution " + game.gameResolution);
         Console.WriteLine("Player:          " + (string.IsNullOrEmpty(player.playerName) ? "(no name yet)" : player.playerName)

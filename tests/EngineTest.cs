@@ -15,6 +15,7 @@ public abstract class EngineTest : IDisposable
     {
         Environment.SetEnvironmentVariable("STANDIN_DATA_PATH", dataPath);
         Environment.SetEnvironmentVariable("STANDIN_SCREEN", null);
+        Environment.SetEnvironmentVariable("STANDIN_LANGUAGE", null);
         Engine.Reset();
         PluginLog.Reset();
     }

@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests : EngineTest
 {
     [Fact]
-    public void TheStartPicksTheDeviceFromTheScreenAndLoadsTheSavedGold()
+    public void TheStartFromTheLoadingScenePicksTheDeviceAndLanguageAndLoadsTheSavedGold()
     {
         Environment.SetEnvironmentVariable("STANDIN_SCREEN", "1024x600");
         Engine.Reset();
@@ -16,13 +16,16 @@ public class StartTests : EngineTest
         Player._instance.Save();
 
         Environment.SetEnvironmentVariable("STANDIN_SCREEN", "960x640");
+        Environment.SetEnvironmentVariable("STANDIN_LANGUAGE", "Chinese");
         Engine.Reset();
-        Startup.CreateGameController();
-        Engine.Step();
+        SpriteText tip = Startup.RunLoadingScene();
 
         Assert.Equal(GameController.DeviceGen._2x, GameController._instance.deviceGen);
         Assert.Equal(960, Screen.width);
-        Assert.Equal(LanguageType.en, GameController._instance.languageMgr.GetLanguage());
+        LanguageManager zh_Hans = new LanguageManager();
+        zh_Hans.ReadJsonFileWithStrings("loadText", LanguageType.zh_Hans);
+        Assert.Contains(tip.Text, zh_Hans.TextStrings.Values);
+        Assert.Equal("Main", Application.loadedLevelName);
         Assert.Equal("Ann", Player._instance.playerName);
         Assert.Equal(777, Player._instance.gold);
     }
