@@ -1,5 +1,9 @@
+using System;
 using System.Linq;
-using System.Reflection;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -22,8 +26,11 @@ public class OnlineOpponentTests : EngineTest
         }
     }
 
+    /// <summary>The lineup both players slot: five army slots of six and every super slot.</summary>
+    static readonly string[] Army = { "E1", "E2", "E3", "C2", "C3" }, Supers = { "M1", "M2", "M3" };
+
     /// <summary>The opponent's detail panel and what it shows the row's slots with.</summary>
-    static void PlayerInfoPrefabs(params string[] armies)
+    static void PlayerInfoPrefabs()
     {
         GameObject info = Battle.Prefab("Prefab/GUI/Out/PlayerInfo", typeof(PlayerInfoUI));
         Battle.Labels(info, "Label_Win", "Label_Lose", "Label_Rate", "Label_Name", "Label_Super", "Label_Army", "Label_Skill");
@@ -34,16 +41,21 @@ public class OnlineOpponentTests : EngineTest
             Battle.Child(info, slot);
             Battle.Prefab("Prefab/GUI/Out/Slot/" + slot, typeof(PackedSprite));
         }
-        foreach (string army in armies)
+        foreach (string army in Army)
             Battle.Child(Battle.Prefab("Prefab/GUI/Out/ShopArmy/Army/" + army, typeof(UIButton)), "cost", typeof(SpriteText));
+        foreach (string super in Supers)
+            Battle.Child(Battle.Prefab("Prefab/GUI/Out/ShopArmy/Super/" + super, typeof(UIButton)), "cost", typeof(SpriteText));
         SkillPrefabs();
+        GameObject element = Battle.Child(Battle.Prefab("Prefab/GUI/Out/PlayerElement"), "Item", typeof(UIListItem));
+        Battle.Labels(element, "Label_Name", "Label_Level", "Label_Credit");
+        Battle.Child(element, "Sprite_Country", typeof(PackedSprite));
     }
 
-    /// <summary>The deploy panel's cards of a new player's units and supers.</summary>
+    /// <summary>The deploy panel's cards of a new player's units and the lineup's.</summary>
     static void CardPrefabs()
     {
-        foreach (string army in new[] { "E1", "E2", "T1", "C2" }) Battle.Prefab("Prefab/GUI/Out/Card/" + army, typeof(ArmyCard));
-        foreach (string super in new[] { "M1", "M2" }) Battle.Prefab("Prefab/GUI/Out/Card/" + super, typeof(SuperCard));
+        foreach (string army in Army.Append("T1")) Battle.Prefab("Prefab/GUI/Out/Card/" + army, typeof(ArmyCard));
+        foreach (string super in Supers) Battle.Prefab("Prefab/GUI/Out/Card/" + super, typeof(SuperCard));
     }
 
     /// <summary>The menu's panel manager holding the online list panel and the deploy panel it leads to.</summary>
@@ -74,7 +86,7 @@ public class OnlineOpponentTests : EngineTest
             Battle.Labels(s.gameObject, "Label_Player_Name", "Label_Player_Win", "Label_Player_Lose", "Label_Player_Rate", "Label_Player_Credits",
                 "Label_Player_Level", "Label_List_Name", "Label_List_Level", "Label_List_Country", "Label_List_Credit");
             GameObject btns = Battle.Child(s.gameObject, "Btn");
-            Button(btns, "Btn_Refresh", "Label_Refresh");
+            Button(btns, "Btn_Refresh", "Label_Refresh").GetComponent<UIButton>().methodToInvoke = "DoRefresh";
             Button(btns, "Btn_Cancel", "Label_Cancel");
             Battle.Child(s.gameObject, "PlayerList", typeof(UIScrollList));
             Battle.Child(s.gameObject, "BG", typeof(SimpleSprite));
@@ -82,11 +94,40 @@ public class OnlineOpponentTests : EngineTest
         }, typeof(UIPanel));
     }
 
-    /// <summary>The list the server answered, as RefreshServerList keeps it (the server is not reachable from here).</summary>
-    static void ServerAnswered(Server server, string json)
+    /// <summary>
+    /// A level 7 commander on a device of its own (a data folder named after the player), with the lineup's units at unitLevel, taps
+    /// Refresh on the online list panel; frames run until the game's server (the stand-in) has answered.
+    /// </summary>
+    Server Refresh(string name, int unitLevel)
     {
-        typeof(Server).GetField("serverList", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(server, MiniJsonExtensions.arrayListFromJson(json));
+        Environment.SetEnvironmentVariable("STANDIN_DATA_PATH", Path.Combine(dataPath, name));
+        Engine.Reset();
+        PluginLog.Reset();
+        Startup.CreateGameController();
+        GameController._instance.languageMgr.ReadJsonFileWithStrings("menuText", LanguageType.en);
+        GameController._instance.battleMode = GameController.BattleMode.Online;
+        Player p = Player._instance;
+        p.ifFirst = false;
+        p.playerName = name;
+        p.countryId = 3;
+        p.medal = 120;
+        p.win_online = 3;
+        p.lose_online = 1;
+        p.exp = BaseData.EXP_LADDER[5];
+        foreach (string unit in Army.Concat(Supers)) p.ht_army[unit] = unitLevel + ",0";
+        p.armySlots = Army.Append(BaseData.SLOT_EMPTY).ToArray();
+        p.superSlots = Supers;
+        PlayerInfoPrefabs();
+        CardPrefabs();
+        Server net = OnlinePanel();
+        Engine.Step();
+        net.transform.Find("Btn/Btn_Refresh").GetComponent<UIButton>().Tap();
+        while (!PluginLog.Calls.Contains("EtceteraAndroid.hideProgressDialog()"))
+        {
+            Thread.Sleep(10);
+            Engine.Step();
+        }
+        return net;
     }
 
     static string[] UnitsOfTeamB()
@@ -98,25 +139,32 @@ public class OnlineOpponentTests : EngineTest
     {
         new GameObject("Basecamps");
         Battle.Prefab("Prefab/GUI/In/Level", typeof(PackedSprite));
+        Battle.Unit("Prefab/Enermy/E3/E3", typeof(E3));
     }
 
     [Fact]
-    public void AnAttackedRowBecomesTheOnlineBattlesOpponentWithItsCountryLevelArmyAndGivenSkills()
+    public void AnotherDevicesPostedRowIsListedAndAttackedAsTheOnlineBattlesOpponentWithItsCountryLevelArmyAndGivenSkills()
     {
         TeamB.InitRobotInfo(1, "E1,1", "", "", 1); // the opponent of an earlier battle
-        Startup.CreateGameController();
-        GameController._instance.languageMgr.ReadJsonFileWithStrings("menuText", LanguageType.en);
-        GameController._instance.battleMode = GameController.BattleMode.Online;
-        Player._instance.ifFirst = false;
-        Player._instance.countryId = 1;
-        PlayerInfoPrefabs("E2");
-        CardPrefabs();
-        Server net = OnlinePanel();
-        Engine.Step();
-        ServerAnswered(net, "[{\"name\":\"Rival\",\"level\":\"7\",\"credit\":\"120\",\"country\":\"3\",\"win\":\"3\",\"lose\":\"1\"," +
-            "\"slot_army\":\"E2,5\",\"slot_super\":\"\",\"slot_skill\":\"\"}]");
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using GameServer server = new GameServer(port);
+        Environment.SetEnvironmentVariable("STANDIN_GAME_SERVER", "http://127.0.0.1:" + port);
 
-        net.PopPlayerDetail(0);
+        // Units below half the commander level: the game posts the row without its lineup, and it is not listed.
+        Refresh("Ann", 1);
+        Assert.Equal(0, Refresh("Rival", 5).transform.Find("PlayerList").GetComponent<UIScrollList>().Count);
+        Server net = Refresh("Ann", 1);
+        UIScrollList list = net.transform.Find("PlayerList").GetComponent<UIScrollList>();
+        Assert.Equal(1, list.Count);
+        Transform row = list.transform.Find("0/Item");
+        Assert.Equal("Rival", row.Find("Label_Name").GetComponent<SpriteText>().Text);
+        Assert.Equal("Lv7", row.Find("Label_Level").GetComponent<SpriteText>().Text);
+        Assert.Equal("120", row.Find("Label_Credit").GetComponent<SpriteText>().Text);
+
+        row.GetComponent<UIListItem>().Tap();
         GameObject info = GameObject.Find("PlayerInfo(Clone)");
         string[] shownSkills = info.transform.Find("Slot_Skill").Cast<Transform>()
             .Select(t => t.name.Replace("(Clone)", "")).Where(n => n.StartsWith("I")).OrderBy(n => n).ToArray();
@@ -141,8 +189,8 @@ public class OnlineOpponentTests : EngineTest
         string[] battleSkills = UIMgr._instance.transform.Find("GamePanel/SkillB").Cast<Transform>()
             .Select(t => t.Find("Level").GetComponent<SpriteText>().Text).OrderBy(n => n).ToArray();
         Assert.Equal(shownSkills, battleSkills);
-        // Waves of the row's army at its level, and the commander's E1 at half its level 7.
-        Assert.Equal(new[] { "E1@3", "E2@5" }, UnitsOfTeamB());
+        // Waves of the row's army at its levels, and the commander's E1 at half its level 7.
+        Assert.Equal(new[] { "E1@3", "E1@5", "E2@5", "E3@5" }, UnitsOfTeamB());
         Assert.Empty(Engine.Errors);
     }
 

@@ -152,7 +152,8 @@ namespace UnityEngine
     {
         public static string deviceUniqueIdentifier
         {
-            get { return BitConverter.ToString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).Replace("-", "").ToLowerInvariant(); }
+            // One data folder is one device: its save and PlayerPrefs are that device's.
+            get { return BitConverter.ToString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + Application.persistentDataPath))).Replace("-", "").ToLowerInvariant(); }
         }
     }
 
@@ -239,7 +240,15 @@ namespace UnityEngine
         public WWW(string url) : this(url, null) { }
         public WWW(string url, WWWForm form)
         {
-            task = Fetch(url, form);
+            task = Fetch(ToStandIn(url), form);
+        }
+
+        /// <summary>STANDIN_GAME_SERVER (http://HOST:PORT), when set, takes the requests addressed to the game's server.</summary>
+        static string ToStandIn(string url)
+        {
+            string standIn = Environment.GetEnvironmentVariable("STANDIN_GAME_SERVER");
+            Uri uri = new Uri(url);
+            return standIn != null && uri.Host == "game-server.example" ? new Uri(new Uri(standIn), uri.PathAndQuery).ToString() : url;
         }
 
         async Task Fetch(string url, WWWForm form)
