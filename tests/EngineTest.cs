@@ -16,6 +16,7 @@ public abstract class EngineTest : IDisposable
         Environment.SetEnvironmentVariable("STANDIN_DATA_PATH", dataPath);
         Environment.SetEnvironmentVariable("STANDIN_SCREEN", null);
         Environment.SetEnvironmentVariable("STANDIN_LANGUAGE", null);
+        Environment.SetEnvironmentVariable("STANDIN_GAME_SERVER", null);
         Engine.Reset();
         PluginLog.Reset();
     }
