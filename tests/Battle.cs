@@ -73,7 +73,7 @@ public static class Battle
     /// <summary>The HUD's minimap, which units and forts report to, and the mesh it draws its dots with.</summary>
     public static void MiniMap()
     {
-        GameObject map = Child(UIMgr._instance.transform.Find("GamePanel").gameObject, "MiniMap");
+        GameObject map = Child(UIMgr._instance.transform.Find("GamePanel").gameObject, "MiniMap", typeof(UIButton));
         Child(map, "Btn_MapTouch", typeof(UIButton));
         Child(map, "LEdge");
         Child(map, "REdge");
@@ -103,6 +103,16 @@ public static class Battle
             for (int i = 0; i < ui.levels.Length; i++)
                 Labels(ui.levels[i] = Child(ui.gameObject, i.ToString(), typeof(UIStateToggleBtn)), "Label");
         });
+    }
+
+    /// <summary>The world camera's touch panning and its background layers.</summary>
+    public static void TouchCamera()
+    {
+        GameObject camera = GameObject.Find("Camera2D");
+        Child(camera, "farBG");
+        Child(camera, "midBG");
+        Child(camera, "fogObj", typeof(Renderer)).renderer.material = new Material(Shader.Find("Sprite/Vertex Colored"));
+        camera.AddComponent<TouchScript>();
     }
 
     /// <summary>A unit prefab: its script, the 2D sprite parts it reads, a collider for the scans and a body.</summary>
@@ -146,7 +156,7 @@ public static class Battle
         foreach (string label in new[] { "Label_Gold", "Label_Popu", "Label_Gold_", "Label_Power_" })
             Child(panel, label, typeof(SpriteText));
         for (int i = 1; i <= 4; i++) Child(Child(panel, "Label_Attr" + i, typeof(SpriteText)), "Bar", typeof(UIProgressBar));
-        Child(panel, "Btn_Pause", typeof(UIButton));
+        Child(panel, "Btn_Pause", typeof(UIButton)).GetComponent<UIButton>().methodToInvoke = "PauseGame";
         Child(panel, "Btn_PowerUp", typeof(UIButton));
         Child(panel, "Label_Power", typeof(SpriteText), typeof(PowerScript));
         GameObject item = Child(panel, "Sprite_Item", typeof(PackedSprite));
@@ -181,7 +191,7 @@ public static class Battle
         }, typeof(Camera), typeof(UIPanelManager));
     }
 
-    static GameObject Button(GameObject parent, string name, Type type = null)
+    public static GameObject Button(GameObject parent, string name, Type type = null)
     {
         GameObject button = Child(parent, name, type ?? typeof(UIButton));
         Child(button, "Label", typeof(SpriteText));

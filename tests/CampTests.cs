@@ -9,7 +9,7 @@ public class CampTests : EngineTest
 
     /// <summary>
     /// A campaign battle on map 1 (camp 1 the player's, camp 2 the enemy's): the HUD's minimap, the forts'
-    /// prefabs and the Basecamps object whose helper sets the camps up at the first frame.
+    /// prefabs and the Basecamps object (each camp a trigger area) whose helper sets the camps up at the first frame.
     /// </summary>
     static Basecamp[] CampBattle(Action<Player> deploy = null)
     {
@@ -40,6 +40,9 @@ public class CampTests : EngineTest
         {
             GameObject go = Battle.Child(camps, (i + 1).ToString());
             go.transform.position = new Vector3(1500 + 1000 * i, 0, 0);
+            BoxCollider area = go.AddComponent<BoxCollider>();
+            area.isTrigger = true;
+            area.size = new Vector3(100, 320, 10);
             camp[i] = go.AddComponent<Basecamp>();
         }
         camps.AddComponent<BasecampDataHelper>();
@@ -61,22 +64,19 @@ public class CampTests : EngineTest
         Engine.Step();
     }
 
+    /// <summary>A soldier of the team, put down at the camp's edge on the team's side, walks in once its second of setup is over.</summary>
     static BaseBody EntersCamp(BaseTeam team, Basecamp camp)
     {
         BaseBody body = team.AddMemberObj("E1", null, 1).GetComponent<BaseBody>();
-        body.transform.position = camp.transform.position;
-        camp.SendMessage("OnTriggerEnter", body.collider);
+        body.transform.position = camp.transform.position - Vector3.right * team.direction * 61;
+        Engine.RunFor(1.1f);
         return body;
     }
 
     /// <summary>What the end of the battle tears down and brings in: the world camera's touch panning and the win panel.</summary>
     static void EndScreens(string panel)
     {
-        GameObject camera = GameObject.Find("Camera2D");
-        Battle.Child(camera, "farBG");
-        Battle.Child(camera, "midBG");
-        Battle.Child(camera, "fogObj", typeof(Renderer)).renderer.material = new Material(Shader.Find("Sprite/Vertex Colored"));
-        camera.AddComponent<TouchScript>();
+        Battle.TouchCamera();
         Battle.Prefab("Prefab/GUI/In/Panel/EndBG", typeof(SimpleSprite));
         Battle.EndPanelParts(Battle.Prefab("Prefab/GUI/In/Panel/" + panel, typeof(UIPanel), typeof(GameEndUI)));
     }
@@ -110,6 +110,7 @@ public class CampTests : EngineTest
         EndScreens("FailedPanel");
         DestroyForts(camps[1]);
         BaseBody soldier = EntersCamp(TeamA._instance, camps[1]);
+        soldier.ForceStop(true); // stands by in the camp, as a swipe down orders
         Engine.RunFor(1f);
 
         // The enemy takes the emptied camp back only once no soldier of ours stands by.

@@ -44,7 +44,16 @@ public class UIPanelBase : MonoBehaviour
         return transitions[index];
     }
 
-    public void StartTransition(UIPanelManager.SHOW_MODE mode) { GetTransition((int)mode).Run(); }
+    /// <summary>The panel with everything under it ends inactive when dismissed and is activated when brought in.</summary>
+    public bool deactivateAllOnDismiss;
+
+    public void StartTransition(UIPanelManager.SHOW_MODE mode)
+    {
+        bool bringIn = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
+        if (deactivateAllOnDismiss && bringIn) gameObject.SetActiveRecursively(true);
+        GetTransition((int)mode).Run();
+        if (deactivateAllOnDismiss && !bringIn) gameObject.SetActiveRecursively(false);
+    }
 }
 
 public class UIPanel : UIPanelBase

@@ -91,6 +91,7 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>What OnCollisionEnter gets: the object met.</summary>
     public class Collision
     {
         public GameObject gameObject;
@@ -145,7 +146,7 @@ namespace UnityEngine
     {
         internal static readonly List<Collider> colliders = new List<Collider>();
 
-        static IEnumerable<Collider> Live(int layerMask)
+        internal static IEnumerable<Collider> Live(int layerMask)
         {
             return colliders.ToArray().Where(c => !c.destroyed && c.enabled && c.gameObject.active && c.gameObject.InScene && (layerMask & (1 << c.gameObject.layer)) != 0);
         }

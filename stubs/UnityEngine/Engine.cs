@@ -1,5 +1,6 @@
 // The stand-in's own frame driver (not a Unity class): the host and the tests run frames through it.
-// It calls messages by name as Unity does, and runs Start, Update, invokes, coroutines, LateUpdate and destroys.
+// It calls messages by name as Unity does, and runs Start, contacts, Update, invokes, coroutines, LateUpdate, OnGUI
+// and destroys; a test or the host gives the next frame's input (Press, Click, Touch).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,6 +26,7 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Scene { get { return Objects.ToArray().Where(go => go.InScene); } }
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         internal static string levelToLoad;
 
         /// <summary>Removes every object and restarts time; settings are read again from the environment.</summary>
@@ -38,6 +40,8 @@ namespace UnityEngine
             pendingDestroy.Clear();
             coroutines.Clear();
             Physics.colliders.Clear();
+            contacts.Clear();
+            ClearInput();
             Errors.Clear();
             levelToLoad = null;
             Time.time = 0f;
@@ -54,7 +58,24 @@ namespace UnityEngine
             AudioListener.volume = 1f;
         }
 
-        /// <summary>One frame: Start, Update, invokes, coroutines, LateUpdate, then the destroys and level loads that are due.</summary>
+        /// <summary>A key pressed in the next frame: Input.GetKeyDown answers true for it during that frame.</summary>
+        public static void Press(KeyCode key) { Input.keysDown.Add(key); }
+        /// <summary>A click in the next frame on the GUI button drawn with this text: GUI.Button answers true for it.</summary>
+        public static void Click(string text) { GUI.clicked = text; }
+        /// <summary>The fingers on the screen in the next frame (Input.touches).</summary>
+        public static void Touch(params Touch[] touches) { Input.touches = touches; }
+
+        static void ClearInput()
+        {
+            Input.keysDown.Clear();
+            Input.touches = new Touch[0];
+            GUI.clicked = null;
+        }
+
+        /// <summary>
+        /// One frame: Start, contacts, Update, invokes, coroutines, LateUpdate, OnGUI, then the destroys and level
+        /// loads that are due; the input given for it is then cleared.
+        /// </summary>
         public static void Step()
         {
             Time.frameCount++;
@@ -63,10 +84,13 @@ namespace UnityEngine
             Time.realtimeSinceStartup += FrameTime;
 
             RunStarts();
+            RunContacts();
             foreach (MonoBehaviour mb in Live()) if (mb.started) Send(mb, "Update");
             RunInvokes();
             RunCoroutines();
             foreach (MonoBehaviour mb in Live()) if (mb.started) Send(mb, "LateUpdate");
+            foreach (MonoBehaviour mb in Live()) if (mb.started) Send(mb, "OnGUI");
+            ClearInput();
             RunDestroys();
             if (levelToLoad != null)
             {
@@ -124,6 +148,41 @@ namespace UnityEngine
                     Call(mb, inv.method, null);
                 }
             }
+        }
+
+        /// <summary>
+        /// Unity's contact messages, with no forces: a pair of live colliders, one on an object with a Rigidbody,
+        /// whose boxes start to overlap sends OnTriggerEnter (either a trigger) or OnCollisionEnter to the scripts of
+        /// both objects, the other's collider as argument; a pair of live colliders that stop overlapping sends
+        /// OnTriggerExit. All layers meet.
+        /// </summary>
+        static void RunContacts()
+        {
+            Collider[] live = Physics.Live(~0).ToArray();
+            var box = live.Select(c => { c.Bounds(out Vector3 min, out Vector3 max); return (min, max, body: c.rigidbody != null); }).ToArray();
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < live.Length; i++)
+                for (int j = i + 1; j < live.Length; j++)
+                    if ((box[i].body || box[j].body) && live[i].gameObject != live[j].gameObject
+                        && Overlap(box[i].min, box[i].max, box[j].min, box[j].max))
+                        now.Add((live[i], live[j]));
+            var left = contacts.Where(p => !now.Contains(p) && live.Contains(p.Item1) && live.Contains(p.Item2)).ToArray();
+            var entered = now.Where(p => !contacts.Contains(p)).ToArray();
+            contacts = now;
+            foreach (var (a, b) in entered) SendContact(a.isTrigger || b.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter", a, b);
+            foreach (var (a, b) in left) if (a.isTrigger || b.isTrigger) SendContact("OnTriggerExit", a, b);
+        }
+
+        static void SendContact(string message, Collider a, Collider b)
+        {
+            bool collision = message == "OnCollisionEnter";
+            a.gameObject.SendMessage(message, collision ? new Collision { gameObject = b.gameObject } : (object)b, SendMessageOptions.DontRequireReceiver);
+            b.gameObject.SendMessage(message, collision ? new Collision { gameObject = a.gameObject } : (object)a, SendMessageOptions.DontRequireReceiver);
+        }
+
+        static bool Overlap(Vector3 aMin, Vector3 aMax, Vector3 bMin, Vector3 bMax)
+        {
+            return aMin.x <= bMax.x && bMin.x <= aMax.x && aMin.y <= bMax.y && bMin.y <= aMax.y && aMin.z <= bMax.z && bMin.z <= aMax.z;
         }
 
         internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)

@@ -97,10 +97,12 @@ namespace UnityEngine
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
+        /// <summary>The first component whose class or one of its base classes has that name.</summary>
         public Component GetComponent(string type)
         {
             foreach (Component c in components)
-                if (!c.destroyed && c.GetType().Name == type) return c;
+                for (Type t = c.GetType(); t != null; t = t.BaseType)
+                    if (!c.destroyed && t.Name == type) return c;
             return null;
         }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }

@@ -133,13 +133,14 @@ namespace UnityEngine
         public Vector2 deltaPosition;
     }
 
-    /// <summary>No device: no touches and no keys, unless a test sets them.</summary>
+    /// <summary>No device: the touches and keys the frame driver was given for this frame (Engine.Touch, Engine.Press).</summary>
     public static class Input
     {
-        public static Touch[] touches = new Touch[0];
+        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        public static Touch[] touches { get; internal set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
     }
 
     public enum iPhoneGeneration { Unknown, iPhone3GS }
@@ -274,8 +275,15 @@ namespace UnityEngine
 
     public static class GUI
     {
-        /// <summary>Nothing is drawn and nothing is tapped.</summary>
-        public static bool Button(Rect position, string text) { return false; }
+        internal static string clicked;
+
+        /// <summary>Nothing is drawn: true for the first button drawn with the text clicked this frame (Engine.Click).</summary>
+        public static bool Button(Rect position, string text)
+        {
+            if (text == null || text != clicked) return false;
+            clicked = null;
+            return true;
+        }
     }
 
     public static class Gizmos
