@@ -12,10 +12,10 @@ public static class Startup
     {
         GameObject go = Prefab("Prefab/Game/GameController");
         GameController controller = go.AddComponent<GameController>();
-        controller.fontInailMat = FontMaterial("Inail");
-        controller.fontUsafMat = FontMaterial("Usaf");
-        controller.fontInailMat_small = FontMaterial("Inail_small");
-        controller.fontUsafMat_small = FontMaterial("Usaf_small");
+        controller.fontInailMat = Mat("Font_Inail");
+        controller.fontUsafMat = Mat("Font_Usaf");
+        controller.fontInailMat_small = Mat("Font_Inail_small");
+        controller.fontUsafMat_small = Mat("Font_Usaf_small");
         go.AddComponent<Player>();
         go.AddComponent<So>();
         Prefab("Prefab/PlugIn/Android/AdMobAndroidManager").AddComponent<AdMobAndroidManager>();
@@ -45,8 +45,7 @@ public static class Startup
         GameObject plane = new GameObject("sprite_plane");
         plane.transform.parent = go.transform;
         Loading loading = go.AddComponent<Loading>();
-        loading.loadingMat = new Material(Shader.Find("Sprite/Vertex Colored"));
-        loading.loadingMat.name = "Loading";
+        loading.loadingMat = Mat("Loading");
         loading.sprite_plane = plane.AddComponent<PackedSprite>();
         SpriteText label = text.AddComponent<SpriteText>();
         go.active = true;
@@ -54,17 +53,19 @@ public static class Startup
         return label;
     }
 
-    static GameObject Prefab(string path)
+    /// <summary>An empty prefab served at the Resources path; its scripts wake only in its copies.</summary>
+    public static GameObject Prefab(string path)
     {
         GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
         Engine.AddAsset(path, go);
         return go;
     }
 
-    static Material FontMaterial(string font)
+    /// <summary>A material of the sprite shader, named as the asset the inspector holds.</summary>
+    public static Material Mat(string name)
     {
         Material material = new Material(Shader.Find("Sprite/Vertex Colored"));
-        material.name = "Font_" + font;
+        material.name = name;
         return material;
     }
 }

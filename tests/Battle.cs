@@ -17,8 +17,7 @@ public static class Battle
     /// <summary>A prefab made in code, served at the Resources path; its scripts wake only in its copies.</summary>
     public static GameObject Prefab(string path, params Type[] components)
     {
-        GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-        Engine.AddAsset(path, go);
+        GameObject go = Startup.Prefab(path);
         foreach (Type t in components) Add(go, t);
         return go;
     }
@@ -47,13 +46,6 @@ public static class Battle
         if (setup != null) setup(c);
         go.active = true;
         return c;
-    }
-
-    public static Material Mat(string name)
-    {
-        Material m = new Material(Shader.Find("Sprite/Vertex Colored"));
-        m.name = name;
-        return m;
     }
 
     public static void Labels(GameObject parent, params string[] names)
@@ -87,8 +79,8 @@ public static class Battle
         foreach (string spark in new[] { "Spark_Normal", "Spark_Train" }) Prefab("Prefab/GUI/Out/Battle/" + spark, typeof(PackedSprite));
         return SceneObject<BattleUI>("BattlePanel", ui =>
         {
-            ui.battleUIMat = Mat("BattleUI");
-            ui.mapBGMat = Mat("MapBG");
+            ui.battleUIMat = Startup.Mat("BattleUI");
+            ui.mapBGMat = Startup.Mat("MapBG");
             Child(ui.gameObject, "Map");
             Labels(Child(ui.gameObject, "Btn_Back", typeof(UIButton)), "Label");
             GameObject info = Child(Child(ui.gameObject, "Target_Select"), "Info");
@@ -173,7 +165,7 @@ public static class Battle
         Prefab("Prefab/GUI/In/PowerText", typeof(SpriteText), typeof(PowerText));
         Prefab("Prefab/GUI/In/Bar", typeof(MeshFilter), typeof(RectMaskEffect));
         Prefab("Prefab/Fire/HealthBar", typeof(UIProgressBar), typeof(HealthControl));
-        Engine.AddAsset("Material/Explo/Explosion", Mat("Explosion"));
+        Engine.AddAsset("Material/Explo/Explosion", Startup.Mat("Explosion"));
         ItemPrefab("E1", ITEM_TYPE.NORMAL, 2f);
         ItemPrefab("E2", ITEM_TYPE.NORMAL, 2f);
         Unit("Prefab/Enermy/E1/E1", typeof(E1));
@@ -184,10 +176,10 @@ public static class Battle
         SceneObject<TeamB>("TeamB", b => b.transform.position = Vector3.right * 4000);
         SceneObject<UIMgr>("UI", ui =>
         {
-            ui.CardMat = Mat("Card");
-            ui.mat1 = Mat("Army1"); ui.mat2 = Mat("Army2"); ui.mat3 = Mat("Army3"); ui.mat4 = Mat("Army4");
-            ui.matExplo = Mat("Explo");
-            ui.ui_game_bg_mat = Mat("GameBG");
+            ui.CardMat = Startup.Mat("Card");
+            ui.mat1 = Startup.Mat("Army1"); ui.mat2 = Startup.Mat("Army2"); ui.mat3 = Startup.Mat("Army3"); ui.mat4 = Startup.Mat("Army4");
+            ui.matExplo = Startup.Mat("Explo");
+            ui.ui_game_bg_mat = Startup.Mat("GameBG");
         }, typeof(Camera), typeof(UIPanelManager));
     }
 
@@ -221,10 +213,10 @@ public static class Battle
 
         ShopUI shop = SceneObject<ShopUI>("ShopPanel", ui =>
         {
-            ui.shopUIMat = Mat("ShopUI");
-            ui.shopUIBGMat = Mat("ShopUIBG");
-            ui.shop_bg_mat = Mat("ShopBG");
-            ui.shop_box_bg_mat = Mat("ShopBoxBG");
+            ui.shopUIMat = Startup.Mat("ShopUI");
+            ui.shopUIBGMat = Startup.Mat("ShopUIBG");
+            ui.shop_bg_mat = Startup.Mat("ShopBG");
+            ui.shop_box_bg_mat = Startup.Mat("ShopBoxBG");
             GameObject go = ui.gameObject;
             Labels(go, "Label_Info");
             Child(go, "SelectSprite");

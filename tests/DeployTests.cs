@@ -48,9 +48,9 @@ public class DeployTests : EngineTest
 
         DeployUI deploy = Battle.SceneObject<DeployUI>("DeployPanel", ui =>
         {
-            ui.DeployUIMat = Battle.Mat("DeployUI");
-            ui.DeployBGMat = Battle.Mat("DeployBG");
-            ui.CardUIMat = Battle.Mat("CardUI");
+            ui.DeployUIMat = Startup.Mat("DeployUI");
+            ui.DeployBGMat = Startup.Mat("DeployBG");
+            ui.CardUIMat = Startup.Mat("CardUI");
             GameObject go = ui.gameObject;
             GameObject left = Battle.Child(go, "Zone_Left");
             Battle.Labels(left, "Label_Army", "Label_Super", "Label_Skill", "Label_Left", "Label_Name", "Label_Gold");

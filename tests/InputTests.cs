@@ -47,7 +47,7 @@ public class InputTests : EngineTest
         Battle.Prefab("Prefab/GUI/Mask", typeof(UIButton));
         GameObject panel = Battle.Prefab("Prefab/GUI/In/Panel/PausePanel", typeof(UIPanel), typeof(PauseUI));
         panel.GetComponent<UIPanel>().deactivateAllOnDismiss = true;
-        panel.GetComponent<PauseUI>().pauseUIMat = Battle.Mat("PauseUI");
+        panel.GetComponent<PauseUI>().pauseUIMat = Startup.Mat("PauseUI");
         Battle.Labels(panel, "Title");
         foreach (string button in new[] { "Btn_Resume", "Btn_Replay", "Btn_Quit" }) Battle.Button(panel, button);
         UIButton resume = panel.transform.Find("Btn_Resume").GetComponent<UIButton>();

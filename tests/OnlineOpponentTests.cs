@@ -66,7 +66,7 @@ public class OnlineOpponentTests : EngineTest
 
         DeployUI deploy = Battle.SceneObject<DeployUI>("DeployPanel", d =>
         {
-            d.DeployUIMat = Battle.Mat("DeployUI"); d.DeployBGMat = Battle.Mat("DeployBG"); d.CardUIMat = Battle.Mat("CardUI");
+            d.DeployUIMat = Startup.Mat("DeployUI"); d.DeployBGMat = Startup.Mat("DeployBG"); d.CardUIMat = Startup.Mat("CardUI");
             d.transform.parent = menu.transform;
             GameObject left = Battle.Child(d.gameObject, "Zone_Left");
             Battle.Labels(left, "Label_Army", "Label_Super", "Label_Skill", "Label_Left", "Label_Name", "Label_Gold");
@@ -81,7 +81,7 @@ public class OnlineOpponentTests : EngineTest
 
         return Battle.SceneObject<Server>("NetPanel", s =>
         {
-            s.net_bg = Battle.Mat("NetBG"); s.net_menu_mat = Battle.Mat("NetMenu"); s.net_player_mat = Battle.Mat("NetPlayer");
+            s.net_bg = Startup.Mat("NetBG"); s.net_menu_mat = Startup.Mat("NetMenu"); s.net_player_mat = Startup.Mat("NetPlayer");
             s.transform.parent = menu.transform;
             Battle.Labels(s.gameObject, "Label_Player_Name", "Label_Player_Win", "Label_Player_Lose", "Label_Player_Rate", "Label_Player_Credits",
                 "Label_Player_Level", "Label_List_Name", "Label_List_Level", "Label_List_Country", "Label_List_Credit");
