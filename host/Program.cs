@@ -7,7 +7,7 @@ public static class Program
 {
     public static void Main()
     {
-        Engine.Reset();
+        Engine.Reset(Environment.TickCount);
         SpriteText tip = Startup.RunLoadingScene();
         Engine.Quit();
 
