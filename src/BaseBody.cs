@@ -221,8 +221,8 @@ public abstract class BaseBody: MonoBehaviour{
 			_levelSpr = __transform.Find("Level").GetComponent<PackedSprite>();
 		}
 		Debug.Log("UpLevel "+__level);
-		// Frame is __level/2-1, for example level 4 shows frame 1.
-		_levelSpr.DoAnim(__level/2-1);
+		// Same frame as SetupLevel: (__level-1)/2, for example level 4 shows frame 1.
+		_levelSpr.DoAnim((__level-1)/2);
 		if(__level%2==1){
 			_levelSpr.SetColor(levelColor);
 		}else{

@@ -362,9 +362,11 @@ public abstract class BaseT1 : BaseBody
 	public override void AddExp(float _expGet)
 	{
 		__exp += _expGet;
-		// Accumulated experience is compared with the upgrade price for the current level.
-		if(__exp >= Util.GetUpgradePriceWithNameAndLevel("T1", __level))
+		// Accumulated experience is compared with the upgrade price for the current level, which is
+		// spent on the level; the leftover stays.
+		if(__exp >= Util.GetUpgradePriceWithNameAndLevel("T1", __level) && __level < BaseData.MAX_LEVEL_INGAME)
 		{
+			__exp -= Util.GetUpgradePriceWithNameAndLevel("T1", __level);
 			if(__ifA)
 			{
 				// Only team A earns gold when a unit levels up.
@@ -378,7 +380,7 @@ public abstract class BaseT1 : BaseBody
 
 	private void Upgrade()
 	{
-		// At the level cap, experience still adds up but nothing changes.
+		// At the level cap nothing changes.
 		if(__level >= BaseData.MAX_LEVEL_INGAME)
 		{
 			return;

@@ -485,16 +485,16 @@ public abstract class BaseT2 : BaseBody
 
 
     /// <summary>
-    /// Experience is never reset on upgrade, so once past the threshold later gains may trigger
-    /// further upgrades.
+    /// An upgrade spends its price from the experience; the leftover stays.
     /// </summary>
     public override void AddExp(float _expGet)
     {
         __exp += _expGet;
         float needExp = Util.GetUpgradePriceWithNameAndLevel("T2", __level);
 
-        if (__exp >= needExp)
+        if (__exp >= needExp && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            __exp -= needExp;
             if (__ifA)
             {
                 int goldGet = Util.GetArmyAttr("T2", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;
@@ -507,7 +507,7 @@ public abstract class BaseT2 : BaseBody
     }
     private void Upgrade()
     {
-        // At max level the gold reward above is still paid but stats stay the same.
+        // At max level stats stay the same.
         if (__level >= BaseData.MAX_LEVEL_INGAME)
         {
             return;

@@ -409,8 +409,9 @@ public abstract class BaseT3 : BaseBody
 	{
 		__exp += _expGet;
 		float _upgradeExpLimit =  Util.GetUpgradePriceWithNameAndLevel("T3", __level);
-		if( __exp >= _upgradeExpLimit)
+		if( __exp >= _upgradeExpLimit && __level < BaseData.MAX_LEVEL_INGAME)
 		{
+			__exp -= _upgradeExpLimit;
             if (__ifA)
             {
                 int golds = Util.GetArmyAttr("T3", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;

@@ -488,8 +488,9 @@ public class E1 : BaseBody
     {
         __exp += _expGet;
         float needExp = Util.GetUpgradePriceWithNameAndLevel("E1", __level);
-        if (__exp >= needExp)
+        if (__exp >= needExp && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            __exp -= needExp;
             if (__ifA)
             {
                 int add = Util.GetArmyAttr("E1", ARMY_ATTR.PROVIDE_POWER)*BaseData.UPGRADE_ADD_GOLD_RATIO;

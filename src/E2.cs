@@ -207,10 +207,11 @@ public class E2 : BaseBody
     {
         this.__exp += _expGet;
         float needExp = Util.GetUpgradePriceWithNameAndLevel("E2", __level);
-        // A single call raises at most one level. For team A, gold is paid before Upgrade checks
-        // the level cap.
-        if (this.__exp >= needExp)
+        // A single call raises at most one level and spends its price. No gold is paid at the
+        // level cap.
+        if (this.__exp >= needExp && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            this.__exp -= needExp;
             if (this.__ifA)
             {
                 int upgradeGold = Util.GetArmyAttr("E2", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;

@@ -414,10 +414,11 @@ public class E3 : BaseBody
     { 
         this.__exp += _expGet;
         float upgradePrice = Util.GetUpgradePriceWithNameAndLevel("E3", __level);
-		// Only one level is gained per threshold. The experience is not reduced, so every later
-		// AddExp call that is still above the price tries to upgrade again.
-		if (this.__exp >= upgradePrice)
+		// Only one level is gained per threshold, and its price is spent from the experience; the
+		// leftover stays.
+		if (this.__exp >= upgradePrice && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            this.__exp -= upgradePrice;
 			if (this.__ifA)
             {
                 int goldAdd = Util.GetArmyAttr("E3", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;
@@ -430,8 +431,7 @@ public class E3 : BaseBody
 	
 	void Upgrade()
     {
-        // Upgrades stop at MAX_LEVEL_INGAME. Gold has already been granted by AddExp even when
-        // this returns early.
+        // Upgrades stop at MAX_LEVEL_INGAME.
         if (this.__level >= BaseData.MAX_LEVEL_INGAME)
         {
             return;

@@ -466,9 +466,10 @@ public class J1 : BaseBody
 
         float price = Util.GetUpgradePriceWithNameAndLevel("J1", __level);
         // Only one level is gained per call even if the experience exceeds several prices; __exp
-        // is not reduced by the price.
-        if (__exp >= price)
+        // is reduced by the price.
+        if (__exp >= price && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            __exp -= price;
             if (__ifA)
             {
                 int goldAdd = (int)(price * BaseData.UPGRADE_GOLDADD_RATIO);
@@ -482,7 +483,7 @@ public class J1 : BaseBody
     
     private void Upgrade()
     {
-        // At max level, gold is still awarded in AddExp but stats do not change.
+        // At max level stats do not change.
         if (__level >= BaseData.MAX_LEVEL_INGAME) 
         {
             return;

@@ -518,12 +518,13 @@ public class J2 : BaseBody
     {
         __exp += _expGet;
         
-        // Only one level is gained per call even if the experience covers several, and experience
-        // is not reduced on upgrade.
+        // Only one level is gained per call even if the experience covers several, and the
+        // upgrade spends its price from the experience.
         float maxExp = Util.GetUpgradePriceWithNameAndLevel("J2", __level);
         
-        if (__exp >= maxExp)
+        if (__exp >= maxExp && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            __exp -= maxExp;
 	        // Only side A units pay the player gold for levelling.
 	        if (__ifA)
             {
@@ -539,8 +540,7 @@ public class J2 : BaseBody
 
 	private void Upgrade()
     {
-		// At the max level experience still accumulates, but side A still gets gold on each
-		// threshold crossing.
+		// At the max level experience still accumulates, and no gold is paid.
 		if (__level >= BaseData.MAX_LEVEL_INGAME)
 			return;
 		

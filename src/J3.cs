@@ -292,8 +292,9 @@ public class J3 : BaseBody
         __exp += _expGet;
 
 		float maxExp = Util.GetUpgradePriceWithNameAndLevel("J3", __level);
-		if (__exp >= maxExp)
+		if (__exp >= maxExp && __level < BaseData.MAX_LEVEL_INGAME)
         {
+			__exp -= maxExp;
 	        if (__ifA)
             {
 				int addGold = (int)(maxExp * BaseData.UPGRADE_GOLDADD_RATIO);

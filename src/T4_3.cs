@@ -489,10 +489,10 @@ public class T4_3 : BaseBody {
 	{
 		__exp += _expGet;
 		float upExp = Util.GetUpgradePriceWithNameAndLevel( "T4", __level );
-		// Reaching the threshold keeps __exp unchanged, so later gains upgrade again each time; at
-		// max level Upgrade returns but team A still receives gold.
-		if ( __exp >= upExp )
+		// Reaching the threshold spends it from __exp; at max level nothing is paid.
+		if ( __exp >= upExp && __level < BaseData.MAX_LEVEL_INGAME )
 		{
+			__exp -= upExp;
 			if ( __ifA )
 			{
 				int gold = Util.GetArmyAttr( "T4", ARMY_ATTR.PROVIDE_POWER ) * BaseData.UPGRADE_ADD_GOLD_RATIO;

@@ -353,13 +353,13 @@ public class T5_2 : BaseBody
     {
         __exp += _expGet;
         float levelUpExp = Util.GetUpgradePriceWithNameAndLevel("T5", __level);
-        // At most one Upgrade happens per call, however much experience arrives.
-        if (__exp >= levelUpExp)
+        // At most one Upgrade happens per call, however much experience arrives; it spends its
+        // price, and none is paid at the level cap.
+        if (__exp >= levelUpExp && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            __exp -= levelUpExp;
             if (__ifA)
             {
-                // The gold reward is paid before Upgrade, so it is still paid when Upgrade returns
-                // at the level cap.
                 int addGoldVal = Util.GetArmyAttr("T5", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;
                 Player._instance.AddGold(addGoldVal);
                 InGameHelper.PopGoldAddText(__transform.position, addGoldVal);

@@ -214,8 +214,9 @@ public class T6_4 : BaseBody
         __exp += _expGet;
         // The level-up threshold is half the upgrade price.
         float levelUpExp = Util.GetUpgradePriceWithNameAndLevel("T6", __level) * 0.5f;
-        if (__exp >= levelUpExp)
+        if (__exp >= levelUpExp && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            __exp -= levelUpExp;
             if (__ifA)
             {
                 int addGoldVal = Util.GetArmyAttr("T6", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;

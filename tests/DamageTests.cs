@@ -77,4 +77,50 @@ public class DamageTests : EngineTest
         Assert.Equal(2, TeamA._instance.unitsKilled);
         Assert.Empty(Engine.Errors);
     }
+    class Badge : PackedSprite { public int Frame { get { return CurAnimIndex; } } }
+
+    /// <summary>A unit prefab of each kind by its code and country, with the tank parts their Init reads.</summary>
+    static readonly (string code, int country, System.Type body)[] Kinds = {
+        ("E1", 1, typeof(E1)), ("E2", 1, typeof(E2)), ("E3", 1, typeof(E3)), ("J1", 1, typeof(J1)), ("J2", 1, typeof(J2)), ("J3", 1, typeof(J3)),
+        ("T1", 1, typeof(T1_1)), ("T2", 1, typeof(T2_1)), ("T3", 1, typeof(T3_1)), ("T4", 3, typeof(T4_3)), ("T5", 2, typeof(T5_2)), ("T6", 4, typeof(T6_4)) };
+
+    [Fact]
+    public void EachUnitSpendsAnUpgradePriceOnOneLevelAndOnePaymentAndIsPaidNothingAtTheCap()
+    {
+        Battle.Start(GameController.BattleMode.Champion);
+        Battle.Prefab("Prefab/GUI/In/Level", typeof(Badge));
+        foreach (var (code, country, type) in Kinds)
+        {
+            if (code[0] == 'T')
+            {
+                GameObject tank = Battle.Unit("Prefab/Enermy/" + code + "/" + country, type);
+                foreach (string part in new[] { "body", "zhijia" }) Battle.Child(tank, part, typeof(PackedSprite));
+                GameObject gun = Battle.Child(tank, "gun", typeof(PackedSprite));
+                Battle.Child(gun, "firePos");
+                Battle.Child(gun, "T5_2_Missle_Pic", typeof(PackedSprite));
+                tank.AddComponent<PackedSprite>();
+            }
+            else if (code != "E1" && code != "E2") Battle.Unit("Prefab/Enermy/" + code + "/" + code, type);
+            TeamA._instance.countryId = (byte)country;
+            BaseBody unit = Spawn(TeamA._instance, code, 1000);
+            float half = code == "T6" ? 0.5f : 1f;
+            int gold = Player._instance.gold;
+            unit.AddExp(Util.GetUpgradePriceWithNameAndLevel(code, 1) * half);
+            int paid = Player._instance.gold - gold;
+            Assert.True(paid > 0, code);
+            unit.AddExp(Util.GetUpgradePriceWithNameAndLevel(code, 2) * half - 1);
+            Assert.Equal(2, unit.__level);
+            Assert.Equal(gold + paid, Player._instance.gold);
+            // The promoted unit's badge shows the frame a unit made at that level shows: (level-1)/2.
+            unit.AddExp(1);
+            Assert.Equal(3, unit.__level);
+            if (code != "T6") Assert.Equal(1, unit.transform.Find("Level").GetComponent<Badge>().Frame);
+
+            unit.__level = BaseData.MAX_LEVEL_INGAME;
+            gold = Player._instance.gold;
+            unit.AddExp(Util.GetUpgradePriceWithNameAndLevel(code, BaseData.MAX_LEVEL_INGAME));
+            Assert.Equal(gold, Player._instance.gold);
+        }
+        Assert.Empty(Engine.Errors);
+    }
 }
