@@ -265,10 +265,10 @@ public abstract class BaseBody: MonoBehaviour{
 					                             +_bb.__armorType)];
 					                             
 					float _attPower=__attack * ratio*cnt;
+                    // Reset before each target so an earlier hit's kill is not credited again.
+                    beHitInfo.ResetInfo();
 					_bb.BeHit(_attPower, ref beHitInfo);
 					GetHitInfo(beHitInfo);
-                    // Reset after each target so the next target starts with a clean record.
-                    beHitInfo.ResetInfo();
 				}
 	        }
 	    }
