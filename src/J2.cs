@@ -181,6 +181,10 @@ public class J2 : BaseBody
 					waitingToShoot = true;
                 }
 			}
+			else
+			{
+				__attackTarget = null;
+			}
 		}
 
         // 1. 扫描攻击范围 

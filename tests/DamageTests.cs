@@ -123,4 +123,22 @@ public class DamageTests : EngineTest
         }
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void ARocketManWhoseTargetGetsBehindHimWalksOnAgain()
+    {
+        Battle.Start(GameController.BattleMode.Champion);
+        Battle.Unit("Prefab/Enermy/J2/J2", typeof(J2));
+        BaseBody rocket = Spawn(TeamA._instance, "J2", 1000);
+        BaseBody enemy = Spawn(TeamB._instance, "E1", 1150);
+        Engine.RunFor(1.1f);
+        rocket.__health = 10000;
+        for (int i = 0; i < 200 && rocket.__ifWalking; i++) Engine.Step();
+        Assert.False(rocket.__ifWalking);
+
+        enemy.transform.position = rocket.transform.position - Vector3.right * 100;
+        for (int i = 0; i < 200 && !rocket.__ifWalking; i++) Engine.Step();
+        Assert.True(rocket.__ifWalking);
+        Assert.Empty(Engine.Errors);
+    }
 }
