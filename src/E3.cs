@@ -314,8 +314,8 @@ public class E3 : BaseBody
 		// A zero delay stops at once. Any other value schedules the parameterless StopWalk through
 		// Invoke.
 		if (stopTime == 0.0f) {
-			this.DoStandAnim();
 			this.__ifWalking = false;
+			this.DoStandAnim();
 		} else {
 			Invoke("StopWalk", stopTime);
 		}
@@ -337,8 +337,8 @@ public class E3 : BaseBody
     void StopWalk()
     {
 		this.StopMomentum();
-        this.DoStandAnim();
         this.__ifWalking = false;
+        this.DoStandAnim();
     }
 
 	void DoIdleAnim(){
