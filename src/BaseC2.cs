@@ -310,9 +310,10 @@ public abstract class BaseC2 : BaseBody {
 	public override void AddExp(float _expGet) {
 		__exp += _expGet;
 		float upgradePrice = Util.GetUpgradePriceWithNameAndLevel("C2", __level);
-		// At most one level per call; leftover exp is kept and can trigger the next level on a
-		// later call.
-		if (__exp >= upgradePrice) {
+		// At most one level per call; the price is spent and the leftover exp is kept for a later
+		// call. No gold is paid at max level.
+		if (__exp >= upgradePrice && __level < BaseData.MAX_LEVEL_INGAME) {
+			__exp -= upgradePrice;
 			if (__ifA) {
 				int goldValue = Util.GetArmyAttr("C2", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;
 				Player._instance.AddGold(goldValue);
@@ -324,7 +325,6 @@ public abstract class BaseC2 : BaseBody {
 	}
 	
 	private void Upgrade() {
-		// At max level, gold is still paid in AddExp but the level stays.
 		if (__level >= BaseData.MAX_LEVEL_INGAME) {
 			return;
 		}

@@ -339,8 +339,10 @@ public abstract class BaseC3 : BaseBody {
 	public override void AddExp(float _expGet) {
 		__exp += _expGet;
 		float upgradePrice = Util.GetUpgradePriceWithNameAndLevel("C3", __level);
-		// At most one level per call; leftover exp is kept for later calls.
-		if (__exp >= upgradePrice) {
+		// At most one level per call; the price is spent and the leftover exp is kept for later
+		// calls. No gold is paid at max level.
+		if (__exp >= upgradePrice && __level < BaseData.MAX_LEVEL_INGAME) {
+			__exp -= upgradePrice;
 			if (__ifA) {
 				int goldValue = Util.GetArmyAttr("C3", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;
 				Player._instance.AddGold(goldValue);
@@ -357,11 +359,12 @@ public abstract class BaseC3 : BaseBody {
 		}
 		__level += 1;
 		if (__ifA) {
-			// This sets full attack without dividing by the missile count that Init applied.
 			__attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);
 		} else {
 			__attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamB._instance.buff.attackBuff);
 		}
+		// Split across the volley, as Init does.
+		__attack /= missleCnt;
 		SpriteLevelUp();
 	}
 }

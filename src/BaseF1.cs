@@ -405,8 +405,9 @@ public abstract class BaseF1 : BaseBody
     { 
         this.__exp += _expGet;
         float upgradePrice = Util.GetUpgradePriceWithNameAndLevel("F1", __level);
-        if (this.__exp >= upgradePrice)
+        if (this.__exp >= upgradePrice && this.__level < BaseData.MAX_LEVEL_INGAME)
         {
+            this.__exp -= upgradePrice;
             if (this.__ifA)
             {
                 int goldAdd = Util.GetArmyAttr("F1", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;

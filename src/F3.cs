@@ -281,9 +281,9 @@ public class F3 : BaseBody {
 	public override void AddExp (float _expGet){
 		__exp += _expGet;
 		float expNeed = Util.GetUpgradePriceWithNameAndLevel ( "F3", __level );
-		// Experience isn't reduced on levelling up, so every later gain above the threshold levels
-		// the unit up again.
-		if (__exp >= expNeed) {
+		// Levelling up spends the price; the leftover stays for the next level.
+		if (__exp >= expNeed && __level < BaseData.MAX_LEVEL_INGAME) {
+			__exp -= expNeed;
 			if (__ifA) {
 				int getGold = Util.GetArmyAttr ("F3", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;
 				Player._instance.AddGold (getGold);

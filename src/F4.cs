@@ -310,15 +310,15 @@ public class F4 : BaseBody
 
     #region Upgrade
     /// <summary>
-    /// Experience is never reset after an upgrade, so once the threshold is passed every later
-    /// AddExp call tries to upgrade again, until the level hits the cap.
+    /// An upgrade spends its price from the experience; the leftover stays for the next level.
     /// </summary>
     public override void AddExp(float _expGet)
     {
         __exp += _expGet;
         float currentUpgradePrice = Util.GetUpgradePriceWithNameAndLevel("F4", __level);
-        if (__exp >= currentUpgradePrice)
+        if (__exp >= currentUpgradePrice && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            __exp -= currentUpgradePrice;
             if (__ifA)
             {
                 int goldAdd = Util.GetArmyAttr("F4", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;

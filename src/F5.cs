@@ -323,10 +323,10 @@ public class F5 : BaseBody
     {
         __exp += _expGet;
         float currentUpgradePrice = Util.GetUpgradePriceWithNameAndLevel("F5", __level);
-        // Experience is never reset after an upgrade, so once the threshold is passed every later
-        // AddExp call tries to upgrade again, until the level hits the cap.
-        if (__exp >= currentUpgradePrice)
+        // An upgrade spends its price from the experience; the leftover stays for the next level.
+        if (__exp >= currentUpgradePrice && __level < BaseData.MAX_LEVEL_INGAME)
         {
+            __exp -= currentUpgradePrice;
             if (__ifA)
             {
                 int goldAdd = Util.GetArmyAttr("F5", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;

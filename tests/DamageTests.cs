@@ -44,6 +44,50 @@ public class DamageTests : EngineTest
         Battle.Child(Battle.Child(c2, "gun", typeof(PackedSprite)), "firePos");
     }
 
+    /// <summary>The anti-air fort, aircraft and carrier prefabs of country 1, with the parts their BuildBody places; the carrier holds a soldier.</summary>
+    static void AirAndFortPrefabs()
+    {
+        MapAndForts();
+        GameObject gun = Battle.Child(Battle.Prefab("Prefab/Enermy/C3/1", typeof(BoxCollider), typeof(C3_1)), "gun", typeof(PackedSprite));
+        Battle.Child(gun.transform.parent.gameObject, "body", typeof(PackedSprite));
+        for (int i = 1; i <= 3; i++) Battle.Child(gun, "missle_" + i, typeof(PackedSprite));
+        GameObject f1 = Battle.Prefab("Prefab/Enermy/F1/1", typeof(BoxCollider), typeof(F1_2));
+        Battle.Child(f1, "body", typeof(PackedSprite));
+        Battle.Child(Battle.Child(f1, "gun", typeof(PackedSprite)), "firePos");
+        Battle.Child(Battle.Prefab("Prefab/Enermy/F2/1", typeof(PackedSprite), typeof(BoxCollider), typeof(F2_1)), "firePos");
+        Battle.Prefab("Prefab/Enermy/F3/1", typeof(PackedSprite), typeof(BoxCollider), typeof(F3));
+        Battle.Prefab("Prefab/Enermy/F4/1", typeof(PackedSprite), typeof(BoxCollider), typeof(Rigidbody), typeof(F4));
+        GameObject f5 = Battle.Prefab("Prefab/Enermy/F5/1", typeof(PackedSprite), typeof(F5));
+        Battle.Child(f5, "Line");
+        Battle.Child(f5, "Tank", typeof(EasyMotion2D.SpriteRenderer), typeof(EasyMotion2D.SpriteAnimation), typeof(BoxCollider), typeof(Rigidbody), typeof(E1), typeof(CarryObj))
+            .GetComponent<BoxCollider>().size = new Vector3(20, 40, 10);
+    }
+
+    [Fact]
+    public void EachUpgradePriceOfExpBuysOneLevelAndOnePaymentAndNoneAtTheCap()
+    {
+        Battle.Start(GameController.BattleMode.Champion, p => p.countryId = 1);
+        AirAndFortPrefabs();
+        foreach (string code in new[] { "C2", "C3", "F1", "F2", "F3", "F4", "F5" })
+        {
+            GameObject go = code[0] == 'C' ? BastionMaker.MakeObject(code, 1, 1, 1, Vector3.zero) : TeamA._instance.AddMemberObj(code, null, 1);
+            BaseBody body = go.GetComponent<BaseBody>();
+            int gold = Player._instance.gold, pay = Util.GetArmyAttr(code, ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;
+            body.AddExp(Util.GetUpgradePriceWithNameAndLevel(code, 1));
+            body.AddExp(Util.GetUpgradePriceWithNameAndLevel(code, 2) - 1);
+            Assert.Equal((2, gold + pay), (body.__level, Player._instance.gold));
+            body.AddExp(1);
+            Assert.Equal((3, gold + 2 * pay), (body.__level, Player._instance.gold));
+            // A C3 splits its attack over its three missiles.
+            if (code == "C3") Assert.Equal(Util.CalLevelUp(BaseC3.initAttack, BaseC3.attackRatio, 3, TeamA._instance.buff.attackBuff) / 3, body.__attack, 3);
+
+            body.__level = BaseData.MAX_LEVEL_INGAME;
+            body.AddExp(2 * Util.GetUpgradePriceWithNameAndLevel(code, body.__level));
+            Assert.Equal((BaseData.MAX_LEVEL_INGAME, gold + 2 * pay), (body.__level, Player._instance.gold));
+        }
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void ABlastHitsEachEnemyInRangeByItsArmourCreditsEveryKillAndOurLossCountsAsLost()
     {
