@@ -426,7 +426,7 @@ public class C1 : BaseBody {
         cntsControl.ShowCnt(soldierCnt);
 	}
 	public void DeleteSoldier(BaseBody body) {
-        __attack -= body.__level * (body.__level-1) * 0.05f;
+        __attack -= body.__level * (body.__level-1) * 0.1f;
         soldierCnt--;
         cntsControl.ShowCnt(soldierCnt);
         

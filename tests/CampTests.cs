@@ -136,6 +136,20 @@ public class CampTests : EngineTest
     }
 
     [Fact]
+    public void ASoldierLeavingTheFortTakesBackTheAttackHeBrought()
+    {
+        Basecamp[] camps = CampBattle();
+        C1 fort = camps[0].baolei[2].GetComponent<C1>();
+        float attack = fort.__attack;
+        BaseBody soldier = TeamA._instance.AddMemberObj("E1", null, 3).GetComponent<BaseBody>();
+        camps[0].AddSoldierInPillbox(soldier);
+        Assert.Equal(attack + 0.6f, fort.__attack, 3);
+        camps[0].SoldierOutPillbox();
+        Assert.Equal(attack, fort.__attack, 3);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ABunkerBuildTakesAFreeSpotOfOurCampAndWithNoneLeftKeepsThePower()
     {
         Basecamp[] camps = CampBattle(p => { p.armySlots[1] = "C2"; Battle.ItemPrefab("C2", ITEM_TYPE.DEFENCE, 2f); });
