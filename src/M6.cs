@@ -4,7 +4,7 @@ using System.Collections;
 public class M6 : MonoBehaviour {
 
     private float _attackRange;
-    public static float initAttack = ((int[])BaseData.ARMY_DATA["M5"])[1];
+    public static float initAttack = ((int[])BaseData.ARMY_DATA["M6"])[1];
     public static float attackRatio = 0.1f;
     private int attackLayer;
     private int attackType;

@@ -100,8 +100,8 @@ public class M2 : MonoBehaviour {
 			if((_transform.position - _attackTarget.position).sqrMagnitude > 50){
 			_transform.position = Vector3.MoveTowards(_transform.position, _attackTarget.position, moveSpeed * Time.deltaTime);
 			// The turn is limited to 0.1 rad per call, so a fast target can make the missile
-			// circle.
-			_transform.right = Vector3.RotateTowards(_transform.right * _direction, _attackTarget.position - _transform.position, 0.1f, Time.deltaTime*2);
+			// circle. The nose is right * _direction, since the sprite is mirrored by _direction.
+			_transform.right = _direction * Vector3.RotateTowards(_transform.right * _direction, _attackTarget.position - _transform.position, 0.1f, Time.deltaTime*2);
 			}
 			else{
 				MakeExplosion();

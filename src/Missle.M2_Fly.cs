@@ -27,8 +27,7 @@ public class M2_Fly : MonoBehaviour {
 	
 	void Update () {
 		if(isMoving){
-			// The translation is not scaled by deltaTime, so the speed depends on frame rate.
-			this.transform.Translate(_transform.right *_direction* moveSpeed);
+			this.transform.Translate(_transform.right *_direction* moveSpeed * Time.deltaTime);
 		}
 		if(_direction*(_targetPosition.x - _transform.position.x) < 0){
 			// Only this component is destroyed, and the GameObject stays in place.

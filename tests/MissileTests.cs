@@ -30,4 +30,48 @@ public class MissileTests : EngineTest
         Assert.Equal(health - 30f * BaseData.REAL_ATTACK_RATIO[owner.__attackType + near.__armorType], near.__health, 3);
         Assert.Equal(health, far.__health);
     }
+
+    [Fact]
+    public void TheEnemysAntiAirMissileKeepsItsNoseOnThePlaneItLockedOntoAndAFallingOneFliesItsSpeedASecond()
+    {
+        Battle.Start(GameController.BattleMode.Champion);
+        GameObject plane = new GameObject("plane");
+        plane.AddComponent<BoxCollider>().size = new Vector3(20, 20, 10);
+        plane.layer = BaseData.LAYER_VALUE_A;
+        plane.tag = BaseData.SKY_TAG;
+        plane.transform.position = new Vector3(3700, 150, 0);
+        M2 m2 = ObjectPoolManager.createPooled(Battle.Prefab("Prefab/Super/M2", typeof(M2)), Vector3.zero, Quaternion.identity).GetComponent<M2>();
+        m2.Init(1, -1, Vector3.zero);
+        for (int i = 0; i < 100 && m2.gameObject.active; i++)
+        {
+            Engine.Step();
+            // The sprite is mirrored, so its nose is the missile's left.
+            Assert.InRange(Vector3.Angle(-m2.transform.right, plane.transform.position - m2.transform.position), 0f, 45f);
+        }
+        Assert.False(m2.gameObject.active);
+
+        new GameObject("MissleTar").transform.position = new Vector3(-1000, 50, 0);
+        M2_Fly fly = new GameObject("M2_Fly").AddComponent<M2_Fly>();
+        Engine.RunFor(0.5f);
+        Assert.InRange(fly.transform.position.x, -0.5f * 800 - 20, -0.5f * 800 + 20);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheCarpetBomberHitsWithItsOwnAttack()
+    {
+        Battle.Start(GameController.BattleMode.Champion);
+        Battle.Prefab("Prefab/Super/M6", typeof(PackedSprite), typeof(M6));
+        Battle.Prefab("Prefab/Super/Aircraft", typeof(PackedSprite), typeof(Aircraft));
+        BaseBody enemy = Spawn(TeamB._instance, "E1", new Vector3(2000, 0, 0));
+        enemy.ForceStop(true);
+        Engine.RunFor(1.1f);
+        float health = enemy.__health = 1000;
+
+        SuperWeaponMaker.MakeSuperWeaponByName("M6", 1, 1, enemy.transform.position);
+        for (int i = 0; i < 1000 && enemy.__health == health; i++) Engine.Step();
+        float attack = 75 + 0.1f * 75 * 2 * 0.5f;
+        Assert.Equal(health - attack * BaseData.REAL_ATTACK_RATIO[BaseData.ATTACK_TYPE_Z + enemy.__armorType], enemy.__health, 3);
+        Assert.Empty(Engine.Errors);
+    }
 }
