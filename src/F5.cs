@@ -224,7 +224,7 @@ public class F5 : BaseBody
 
     private void GoDown()
     {
-        iTween.MoveUpdate(gameObject, iTween.Hash("y", -500,
+        iTween.MoveTo(gameObject, iTween.Hash("y", -500,
             "easetype", iTween.EaseType.linear,
             "speed", DOWN_SPEED));
     }

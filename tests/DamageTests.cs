@@ -89,6 +89,25 @@ public class DamageTests : EngineTest
     }
 
     [Fact]
+    public void ACarrierLowersItsLoadPastItsDropPointOntoTheGroundAndReleasesIt()
+    {
+        Battle.Start(GameController.BattleMode.Train, p => p.countryId = 1);
+        AirAndFortPrefabs();
+        GameObject ground = new GameObject("ground");
+        ground.layer = BaseData.LAYER_VALUE_TERRAIN;
+        ground.AddComponent<BoxCollider>().size = new Vector3(2000, 20, 10);
+        ground.transform.position = TeamA._instance.GetBuildF45Pos() - Vector3.up * 120;
+        F5 carrier = TeamA._instance.AddMemberObj("F5", null, 1).GetComponent<F5>();
+        BaseBody load = carrier.transform.Find("Tank").GetComponent<BaseBody>();
+
+        Engine.RunFor(10f);
+        Assert.Equal(TeamA._instance.transform, load.transform.parent);
+        Assert.Null(load.GetComponent<CarryObj>());
+        Assert.True(load.__ifA);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ABlastHitsEachEnemyInRangeByItsArmourCreditsEveryKillAndOurLossCountsAsLost()
     {
         Battle.Start(GameController.BattleMode.Champion);
