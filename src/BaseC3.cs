@@ -207,7 +207,8 @@ public abstract class BaseC3 : BaseBody {
 			return;
 		}
 		
-		// Volley runs as a coroutine so missiles leave 0.3 s apart.
+		// Volley runs as a coroutine so missiles leave 0.3 s apart; ReloadMissle readies the next.
+		isMissleReady = false;
 		StartCoroutine(FireMissle(missleTarPos));
 		
 		HideHealthBar(false);
@@ -238,8 +239,7 @@ public abstract class BaseC3 : BaseBody {
 				So.und.playSound(Resources.Load("Sound/4_Fire/C3") as AudioClip, __transform.position);
 			}
 		}
-		// Guards against stacking reloads when volleys overlap; reload comes a quarter interval
-		// after the volley ends.
+		// Reload comes a quarter interval after the volley ends.
 		if (!IsInvoking("ReloadMissle")) {
 		    Invoke("ReloadMissle", ATTACK_INTERVAL * 0.25f);
 		}

@@ -244,7 +244,7 @@ public class BastionMaker : MonoBehaviour
 					if(countryId==3)//美国的F5携带两个普通物体，用于同时投放
 					{
 						body = currentTeam.AddMemberObj(_name,null,_level);
-						body.GetComponent<F5>().SetDestX(_tarPos);
+						if(body!=null) body.GetComponent<F5>().SetDestX(_tarPos);
 
 					}
 				}
