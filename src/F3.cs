@@ -217,8 +217,9 @@ public class F3 : BaseBody {
                     // Damage is the attack multiplied by the type-versus-armor ratio.
                     power = BaseData.REAL_ATTACK_RATIO [this.__attackType + tank.__armorType] * __attack;
                     tank.BeHit(power, ref _beHitInfo);
+                    GetHitInfo(_beHitInfo);
                     // The info is reset per victim so one kill's rewards don't carry over to the
-                    // next; the rewards are then discarded here.
+                    // next.
                     _beHitInfo.ResetInfo();
                     hitCnt++;
                     if (hitCnt >= MAXHITCNT)

@@ -89,6 +89,24 @@ public class DamageTests : EngineTest
     }
 
     [Fact]
+    public void ADivingPlanesKillIsCreditedToItsTeam()
+    {
+        Battle.Start(GameController.BattleMode.Train, p => p.countryId = 1);
+        AirAndFortPrefabs();
+        BaseBody plane = TeamA._instance.AddMemberObj("F3", null, 1).GetComponent<BaseBody>();
+        plane.transform.position = new Vector3(1000, 80, 0);
+        BaseBody enemy = Spawn(TeamB._instance, "E1", 1150);
+        enemy.ForceStop(true);
+        enemy.__health = 1;
+
+        for (int i = 0; i < 1000 && enemy.__health > 0; i++) Engine.Step();
+        Assert.Equal(0, enemy.__health);
+        Assert.Equal(1, TeamA._instance.unitsKilled);
+        Assert.Equal(Util.GetUpgradePriceWithNameAndLevel("E1", 1) * 0.5f, TeamA._instance.expAdd);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ACarrierLowersItsLoadPastItsDropPointOntoTheGroundAndReleasesIt()
     {
         Battle.Start(GameController.BattleMode.Train, p => p.countryId = 1);
