@@ -217,8 +217,9 @@ public class F3 : BaseBody {
                     // Damage is the attack multiplied by the type-versus-armor ratio.
                     power = BaseData.REAL_ATTACK_RATIO [this.__attackType + tank.__armorType] * __attack;
                     tank.BeHit(power, ref _beHitInfo);
+                    GetHitInfo(_beHitInfo);
                     // The info is reset per victim so one kill's rewards don't carry over to the
-                    // next; the rewards are then discarded here.
+                    // next.
                     _beHitInfo.ResetInfo();
                     hitCnt++;
                     if (hitCnt >= MAXHITCNT)
@@ -281,9 +282,9 @@ public class F3 : BaseBody {
 	public override void AddExp (float _expGet){
 		__exp += _expGet;
 		float expNeed = Util.GetUpgradePriceWithNameAndLevel ( "F3", __level );
-		// Experience isn't reduced on levelling up, so every later gain above the threshold levels
-		// the unit up again.
-		if (__exp >= expNeed) {
+		// Levelling up spends the price; the leftover stays for the next level.
+		if (__exp >= expNeed && __level < BaseData.MAX_LEVEL_INGAME) {
+			__exp -= expNeed;
 			if (__ifA) {
 				int getGold = Util.GetArmyAttr ("F3", ARMY_ATTR.PROVIDE_POWER) * BaseData.UPGRADE_ADD_GOLD_RATIO;
 				Player._instance.AddGold (getGold);
