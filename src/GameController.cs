@@ -262,6 +262,11 @@ public class GameController : MonoBehaviour, IGameController
 
     void OnDestroy()
     {
+        // A duplicate destroyed in Awake leaves the kept controller's instance and fonts alone.
+        if (_instance != this)
+        {
+            return;
+        }
         fontInailMat.mainTexture = null;
         fontUsafMat.mainTexture = null;
         _instance = null;

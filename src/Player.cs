@@ -68,6 +68,11 @@ public class Player : MonoBehaviour
 
     void OnDestroy()
     {
+        // A duplicate destroyed in Awake leaves the kept player's instance alone.
+        if (_instance != this)
+        {
+            return;
+        }
         achievementMgr = null;
         _instance = null;
     }

@@ -29,4 +29,20 @@ public class StartTests : EngineTest
         Assert.Equal("Ann", Player._instance.playerName);
         Assert.Equal(777, Player._instance.gold);
     }
+
+    [Fact]
+    public void ASecondGameControllerInALoadedSceneLeavesTheKeptOnesFontsAndPlayer()
+    {
+        Startup.CreateGameController();
+        GameController game = GameController._instance;
+        Player player = Player._instance;
+        // The font the stand-in's Resources.Load cannot give as a texture.
+        Texture font = game.fontInailMat.mainTexture = new Texture2D();
+        UnityEngine.Object.Instantiate(Resources.Load("Prefab/Game/GameController"));
+        Engine.Step();
+
+        Assert.Same(game, GameController._instance);
+        Assert.Same(player, Player._instance);
+        Assert.Same(font, game.fontInailMat.mainTexture);
+    }
 }
