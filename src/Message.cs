@@ -48,8 +48,11 @@ public class MessageManager : MonoBehaviour {
 	public static Color yellowColor=Color.yellow;
 
 	void Awake () {
-		if(_instance!=null || _instance!=this){
-			_instance=this;
+		// The drop shadow's copy of this object wakes with a copy of this script: it removes
+		// that copy, so the copy makes no shadow, timer or instance of its own.
+		if(_instance!=null && _instance!=this){
+			Destroy(this);
+			return;
 		}
 		if(GameController._instance.deviceGen==GameController.DeviceGen._1x){
 			transform.Translate(Vector3.up*15);
@@ -79,7 +82,9 @@ public class MessageManager : MonoBehaviour {
 	}
 	
 	void OnDestroy () {
-		_instance=null;
+		if(_instance==this){
+			_instance=null;
+		}
 	}
 	
 	private void RefreshTimer()
@@ -180,7 +185,7 @@ public class MessageManager : MonoBehaviour {
 				if(i>=cnt) {
 					formattedShadow+="\n";
 				}else {
-					Message oldmsg=messages[i];
+					Message oldmsg=messages[cnt-i-1];
 					float nonColorA=oldmsg.color.a;
 					Color shadowColor=new Color(0,0,0,nonColorA);
 					formattedShadow+=shadowColor +messages[cnt-i-1].text+"\n";

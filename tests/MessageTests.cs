@@ -3,12 +3,12 @@ using Xunit;
 
 public class MessageTests : EngineTest
 {
-    static MessageManager MessageLine(GameController.BattleMode mode)
+    static MessageManager MessageLine(GameController.BattleMode mode, bool dropShadow = false)
     {
         Startup.CreateGameController();
         GameController._instance.languageMgr.ReadJsonFileWithStrings("gameText", LanguageType.en);
         GameController._instance.battleMode = mode;
-        return Battle.SceneObject<MessageManager>("Message", null, typeof(SpriteText));
+        return Battle.SceneObject<MessageManager>("Message", m => m.dropShadow = dropShadow, typeof(SpriteText));
     }
 
     static string Shown() { return MessageManager._instance.messageDisplay.Text; }
@@ -57,5 +57,24 @@ public class MessageTests : EngineTest
         MessageLine(GameController.BattleMode.None);
         Engine.RunFor(5.1f);
         Assert.Equal("", Shown());
+    }
+
+    [Fact]
+    public void TheDropShadowIsOneBlackCopyOfTheLinesThatFadesWithEachLine()
+    {
+        MessageManager line = MessageLine(GameController.BattleMode.None, true);
+        Engine.Step();
+        SpriteText[] texts = (SpriteText[])Object.FindObjectsOfType(typeof(SpriteText));
+        Assert.Equal(2, texts.Length);
+        Assert.Single(Object.FindObjectsOfType(typeof(MessageManager)));
+        Assert.Same(line, MessageManager._instance);
+
+        line.Message("old");
+        Engine.RunFor(2);
+        line.Message("new");
+        Engine.RunFor(line.fadeDelay - 2 + line.fadeSpeed / 2);
+        string shadow = texts[0] == line.messageDisplay ? texts[1].Text : texts[0].Text;
+        Assert.Matches(@"^\n\n\nRGBA\(0\.000, 0\.000, 0\.000, 0\.[3-6]\d\d\)old\nRGBA\(0\.000, 0\.000, 0\.000, 1\.000\)new\n$", shadow);
+        Assert.Empty(Engine.Errors);
     }
 }
