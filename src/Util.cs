@@ -300,9 +300,8 @@ public class Util
 		{
 			return (float)exp/(float)BaseData.EXP_LADDER[0];
 		}else{
-			// Numerator is exp past the previous threshold, divided by the next threshold itself,
-			// not by the step width.
-			return (float)(exp-BaseData.EXP_LADDER[level-2])/(float)BaseData.EXP_LADDER[level-1];
+			// Exp past the previous threshold, over the step width up to the next threshold.
+			return (float)(exp-BaseData.EXP_LADDER[level-2])/(float)(BaseData.EXP_LADDER[level-1]-BaseData.EXP_LADDER[level-2]);
 		}
 	}
 	//指挥官随机名字

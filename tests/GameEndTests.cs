@@ -38,4 +38,19 @@ public class GameEndTests : EngineTest
         Assert.False(map.levels[3].active);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void TheCommandersBarShowsTheShareOfTheLevelsStepEarnedBeforeAndAfterTheBattle()
+    {
+        // Level 3 runs from EXP_LADDER[1] (850) to EXP_LADDER[2] (2750).
+        Battle.Start(GameController.BattleMode.Champion, p => p.exp = 1230);
+        TeamA._instance.expAdd = 380;
+        GameEndUI end = Battle.SceneObject<GameEndUI>("FailedPanel", e => Battle.EndPanelParts(e.gameObject));
+
+        end.Init(false);
+        UIProgressBar bar = end.transform.Find("Cammander/expBar").GetComponent<UIProgressBar>();
+        Assert.Equal(0.2f, bar.Value, 3);
+        Engine.RunFor(3);
+        Assert.Equal(0.4f, bar.Value, 1);
+    }
 }
