@@ -253,9 +253,11 @@ public class Server : MonoBehaviour {
         // A null serverList marks the request as pending for StartCountDown.
         serverList = null;
         www = new WWW(server_list_url, form);
-        // The timeout starts before the yield so it runs while the request waits.
-        StartCoroutine(StartCountDown());
+        // The timeout starts before the yield so it runs while the request waits, and stops
+        // once the request has ended.
+        StartCoroutine("StartCountDown");
         yield return www;
+        StopCoroutine("StartCountDown");
 
         if (www.error != null)
         {
@@ -315,8 +317,8 @@ public class Server : MonoBehaviour {
     }
 
     /// <summary>
-    /// After 10 seconds with no list it alerts. StopAllCoroutines also stops a pending
-    /// RefreshServerList, so a later response is dropped.
+    /// After 10 seconds with the request still pending it alerts. StopAllCoroutines also stops
+    /// that RefreshServerList, so a later response is dropped.
     /// </summary>
     private IEnumerator StartCountDown()
     {
