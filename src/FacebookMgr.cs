@@ -71,10 +71,11 @@ public class FacebookMgr
 			return;
 		}
 			
+		// Without a session, loginSucceededEvent posts once the login is done.
 		if(!isLoggedin())
 			DoLoggin();
-		
-		DoPost();
+		else
+			DoPost();
 	}
 	
 	public bool isLoggedin()
