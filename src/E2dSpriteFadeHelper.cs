@@ -20,6 +20,13 @@ public class E2dSpriteFadeHelper : MonoBehaviour {
 		StartCoroutine(Fade(isHide));
 	}
 	
+	// A fade cut off by deactivating this object runs again once it is active, then unlocks.
+	void OnEnable(){
+		if(isLock){
+			StartCoroutine(Fade(_isHide));
+		}
+	}
+	
 	IEnumerator Fade(bool isHide){
 		EasyMotion2D.SpriteRenderer sprite = GetComponent<EasyMotion2D.SpriteRenderer>();
 		Color co;
