@@ -242,7 +242,7 @@ public class Util
 	{
 		if(nextLevel == 1)
 		{
-			return initVal;	
+			return initVal*buffRatio;	
 		}else{
 			// Growth is quadratic in level: level 3, initVal 100, ratio 0.1 gives (100 +
 			// 3*2*0.5*100*0.1)*1 = 130.

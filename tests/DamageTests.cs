@@ -34,6 +34,15 @@ public class DamageTests : EngineTest
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void TheCountrysAttackBonusRaisesAFirstLevelUnitsAttack()
+    {
+        Battle.Start(GameController.BattleMode.Champion, p => p.countryId = 1);
+        BaseBody rifleman = Spawn(TeamA._instance, "E1", 1000);
+        Engine.RunFor(1.1f);
+        Assert.Equal(E1.initAttack * 1.1f, rifleman.__attack, 3);
+    }
+
     /// <summary>The HUD's minimap, which the forts report to, a fort prefab of country 1 and the level badge of a promoted unit.</summary>
     static void MapAndForts()
     {
