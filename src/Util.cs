@@ -242,7 +242,7 @@ public class Util
 	{
 		if(nextLevel == 1)
 		{
-			return initVal;	
+			return initVal*buffRatio;	
 		}else{
 			// Growth is quadratic in level: level 3, initVal 100, ratio 0.1 gives (100 +
 			// 3*2*0.5*100*0.1)*1 = 130.
@@ -300,9 +300,8 @@ public class Util
 		{
 			return (float)exp/(float)BaseData.EXP_LADDER[0];
 		}else{
-			// Numerator is exp past the previous threshold, divided by the next threshold itself,
-			// not by the step width.
-			return (float)(exp-BaseData.EXP_LADDER[level-2])/(float)BaseData.EXP_LADDER[level-1];
+			// Exp past the previous threshold, over the step width up to the next threshold.
+			return (float)(exp-BaseData.EXP_LADDER[level-2])/(float)(BaseData.EXP_LADDER[level-1]-BaseData.EXP_LADDER[level-2]);
 		}
 	}
 	//指挥官随机名字
