@@ -1030,9 +1030,8 @@ public class Basecamp : MonoBehaviour {
 	
 	public void SoldierOutPillboxStayOne()
 	{
-		// With exactly one soldier nothing is released; with none the loop is skipped and, for
-		// team A, soldierInPillbox[0] below is read on an empty list.
-		if(soldierInPillbox.Count == 1)
+		// With one soldier or none nothing is released.
+		if(soldierInPillbox.Count <= 1)
 			return;
 		
 		
@@ -1049,6 +1048,7 @@ public class Basecamp : MonoBehaviour {
 			BaseBody body = soldierInPillbox[0];
 			body.isInCamp = false;
 			body.ignoreCamp = false;
+			body.ignoreMoveCommand = false;
 			
 			//for camp hide
 			if(GameController._instance.battleMode == GameController.BattleMode.Champion)

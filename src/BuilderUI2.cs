@@ -21,7 +21,7 @@ public class BuilderUI2 : MonoBehaviour {
 
     void Awake() {
         // A newer instance replaces the old one, so the old one's OnDestroy cleanup runs and
-        // clears its UI.
+        // clears its UI, leaving _instance to the new one.
         if (_instance != null)
             Destroy(_instance);
         _instance = this;
@@ -163,6 +163,7 @@ public class BuilderUI2 : MonoBehaviour {
 
     public void Cancel() {
         BastionMaker.HideAllBuildPos();
+        bar = null;
         Destroy(this);
     }
 
@@ -176,7 +177,8 @@ public class BuilderUI2 : MonoBehaviour {
         CancelInvoke("ScanCamps");
 
         Destroy(flag_select_obj);
-        Destroy(btn_cancel.gameObject);
+        if (btn_cancel != null)
+            Destroy(btn_cancel.gameObject);
         iTween.CameraFadeDestroy();
         if (leftBtn != null) {
             Destroy(leftBtn.gameObject);
@@ -185,10 +187,12 @@ public class BuilderUI2 : MonoBehaviour {
         if (rightBtn != null) {
             Destroy(rightBtn.gameObject);
         }
-        // The build bar starts only when the picker goes away, so SetBuildBar must have been
-        // called first.
-        bar.StartEffect(buildTime);
+        // The build bar starts when the picker goes away, unless it was cancelled or no
+        // SetBuildBar came first.
+        if (bar != null)
+            bar.StartEffect(buildTime);
 
-        _instance = null;
+        if (_instance == this)
+            _instance = null;
     }
 }

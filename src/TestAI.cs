@@ -291,9 +291,7 @@ public class TestAI : MonoBehaviour
 			BasecampDataHelper dataHelper = basecampGroup.GetComponent<BasecampDataHelper>();
 			
 			int bastionAmount = this.GetBastionAmount();
-			// The loop starts at 1, so the number built is one less than the rolled amount and a
-			// roll of 1 builds nothing.
-			for(int i = 1; i < bastionAmount; i++)
+			for(int i = 0; i < bastionAmount; i++)
 			{
 				string name = this.GetBastionName();
 				

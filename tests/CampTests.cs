@@ -30,9 +30,13 @@ public class CampTests : EngineTest
         GameObject cnts = Battle.Child(c1, "cnts");
         for (int i = 1; i <= 3; i++) Battle.Child(cnts, i.ToString(), typeof(PackedSprite));
         cnts.AddComponent<CntsControl>();
-        GameObject c2 = Battle.Prefab("Prefab/Enermy/C2/1", typeof(BoxCollider), typeof(C2_1));
-        Battle.Child(c2, "body", typeof(PackedSprite));
-        Battle.Child(Battle.Child(c2, "gun", typeof(PackedSprite)), "firePos");
+        TeamB._instance.countryId = 2; // the enemy's country, as the scene sets it
+        for (int country = 1; country <= 2; country++)
+        {
+            GameObject c2 = Battle.Prefab("Prefab/Enermy/C2/" + country, typeof(BoxCollider), typeof(C2_1));
+            Battle.Child(c2, "body", typeof(PackedSprite));
+            Battle.Child(Battle.Child(c2, "gun", typeof(PackedSprite)), "firePos");
+        }
 
         GameObject camps = new GameObject("Basecamps");
         Basecamp[] camp = new Basecamp[2];
@@ -156,6 +160,70 @@ public class CampTests : EngineTest
         bunker.Tap();
         Assert.Equal(power, PowerScript._instance.currentPower);
         Assert.Contains("No free place to build.", MessageLine);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheBunkersGoButtonSendsAllButItsLastSoldierBackUnderOrders()
+    {
+        Basecamp camp = CampBattle()[0];
+        camp.GoBtnClick(); // our camp's bunker starts open and empty: nobody is left in it
+        Assert.Equal(0, camp.curBodyCnt);
+
+        BaseBody[] soldiers = new BaseBody[2];
+        for (int i = 0; i < 2; i++)
+        {
+            soldiers[i] = TeamA._instance.AddMemberObj("E1", null, 1).GetComponent<BaseBody>();
+            soldiers[i].transform.position = camp.transform.position + Vector3.right * 10 * i;
+        }
+        Engine.Step();
+        camp.StayBtnClick();
+        Assert.All(soldiers, s => Assert.True(s.ignoreMoveCommand));
+        camp.GoBtnClick();
+        Assert.False(soldiers[0].ignoreMoveCommand);
+        Assert.True(soldiers[1].ignoreMoveCommand);
+        Assert.Equal(1, camp.curBodyCnt);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheEnemyCommanderBuildsTheBunkersItRollsInItsCampOnItsTimer()
+    {
+        Basecamp camp = CampBattle()[1];
+        int forts = camp.baolei.Count(fort => fort != null);
+        Engine.RunFor(20.5f);
+        Assert.True(camp.baolei.Count(fort => fort != null) > forts);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ACancelledBuildSitePickerBuildsNothingAndANewPickerTakesOverFromTheOldOne()
+    {
+        CampBattle();
+        Battle.Prefab("Prefab/GUI/In/CancelBtn", typeof(UIButton));
+        Battle.Prefab("Prefab/GUI/In/BuildDirection", typeof(PackedSprite));
+        Battle.Child(Battle.Prefab("Prefab/GUI/In/Flag_Select"), "Text", typeof(SpriteText));
+        RectMaskEffect bar = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/GUI/In/Bar"))).GetComponent<RectMaskEffect>();
+        int builds = 0;
+        bar.endCallback += () => builds++;
+        GameObject ui = UIMgr._instance.gameObject;
+
+        ui.AddComponent<BuilderUI2>();
+        Engine.Step();
+        // A second picker replaces the first, whose screen fade is still up when the second starts.
+        BuilderUI2 second = ui.AddComponent<BuilderUI2>();
+        Engine.Step();
+        Assert.Same(second, BuilderUI2._instance);
+        UnityEngine.Object.Destroy(second); // as the battle's end does
+        Engine.Step();
+        Assert.Null(BuilderUI2._instance);
+
+        ui.AddComponent<BuilderUI2>().SetBuildBar(bar, 1f);
+        Engine.Step();
+        UIMgr._instance.GetComponentsInChildren<UIButton>().Single(b => b.methodToInvoke == "Cancel").Tap();
+        Engine.RunFor(1.5f);
+        Assert.Equal(0, builds);
+        Assert.Null(BuilderUI2._instance);
         Assert.Empty(Engine.Errors);
     }
 }
