@@ -206,7 +206,7 @@ public class MiniMap : MonoBehaviour {
 			
 			// Reverse mapping from marker to world x; the camera is then kept at least 300 units
 			// inside both bases.
-			tmpPos.x = (_btn_map_touch.position.x - lEdge.x)/miniWidth*mapWidth;
+			tmpPos.x = (_btn_map_touch.position.x - lEdge.x)/miniWidth*mapWidth + teamAx;
 			if(tmpPos.x < TeamA._instance.transform.position.x+300)
 				tmpPos.x = TeamA._instance.transform.position.x+300;
 			else if(tmpPos.x > TeamB._instance.transform.position.x-300)
@@ -235,7 +235,7 @@ public class MiniMap : MonoBehaviour {
 			
 			_btn_map_touch.position = tmpPos;
 			
-			float camX = (_btn_map_touch.position.x - lEdge.x)/miniWidth*mapWidth;
+			float camX = (_btn_map_touch.position.x - lEdge.x)/miniWidth*mapWidth + teamAx;
 			
 			mainCameraTrans.GetComponent<TouchScript>().MoveCamera(camX);
 		}

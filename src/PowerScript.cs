@@ -70,9 +70,9 @@ public class PowerScript : MonoBehaviour
 	void Upgrade()
 	{
 		Debug.Log("Upgrade!");
-		// level must stay below the array length so that LEVEL_LIMIT[level] and ADD_SPEED[level]
+		// level must stay below the last index so that LEVEL_LIMIT[level] and ADD_SPEED[level]
 		// are in range after the increment.
-		if (level < ADD_SPEED.Length  && currentPower >= LEVEL_LIMIT[level] * 0.5f)
+		if (level < LEVEL_LIMIT.Length-1  && currentPower >= LEVEL_LIMIT[level] * 0.5f)
 		{
 			// The half-cap cost is taken before level changes, so it is priced at the old cap.
 			currentPower -= (int)(LEVEL_LIMIT[level] * 0.5f);
@@ -94,7 +94,7 @@ public class PowerScript : MonoBehaviour
 	
 	public 	bool canUpgrade()
 	{
-		return level < ADD_SPEED.Length  && currentPower >= LEVEL_LIMIT[level] * 0.5f;	
+		return level < LEVEL_LIMIT.Length-1  && currentPower >= LEVEL_LIMIT[level] * 0.5f;	
 	}
 	
 	#region Power Managment

@@ -63,7 +63,7 @@ public class SuperWeaponMaker : MonoBehaviour {
 
     private Camera ca;
 
-	void Start () {
+	void Awake () {
         ca = GameObject.Find("Camera2D").GetComponent<Camera>();
 	    isMaking = false;
         // Update only runs while aiming; InnerPrepareMake turns it on and releasing the touch

@@ -40,4 +40,30 @@ public class BuildQueueTests : EngineTest
         Assert.Equal(600, Player._instance.gold);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void APressedSuperFollowsTheFingerAndFallsWhereItIsLetGo()
+    {
+        Battle.Start(GameController.BattleMode.Champion, p => { p.superSlots[0] = "M1"; p.gold = 1000; });
+        Battle.MiniMap();
+        Battle.TouchCamera();
+        Battle.ItemPrefab("M1", ITEM_TYPE.NORMAL, 2f, "Super");
+        Battle.Prefab("Prefab/GUI/In/SuperSpawn/M1", typeof(UIButton), typeof(SuperSpawner));
+        Battle.Prefab("Prefab/GUI/In/Line", typeof(PackedSprite));
+        Battle.Prefab("Prefab/GUI/In/SuperWeaponAim");
+        Battle.Prefab("Prefab/Super/M1", typeof(PackedSprite), typeof(M1));
+        Engine.RunFor(2.5f);
+        ItemOf("M1").GetComponent<UIButton>().Tap();
+
+        POINTER_INFO press = new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS };
+        UIMgr._instance.GetComponentInChildren<SuperSpawner>().SparkSuperWeaponDelegate(ref press);
+        Engine.Touch(new Touch { phase = TouchPhase.Moved, position = new Vector2(700, 320) });
+        Engine.Step();
+        Assert.NotNull(GameObject.Find("SuperWeaponAim(Clone)"));
+        Assert.Null(Object.FindObjectOfType(typeof(M1)));
+        Engine.Step();
+        Assert.NotNull(Object.FindObjectOfType(typeof(M1)));
+        Assert.Null(GameObject.Find("SuperWeaponAim(Clone)"));
+        Assert.Empty(Engine.Errors);
+    }
 }

@@ -65,4 +65,28 @@ public class InputTests : EngineTest
         }
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void ADragOrATapOnTheMinimapTakesTheCameraToThatPlaceBetweenTheBases()
+    {
+        Battle.Start(GameController.BattleMode.Champion);
+        TeamA._instance.transform.position = Vector3.left * 1000;
+        Battle.MiniMap();
+        Battle.TouchCamera();
+        Transform map = UIMgr._instance.transform.Find("GamePanel/MiniMap");
+        map.Find("LEdge").position = Vector3.left * 100;
+        map.Find("REdge").position = Vector3.right * 100;
+        Engine.Step();
+        UIMgr._instance.camera.orthographicSize = 320; // a pixel a unit, the screen's middle at x 0
+
+        // A quarter of the way along the minimap is a quarter of the way from our base at -1000 to theirs at 4000.
+        Engine.Touch(new Touch { phase = TouchPhase.Moved, position = new Vector2(430, 20) });
+        MiniMap._instance.SendMessage("OnDrag");
+        Assert.Equal(250f, Camera.main.transform.position.x, 1);
+        Engine.Step();
+        Engine.Touch(new Touch { phase = TouchPhase.Ended, position = new Vector2(480, 20) });
+        MiniMap._instance.SendMessage("OnTap");
+        Assert.Equal(1500f, Camera.main.transform.position.x, 1);
+        Assert.Empty(Engine.Errors);
+    }
 }

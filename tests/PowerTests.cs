@@ -43,4 +43,25 @@ public class PowerTests : EngineTest
         Assert.Equal("68/320", PowerLabel);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void TheCounterIsUpgradedToItsTopLevelAndNoFurther()
+    {
+        Battle.Start(GameController.BattleMode.Champion);
+        UIButton up = UpgradeButton();
+        Engine.Step();
+        for (int i = 0; i < 4; i++)
+        {
+            PowerScript._instance.AddPower(1000);
+            up.Tap();
+        }
+        Assert.Equal("340/920", PowerLabel);
+
+        PowerScript._instance.AddPower(1000);
+        Assert.False(PowerScript._instance.canUpgrade());
+        PowerScript._instance.SendMessage("Upgrade");
+        Assert.Equal(4, PowerScript._instance.level);
+        Assert.Equal(920, PowerScript._instance.currentPower);
+        Assert.Empty(Engine.Errors);
+    }
 }
