@@ -207,9 +207,11 @@ public class Train : MonoBehaviour {
         InGameHelper.PopGoldAddText(Vector3.zero, 100);
         yield return new WaitForSeconds(1.0f);
 
+        // A unit destroyed meanwhile took its arrow with it.
         foreach (var e1 in e1s)
         {
-            Destroy((e1.transform.Find("Arrow")).gameObject);
+            if (e1 != null)
+                Destroy((e1.transform.Find("Arrow")).gameObject);
         }
     }
 
