@@ -155,7 +155,6 @@ public class ArmyBtnsControl : MonoBehaviour
                     if (GameController._instance.deviceGen == GameController.DeviceGen._1x)
                     {
                         tempObj.GetComponent<PackedSprite>().SetSize(tempObj.GetComponent<PackedSprite>().width * GameController._instance.gameResolution, tempObj.GetComponent<PackedSprite>().height * GameController._instance.gameResolution);
-                        costText.SetCharacterSize(costText.characterSize * GameController._instance.gameResolution);
                     }
                 }
 

@@ -324,7 +324,7 @@ public class ExplosionManager {
 			dieT[1] = Resources.Load("Sound/6_Die/Die_T_2") as AudioClip;
 		}
 		
-		int eI = Random.Range(0, 1);
+		int eI = Random.Range(0, 2);
 		
 		So.und.playSound(dieT[eI],position);
 	} 
@@ -357,7 +357,7 @@ public class ExplosionManager {
             allright[2] = Resources.Load("Sound/9_Order/Allright3") as AudioClip;
 		}
 		
-		int eAI = Random.Range(0, 2);
+		int eAI = Random.Range(0, 3);
 
 		So.und.playSound(allright[eAI]);
 	}

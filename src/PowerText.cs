@@ -78,8 +78,7 @@ public class PowerText : MonoBehaviour {
 		
 		this.transform.position = startPos;
 
-		// This alpha only lasts until the first Update, which replaces it with stepper.
-		tmpColor = new Color(1f, 1f, 0, 150);
+		tmpColor = new Color(1f, 1f, 0, 0);
 		
 		textSprite.SetColor(tmpColor);
 
