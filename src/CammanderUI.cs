@@ -58,7 +58,7 @@ public class CammanderUI : MonoBehaviour {
         bar_exp.Value = Util.GetLevelProcess(tmpExp, prevLevel);
 
         lv_str = GameController._instance.languageMgr.TextStrings["LV"];
-        // Level 25 has no next threshold, so "--" is shown.
+        // Level 25 has no next threshold, so "--" is shown, here and in Update.
         if (prevLevel < 25) {
             label_exp.Text = lv_str + prevLevel + " (" + fromExp + "/" + BaseData.EXP_LADDER[prevLevel - 1] + ")";
         }
@@ -104,9 +104,12 @@ public class CammanderUI : MonoBehaviour {
                 label_exp.Text = lv_str + prevLevel + 
                     " (" + (int)(tmpExp + (BaseData.EXP_LADDER[prevLevel] - BaseData.EXP_LADDER[prevLevel - 1]) * bar_exp.Value) + "/" + BaseData.EXP_LADDER[prevLevel - 1] + ")";
             }
-            else {
+            else if (prevLevel < 25) {
                 label_exp.Text = lv_str + prevLevel + 
                     " (" + (int)(tmpExp + (BaseData.EXP_LADDER[prevLevel - 1] - BaseData.EXP_LADDER[prevLevel - 2]) * bar_exp.Value) + "/" + BaseData.EXP_LADDER[prevLevel - 1] + ")";
+            }
+            else {
+                label_exp.Text = lv_str + prevLevel + " (" + fromExp + "/ -- )";
             }      
         }
         else {
@@ -119,9 +122,12 @@ public class CammanderUI : MonoBehaviour {
                     label_exp.Text = lv_str + prevLevel + 
                     " (" + (int)(tmpExp + (BaseData.EXP_LADDER[prevLevel] - BaseData.EXP_LADDER[prevLevel - 1]) * bar_exp.Value) + "/" + BaseData.EXP_LADDER[prevLevel - 1] + ")";
                 }
-                else {
+                else if (prevLevel < 25) {
                     label_exp.Text = lv_str + prevLevel + 
                     " (" + (int)(tmpExp + (BaseData.EXP_LADDER[prevLevel - 1] - BaseData.EXP_LADDER[prevLevel - 2]) * bar_exp.Value) + "/" + BaseData.EXP_LADDER[prevLevel - 1] + ")";
+                }
+                else {
+                    label_exp.Text = lv_str + prevLevel + " (" + fromExp + "/ -- )";
                 }
             }
             else {

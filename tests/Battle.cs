@@ -56,7 +56,7 @@ public static class Battle
     /// <summary>What the end panel's commander part reads: the exp label and bar, and the level-up title.</summary>
     public static void EndPanelParts(GameObject end)
     {
-        Child(end, "UpTitle");
+        Child(Child(end, "UpTitle"), "Label", typeof(SpriteText));
         GameObject commander = Child(end, "Cammander", typeof(CammanderUI));
         Child(commander, "Exp", typeof(SpriteText));
         Child(commander, "expBar", typeof(UIProgressBar));

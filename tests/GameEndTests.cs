@@ -38,4 +38,19 @@ public class GameEndTests : EngineTest
         Assert.False(map.levels[3].active);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void ACommanderReachingTheTopLevelEndsTheExpBarWithNoNextThreshold()
+    {
+        Battle.Start(GameController.BattleMode.Champion, p => p.exp = BaseData.EXP_LADDER[22]);
+        TeamA._instance.expAdd = 170000;
+        GameEndUI end = Battle.SceneObject<GameEndUI>("SuccessPanel", e => Battle.EndPanelParts(e.gameObject));
+
+        end.Init(true);
+        Engine.RunFor(5f);
+
+        int exp = BaseData.EXP_LADDER[22] + 170000;
+        Assert.Equal("Lv25 (" + exp + "/ -- )", end.transform.Find("Cammander/Exp").GetComponent<SpriteText>().Text);
+        Assert.Empty(Engine.Errors);
+    }
 }
