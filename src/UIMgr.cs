@@ -695,9 +695,8 @@ public class UIMgr : MonoBehaviour {
 					Player._instance.ht_skill[skillName + "_" + skillProgress] = 0;
 				}
 				
-				// Indexed by cnt, the count of skills used so far, not by the slot's own position.
-				// Slots therefore line up only when the used skills come first.
-				Player._instance.skillSlots[cnt] = BaseData.SLOT_EMPTY;
+				// The used skill's own slot is emptied, whatever locked or empty slots precede it.
+				Player._instance.skillSlots[System.Array.IndexOf(Player._instance.skillSlots, s)] = BaseData.SLOT_EMPTY;
 				
 				tarPos.x += 50*GameController._instance.gameResolution;
 				cnt ++;

@@ -113,7 +113,7 @@ public class DeployTests : EngineTest
         {
             p.armySlots = new[] { "E2", "E1", "SLOT", "SLOT", "SLOT", "SLOT" };
             p.superSlots[0] = "M1";
-            p.skillSlots[0] = "I1_2";
+            p.skillSlots[1] = "I1_2"; // after an empty slot
             p.ht_skill["I1_2"] = 2;
         });
         Battle.ItemPrefab("M1", ITEM_TYPE.NORMAL, 0f, "Super");
@@ -124,7 +124,7 @@ public class DeployTests : EngineTest
         Assert.NotNull(UIMgr._instance.transform.Find("GamePanel/SkillA/0"));
         Assert.Equal(1.15f, TeamA._instance.buff.attackBuff, 4);
         Assert.Equal(1, Player._instance.ht_skill["I1_2"]);
-        Assert.Equal("SLOT", Player._instance.skillSlots[0]);
+        Assert.Equal(new[] { null, "SLOT", "LOCK", "LOCK" }, Player._instance.skillSlots);
         Assert.Empty(Engine.Errors);
     }
 
