@@ -173,22 +173,25 @@ public class PlayerInfoUI : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Destroys only children that have a UIButton, which means the equipped army and super items.
-	/// The empty slots and skill icons stay.
+	/// Destroys every item Init placed: the equipped army, super and skill items and the empty slots,
+	/// so the next Init starts from empty rows.
 	/// </summary>
 	public void OnCancel()
 	{
 		Transform parent_transform = transform.Find("Slot_Army");
-		UIButton[] buttons = parent_transform.GetComponentsInChildren<UIButton>();
-		foreach(UIButton button in buttons)
+		foreach(Transform child in parent_transform)
 		{
-			Destroy(button.gameObject);
+			Destroy(child.gameObject);
 		}
 		parent_transform = transform.Find("Slot_Super");
-		buttons = parent_transform.GetComponentsInChildren<UIButton>();
-		foreach(UIButton button in buttons)
+		foreach(Transform child in parent_transform)
 		{
-			Destroy(button.gameObject);
+			Destroy(child.gameObject);
+		}
+		parent_transform = transform.Find("Slot_Skill");
+		foreach(Transform child in parent_transform)
+		{
+			Destroy(child.gameObject);
 		}
 	}
 }

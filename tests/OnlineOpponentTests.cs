@@ -174,6 +174,13 @@ public class OnlineOpponentTests : EngineTest
         Assert.EndsWith("1", info.transform.Find("Label_Lose").GetComponent<SpriteText>().Text);
         Assert.EndsWith("75%", info.transform.Find("Label_Rate").GetComponent<SpriteText>().Text);
 
+        // Cancelled and shown again, the panel holds one showing's units, skills and empty slots.
+        info.transform.Find("Btn_Cancel").GetComponent<UIButton>().Tap();
+        Engine.RunFor(0.6f);
+        row.GetComponent<UIListItem>().Tap();
+        Assert.Equal(BaseData.SLOTS_ARMY_MAX_CNT, info.transform.Find("Slot_Army").Cast<Transform>().Count());
+        Assert.Equal(BaseData.SLOTS_SKILL_MAX_CNT, info.transform.Find("Slot_Skill").Cast<Transform>().Count());
+
         info.transform.Find("Btn_Attack").GetComponent<UIButton>().Tap();
         Engine.Step();
 
