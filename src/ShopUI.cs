@@ -83,10 +83,12 @@ public class ShopUI : MonoBehaviour
 	
 	/// <summary>
 	/// Clearing the material textures and the static instance lets the atlases be unloaded and
-	/// keeps callers from reaching a destroyed shop.
+	/// keeps callers from reaching a destroyed shop. A shop replaced in Awake leaves both to the
+	/// shop that replaced it.
 	/// </summary>
 	void OnDestroy()
 	{
+		if(instance != this) return ;
 		shop_bg_mat.mainTexture = null ;
 		shopUIBGMat.mainTexture = null ;
 		shopUIMat.mainTexture = null ;
@@ -478,7 +480,7 @@ public class ShopUI : MonoBehaviour
 		
 		// The panel shrinks to zero over 0.2 s and is then deactivated by DisableWarnInfo through
 		// iTween's oncomplete callback.
-		iTween.ScaleTo(warnInfo.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "oncomplete", "DisableWarnInfo"));
+		iTween.ScaleTo(warnInfo.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "oncomplete", "DisableWarnInfo", "oncompletetarget", gameObject));
 	}
 	
 	private void DisableWarnInfo ()

@@ -100,4 +100,19 @@ public class ShopTests : EngineTest
         Assert.Equal(1250, Player._instance.gold);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void AShopThatWakesInPlaceOfAnotherKeepsTheInstanceAndTheSharedAtlas()
+    {
+        ShopUI shop = Battle.OpenShop(0);
+        Texture atlas = new Texture2D();
+        shop.shopUIMat.mainTexture = atlas;
+
+        ShopUI next = ((GameObject)UnityEngine.Object.Instantiate(shop.gameObject)).GetComponent<ShopUI>();
+        Engine.Step();
+
+        Assert.Same(next, ShopUI.instance);
+        Assert.Same(atlas, next.shopUIMat.mainTexture);
+        Assert.Empty(Engine.Errors);
+    }
 }
