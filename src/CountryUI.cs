@@ -313,18 +313,18 @@ public class CountryUI : MonoBehaviour {
 
     /// <summary>
     /// Runs when HideInfo's move tween completes, so the marker is placed only after the button is
-    /// back at rest.
+    /// back at rest, on the chosen nation, not on one only viewed.
     /// </summary>
     void RefreshSelect()
     {
         if (Player._instance.countryId == 0)
         {
-            // With countryId 0 this always lands on the first button.
-            selectTrans.parent = btns_country[Player._instance.countryId].transform;
+            // First run: no nation chosen yet, so the marker stays hidden.
+            return;
         }
         else
         {
-            selectTrans.parent = btns_country[_countryIndex].transform;
+            selectTrans.parent = btns_country[Player._instance.countryId - 1].transform;
         }
         selectTrans.localPosition = Vector3.up * 30 * GameController._instance.gameResolution - Vector3.forward;
         selectTrans.GetComponent<PackedSprite>().Hide(false);
