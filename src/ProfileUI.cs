@@ -288,6 +288,14 @@ public class ProfileUI : MonoBehaviour
 		bool _hide = true;
 		bool _found = true;
 		
+		// A card unlocked since the last showing loses the grey tint and shows its level again.
+		for(int n = 1; n <= 8; n++ )
+		{
+			target = _tableInfo.Find("I"+n);
+			target.GetComponent<PackedSprite>().SetColor(Color.white);
+			target.GetComponentInChildren<SpriteText>().Hide(false);
+		}
+		
 		// ADD_CREDIT
 		for(int i = 3; i >= 0; i-- )
 		{

@@ -63,4 +63,45 @@ public class ScreenTests : EngineTest
         Assert.False(marker.GetComponent<PackedSprite>().IsHidden());
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void ASkillUnlockedSinceTheProfileWasLastShownIsShownUntinted()
+    {
+        Menu();
+        Player._instance.countryId = 1;
+        ProfileUI profile = Battle.SceneObject<ProfileUI>("InfoPanel", ui =>
+        {
+            ui.profileMat = Startup.Mat("Profile");
+            Battle.Child(ui.gameObject, "ShopMainBG", typeof(SimpleSprite), typeof(Renderer)).renderer.material = Startup.Mat("ProfileBG");
+            GameObject bg = Battle.Child(ui.gameObject, "InfoBG");
+            Battle.Labels(bg, "Label_Profile", "Label_Data", "Label_Skill", "Label_Army", "Label_Name", "Label_Gold", "Label_Player_Title",
+                "Label_Xp", "Label_Medal", "Label_Medal_Val", "Label_Rank", "Label_Rank_Val", "Label_Win", "Label_Win_Val", "Label_Kill", "Label_Kill_Val");
+            Battle.Labels(Battle.Child(bg, "Btn_Back", typeof(UIButton)), "Label_Back");
+            Battle.Child(bg, "Title", typeof(PackedSprite));
+            Battle.Child(bg, "Sprite_Country", typeof(PackedSprite));
+            Battle.Child(bg, "Bar_Xp", typeof(UIProgressBar));
+            GameObject list = Battle.Child(bg, "List_Army", typeof(UIScrollList));
+            for (int i = 1; i <= 17; i++)
+            {
+                GameObject item = Battle.Child(list, i.ToString(), typeof(UIListItemContainer));
+                Battle.Labels(item, "Name");
+                Battle.Child(item, "XpBar", typeof(UIProgressBar));
+            }
+            GameObject cards = Battle.Child(bg, "Cards");
+            for (int i = 1; i <= 8; i++) Battle.Labels(Battle.Child(cards, "I" + i, typeof(PackedSprite)), "Level");
+        });
+        Engine.Step();
+        profile.Init();
+        Transform card = profile.transform.Find("InfoBG/Cards/I3");
+        Assert.True(card.Find("Level").GetComponent<SpriteText>().IsHidden());
+
+        // Commander level 2 unlocks the repair cards.
+        Player._instance.exp = BaseData.EXP_LADDER[0];
+        profile.Init();
+
+        Assert.Equal(Color.white, card.GetComponent<PackedSprite>().Color);
+        Assert.False(card.Find("Level").GetComponent<SpriteText>().IsHidden());
+        Assert.Equal("Lv1", card.Find("Level").GetComponent<SpriteText>().Text);
+        Assert.Empty(Engine.Errors);
+    }
 }
