@@ -138,7 +138,7 @@ public class BaseSlot : MonoBehaviour
 	public bool AddCard(BaseCard card)
 	{
 		// Removing before adding keeps a card from being listed twice.
-		if(cardList.Count<=currentSlotCnt)
+		if(cardList.Count<currentSlotCnt)
 		{
 			cardList.Remove(card);
 			cardList.Add(card);

@@ -155,4 +155,17 @@ public class DeployTests : EngineTest
         Assert.Equal(new[] { null, null, "SLOT", "LOCK" }, Player._instance.skillSlots);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void ASlotRowTakesNoMoreCardsThanItHasSlots()
+    {
+        DeployUI deploy = OpenDeploy(p => { });
+        BaseSlot slot = Find(deploy, "Zone_Left/Slot_Super").GetComponent<BaseSlot>();
+        slot.currentSlotCnt = 1;
+        BaseCard[] cards = Find(deploy, "Zone_Right/Label_Super").GetComponentsInChildren<BaseCard>();
+
+        Assert.True(slot.AddCard(cards[0]));
+        Assert.False(slot.AddCard(cards[1]));
+        Assert.Equal(new object[] { cards[0] }, slot.cardList.ToArray());
+    }
 }
