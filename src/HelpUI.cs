@@ -157,9 +157,9 @@ public class HelpUI : MonoBehaviour
         _titleText.transform.localPosition = new Vector3(0.0f, 195.0f * GameController._instance.gameResolution, -1.0f);
         _introText.transform.localPosition = new Vector3(-110.0f * GameController._instance.gameResolution, -20.0f * GameController._instance.gameResolution, -1.0f);
 
-        // The pointer sits 12 units below the intro text and a little to its left, so it marks
-        // where the typed text begins.
-        _pointTrans.localPosition = new Vector3(-122, _introText.transform.localPosition.y - 12, -1.0f) * GameController._instance.gameResolution;
+        // The pointer sits 12 units (scaled) below the intro text, whose y is already scaled, and a
+        // little to its left, so it marks where the typed text begins.
+        _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y;
 
         PackedSprite A1 = transform.Find("H1/Sprite1").GetComponent<PackedSprite>();
         A1.DoAnim(0);
@@ -181,7 +181,7 @@ public class HelpUI : MonoBehaviour
 
         _introText.transform.localPosition = new Vector3(-110.0f, -20.0f, -1.0f) * GameController._instance.gameResolution;
 
-        _pointTrans.localPosition = new Vector3(-122, _introText.transform.localPosition.y - 12, -1.0f) * GameController._instance.gameResolution;
+        _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y;
 
         _typer.StartType(GameController._instance.languageMgr.TextStrings["HELP_1_2"]);
     }
@@ -198,7 +198,7 @@ public class HelpUI : MonoBehaviour
         _titleText.transform.localPosition = new Vector3(0.0f, 195.0f, -1.0f) * GameController._instance.gameResolution;
         _introText.transform.localPosition = new Vector3(-110.0f, -20.0f, -1.0f) * GameController._instance.gameResolution;
 
-        _pointTrans.localPosition = new Vector3(-122, _introText.transform.localPosition.y - 12, -1.0f) * GameController._instance.gameResolution; ;
+        _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y; ;
 
         panelMgr.BringIn("H2");
 
@@ -226,7 +226,7 @@ public class HelpUI : MonoBehaviour
 
         _titleText.transform.localPosition = new Vector3(0.0f, 195.0f, -1.0f) * GameController._instance.gameResolution;
         _introText.transform.localPosition = new Vector3(-110.0f, -20.0f, -1.0f) * GameController._instance.gameResolution;
-        _pointTrans.localPosition = new Vector3(-122, _introText.transform.localPosition.y - 12, -1.0f) * GameController._instance.gameResolution; ;
+        _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y; ;
 
         panelMgr.BringIn("H3");
 
@@ -251,7 +251,7 @@ public class HelpUI : MonoBehaviour
 
         _titleText.transform.localPosition = new Vector3(0.0f, 195.0f, -1.0f) * GameController._instance.gameResolution;
         _introText.transform.localPosition = new Vector3(-110.0f, -20.0f, -1.0f) * GameController._instance.gameResolution;
-        _pointTrans.localPosition = new Vector3(-122, _introText.transform.localPosition.y - 12, -1.0f) * GameController._instance.gameResolution; ;
+        _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y; ;
 
         panelMgr.BringIn("H4");
 
@@ -295,7 +295,7 @@ public class HelpUI : MonoBehaviour
         
         _titleText.transform.localPosition = new Vector3(0.0f, 195.0f, -1.0f) * GameController._instance.gameResolution;
         _introText.transform.localPosition = new Vector3(-110.0f, 20.0f, -1.0f) * GameController._instance.gameResolution;
-        _pointTrans.localPosition = new Vector3(-122, _introText.transform.localPosition.y - 12, -1.0f) * GameController._instance.gameResolution;
+        _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y;
 
        // H5/Sprite1 has one animation per language. English uses 0, and every other language uses
        // its LanguageType value as the index, so that value must be a valid animation index.
@@ -345,7 +345,7 @@ public class HelpUI : MonoBehaviour
         }
 
         _titleText.transform.localPosition = new Vector3(0.0f, 195.0f, -1.0f) * GameController._instance.gameResolution;
-        _pointTrans.localPosition = new Vector3(-122, _introText.transform.localPosition.y - 12, -1.0f) * GameController._instance.gameResolution;
+        _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y;
 
         panelMgr.BringIn("H6");
 
@@ -391,7 +391,7 @@ public class HelpUI : MonoBehaviour
 
         _titleText.transform.localPosition = new Vector3(0.0f, 195.0f, -1.0f) * GameController._instance.gameResolution;
         _introText.transform.localPosition = new Vector3(-110.0f, 80.0f, -1.0f) * GameController._instance.gameResolution;
-        _pointTrans.localPosition = new Vector3(-122, _introText.transform.localPosition.y - 12, -1.0f) * GameController._instance.gameResolution;
+        _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y;
 
         // After this Destroy, H5/Sprite1 no longer exists, so PopUIHelp5_1 would fail to find it.
         UnityEngine.Object.Destroy(transform.Find("H5/Sprite1").gameObject);

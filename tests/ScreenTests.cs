@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu screens that have no job test of their own: the nation picker and the profile.</summary>
+/// <summary>The screens that have no job test of their own: the nation picker, the profile and the tutorial's help panel.</summary>
 public class ScreenTests : EngineTest
 {
     static void Menu()
@@ -102,6 +102,29 @@ public class ScreenTests : EngineTest
         Assert.Equal(Color.white, card.GetComponent<PackedSprite>().Color);
         Assert.False(card.Find("Level").GetComponent<SpriteText>().IsHidden());
         Assert.Equal("Lv1", card.Find("Level").GetComponent<SpriteText>().Text);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheHelpPointerSitsTwelveScaledUnitsBelowTheIntroOnAScaledScreen()
+    {
+        Battle.Start(GameController.BattleMode.Train);
+        new GameObject("Basecamps");
+        Engine.Step();
+        GameController._instance.languageMgr.ReadJsonFileWithStrings("gameText", LanguageType.en);
+        GameController._instance.gameResolution = 2;
+        HelpUI help = Battle.SceneObject<HelpUI>("HelpPanel", ui =>
+        {
+            ui.helpMat = Startup.Mat("Help");
+            Battle.Labels(ui.gameObject, "Label_Intro", "Label_Title");
+            Battle.Child(ui.gameObject, "Sprite_Point", typeof(PackedSprite));
+            Battle.Child(Battle.Child(ui.gameObject, "H1", typeof(UIPanel)), "Sprite1", typeof(PackedSprite));
+        }, typeof(UIPanelManager));
+        Engine.Step();
+
+        help.PopUIHelp1_1();
+
+        Assert.Equal(-20 * 2 - 12 * 2, help.transform.Find("H1/Sprite_Point").localPosition.y);
         Assert.Empty(Engine.Errors);
     }
 }
