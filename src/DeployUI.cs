@@ -168,7 +168,7 @@ public class DeployUI : MonoBehaviour {
 		iTween.MoveTo(transform.Find("Zone_Left").gameObject, iTween.Hash("x", -360f*GameController._instance.gameResolution*2, "time", 0.6f));
 		iTween.MoveTo(transform.Find("Zone_Right").gameObject, iTween.Hash("x", 450f*GameController._instance.gameResolution*2, "time", 1f));
 		iTween.MoveTo(transform.Find("Zone_Up").gameObject, iTween.Hash("y", 210f*GameController._instance.gameResolution*2, "time", 1f, "oncomplete", "BringInMainPanel", "oncompletetarget", gameObject));
-		iTween.MoveTo(transform.Find("Btn").gameObject, iTween.Hash("y", -210f*GameController._instance.gameResolution*2, "time", 1f, "oncomplete", "BringInMainPanel", "oncompletetarget", gameObject));
+		iTween.MoveTo(transform.Find("Btn").gameObject, iTween.Hash("y", -210f*GameController._instance.gameResolution*2, "time", 1f));
 		iTween.FadeTo(transform.Find("BG").gameObject, iTween.Hash("alpha", 0f, "delay", 0.5f, "time", 0.3f));
 	}
 	
@@ -605,6 +605,8 @@ public class DeployUI : MonoBehaviour {
 			if(t != label_skill_right.transform)
 				Destroy(t.gameObject);
 		}
+		// Refresh_Skill_List adds a new Paging for the new cards.
+		Destroy(label_skill_right.GetComponent<Paging>());
 		
 		SkillCard[] cs = label_skill_left.transform.parent.Find("Slot_Skill").GetComponentsInChildren<SkillCard>();
 		foreach(SkillCard s in cs)

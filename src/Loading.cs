@@ -145,6 +145,8 @@ public class Loading : MonoBehaviour
         AudioListener.volume = 1;
         camera.depth = 0;
 
+        // The fade runs out before its object goes.
+        yield return new WaitForSeconds(0.5f);
         iTween.CameraFadeDestroy();
         Destroy(gameObject);
     }

@@ -79,7 +79,7 @@ public class SkillCard : BaseCard {
 				
 				parms.dragObj.DropHandled = true;
 				//完全贴合
-				_transform.position = parms.dragObj.transform.position + Vector3.up * 15;
+				_transform.position = parms.dragObj.transform.position + Vector3.up * 15 * GameController._instance.gameResolution;
 				Debug.Log(parms.dragObj.name + " was dropped! " + gameObject.name);
 				if(Physics.SphereCast(_transform.position, 28 * GameController._instance.gameResolution, Vector3.forward, out hit, float.PositiveInfinity, slotLayerVal)){
 					if(hit.transform.GetComponentInChildren<BaseCard>() == null){
