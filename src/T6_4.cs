@@ -152,6 +152,7 @@ public class T6_4 : BaseBody
                         // armor type indices.
                         trueAttack = BaseData.REAL_ATTACK_RATIO[__attackType + baseB.__armorType] * __attack;
                         baseB.BeHit(trueAttack, ref beHitInfo);
+                        GetHitInfo(beHitInfo);
                         // The same info object is reused, so it is reset between targets.
                         beHitInfo.ResetInfo();
                         hitCount++;

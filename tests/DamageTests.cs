@@ -98,7 +98,7 @@ public class DamageTests : EngineTest
     }
 
     [Fact]
-    public void ADivingPlanesKillIsCreditedToItsTeam()
+    public void TheKillsOfADivingPlaneAndOfATankBlowingItselfUpAreCreditedToTheirTeam()
     {
         Battle.Start(GameController.BattleMode.Train, p => p.countryId = 1);
         AirAndFortPrefabs();
@@ -112,6 +112,18 @@ public class DamageTests : EngineTest
         Assert.Equal(0, enemy.__health);
         Assert.Equal(1, TeamA._instance.unitsKilled);
         Assert.Equal(Util.GetUpgradePriceWithNameAndLevel("E1", 1) * 0.5f, TeamA._instance.expAdd);
+
+        // So is the kill of a tank that blows itself up on the enemy it runs into.
+        GameObject t6 = Battle.Unit("Prefab/Enermy/T6/4", typeof(T6_4));
+        t6.AddComponent<PackedSprite>();
+        TeamA._instance.countryId = 4;
+        Spawn(TeamA._instance, "T6", 1100);
+        enemy = Spawn(TeamB._instance, "E1", 1200);
+        enemy.ForceStop(true);
+        enemy.__health = 1;
+        for (int i = 0; i < 1000 && enemy.__health > 0; i++) Engine.Step();
+        Assert.Equal(0, enemy.__health);
+        Assert.Equal(2, TeamA._instance.unitsKilled);
         Assert.Empty(Engine.Errors);
     }
 
