@@ -33,17 +33,6 @@ public class iTween : MonoBehaviour
     }
 
     public static void MoveTo(GameObject target, Hashtable args) { Launch(target, Kind.MoveTo, args); }
-    /// <summary>One step of a smooth damp toward the target (0.05 s, or 5% of "time"), as iTween takes per call: it is meant to be called every frame.</summary>
-    public static void MoveUpdate(GameObject target, Hashtable args)
-    {
-        if (target == null) return;
-        Vector3 from = target.transform.position;
-        Vector3 to = args["position"] is Vector3 whole ? whole : new Vector3(Axis(args, "x", from.x), Axis(args, "y", from.y), Axis(args, "z", from.z));
-        float x = 2f * Time.deltaTime / (0.05f * Axis(args, "time", 1f));
-        target.transform.position = to + (from - to) * ((1f + x) / (1f + x + 0.48f * x * x + 0.235f * x * x * x));
-    }
-
-    static float Axis(Hashtable args, string key, float fallback) { return args.ContainsKey(key) ? System.Convert.ToSingle(args[key]) : fallback; }
     public static void MoveBy(GameObject target, Hashtable args) { Launch(target, Kind.MoveBy, args); }
     public static void RotateTo(GameObject target, Hashtable args) { Launch(target, Kind.RotateTo, args); }
     /// <summary>Amounts are in whole turns.</summary>
