@@ -364,9 +364,10 @@ public abstract class BaseT1 : BaseBody
 		__exp += _expGet;
 		// Accumulated experience is compared with the upgrade price for the current level, which is
 		// spent on the level; the leftover stays.
-		if(__exp >= Util.GetUpgradePriceWithNameAndLevel("T1", __level) && __level < BaseData.MAX_LEVEL_INGAME)
+		float price = Util.GetUpgradePriceWithNameAndLevel("T1", __level);
+		if(__exp >= price && __level < BaseData.MAX_LEVEL_INGAME)
 		{
-			__exp -= Util.GetUpgradePriceWithNameAndLevel("T1", __level);
+			__exp -= price;
 			if(__ifA)
 			{
 				// Only team A earns gold when a unit levels up.
