@@ -204,9 +204,9 @@ public abstract class BaseBody: MonoBehaviour{
             return;
         }
         
-        Transform __lvCheck = __transform.Find("Level");
+        Transform levelTrans = __transform.Find("Level");
         PackedSprite _levelSpr;
-		if(__lvCheck==false){
+		if(levelTrans==false){
 			
 		GameObject m_pre=Resources.Load("Prefab/GUI/In/Level") as GameObject;
 		

@@ -419,13 +419,11 @@ public abstract class BaseT1 : BaseBody
 		float maxHP; //满血
 		if(__ifA)
 		{
-			float ratio = Util.CalLevelUp(initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
-			maxHP = ratio;
+			maxHP = Util.CalLevelUp(initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
 		}
 		else
 		{
-			float ratio = Util.CalLevelUp(initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
-			maxHP = ratio;
+			maxHP = Util.CalLevelUp(initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
 		}
 		
 		if(__health < maxHP)

@@ -567,20 +567,20 @@ public abstract class BaseT2 : BaseBody
             return;
         }
 
-        float _health, _attackPower;
+        float _health, maxHealth;
 
         if (__ifA)
         {
-            _attackPower = Util.CalLevelUp(initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
-            _health = _attackPower;
+            maxHealth = Util.CalLevelUp(initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
+            _health = maxHealth;
         }
         else
         {
-            _attackPower = Util.CalLevelUp(initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
-            _health = _attackPower;
+            maxHealth = Util.CalLevelUp(initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
+            _health = maxHealth;
         }
 
-        _health = _attackPower;
+        _health = maxHealth;
 
         if (__health < _health)
         {

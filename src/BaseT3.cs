@@ -18,20 +18,20 @@ public abstract class BaseT3 : BaseBody
 	
     public static int initExperience = 100;
     public static float experirenceRatio = 0.1f;
-    public static int initHealth = int.Parse((BaseData.ARMY_DATA["T3"] as int[])[4].ToString());
+    public static int initHealth = (BaseData.ARMY_DATA["T3"] as int[])[4];
     /// <summary>
     /// Values in the table are integers scaled by 0.001, so an entry of 50 gives a per-level ratio
     /// of 0.05.
     /// </summary>
-    public static float healthRatio = int.Parse((BaseData.ARMY_DATA["T3"] as int[])[13].ToString()) * 0.001f;
-    public static int initAttack = int.Parse((BaseData.ARMY_DATA["T3"] as int[])[1].ToString());
-    public static float attackRatio = int.Parse((BaseData.ARMY_DATA["T3"] as int[])[14].ToString()) * 0.001f;
+    public static float healthRatio = (BaseData.ARMY_DATA["T3"] as int[])[13] * 0.001f;
+    public static int initAttack = (BaseData.ARMY_DATA["T3"] as int[])[1];
+    public static float attackRatio = (BaseData.ARMY_DATA["T3"] as int[])[14] * 0.001f;
 	/// <summary>
 	/// Raw table value; Awake multiplies it by BaseData.BASE_ATTACK_RANGE, so it must not be read
 	/// before Awake runs.
 	/// </summary>
-	private float _attackRange = int.Parse((BaseData.ARMY_DATA["T3"] as int[])[3].ToString()); //攻击范围
-	private float _currentSpeed = int.Parse((BaseData.ARMY_DATA["T3"] as int[])[5].ToString()); //移动速度
+	private float _attackRange = (BaseData.ARMY_DATA["T3"] as int[])[3]; //攻击范围
+	private float _currentSpeed = (BaseData.ARMY_DATA["T3"] as int[])[5]; //移动速度
 	private byte _BULLET_COUNT = 1;
 	
     public virtual void BuildBody()

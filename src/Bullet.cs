@@ -85,18 +85,18 @@ public class Bullet : MonoBehaviour{
 
 		// If that push already reaches or passes the target, it explodes at once instead of flying
 		// backwards.
-		float realdir = direction * (_transform.position.x - endPos.x);
-		if(realdir >= 0)
+		float overshoot = direction * (_transform.position.x - endPos.x);
+		if(overshoot >= 0)
 		{
 			DestroyBullet();
 			return;
 		}
 
 		isMoving = true;
-		float dir = Vector3.Distance(_transform.position,_endPos);
+		float distance = Vector3.Distance(_transform.position,_endPos);
 		// Lifetime is distance over speed, so DestroyBullet runs about when the bullet reaches
 		// endPos.
-		float dt = dir/moveSpeed;
+		float dt = distance/moveSpeed;
 
 		Invoke("DestroyBullet",dt);
 	}

@@ -11,12 +11,12 @@ public class E1 : BaseBody
     public static float ATTACK_INTERVAL = 0.25f*BaseData.ATTACK_INTERVAL;
     public static int initExperience=50;
     public static float experirenceRatio = 0.1f;
-    public static int initHealth=(int)((int[])BaseData.ARMY_DATA["E1"])[4];
+    public static int initHealth=((int[])BaseData.ARMY_DATA["E1"])[4];
     /// <summary>
     /// The ratios are stored as per-mille integers. For example, 50 becomes 0.05 per level.
     /// </summary>
     public static float healthRatio=((int[])BaseData.ARMY_DATA["E1"])[13]*0.001f;
-    public static int initAttack=(int)((int[])BaseData.ARMY_DATA["E1"])[1];
+    public static int initAttack=((int[])BaseData.ARMY_DATA["E1"])[1];
     public static float attackRatio=((int[])BaseData.ARMY_DATA["E1"])[14]*0.001f;
     public static float initSpeed=((int[])BaseData.ARMY_DATA["E1"])[5];
     public static float initAttackRange=((int[])BaseData.ARMY_DATA["E1"])[3];
@@ -254,7 +254,7 @@ public class E1 : BaseBody
 		
 		// Sprite transform positions are halved before going into world space, the same as the arm
 		// point.
-		Vector3 vector = base.transform.TransformPoint(_firePosTrans.position * 0.5f);
+		Vector3 firePos = base.transform.TransformPoint(_firePosTrans.position * 0.5f);
 		Quaternion rotation = Quaternion.Euler(0, 0, _firePosTrans.rotation * __direction);
 		
 		//生成枪吃火焰动作
@@ -263,19 +263,19 @@ public class E1 : BaseBody
 			lastMakeGunFireTime = Time.time;	
             if (isAimOK)
             {
-                ExplosionManager.MakeGunFire(vector - Vector3.forward, rotation, new Vector2(15f, 15f), __direction);
+                ExplosionManager.MakeGunFire(firePos - Vector3.forward, rotation, new Vector2(15f, 15f), __direction);
             }
-            So.und.PlayClipCycle("Sound/4_Fire/E1", vector);
+            So.und.PlayClipCycle("Sound/4_Fire/E1", firePos);
 		}
         // The spark effect is only spawned when the muzzle or the target passes the WhereThePos
         // check. SimulateBulletHit below always applies the damage.
-        if (Util.WhereThePos(vector)==0||Util.WhereThePos(__attackTarget.position)==0)
+        if (Util.WhereThePos(firePos)==0||Util.WhereThePos(__attackTarget.position)==0)
         {
-            BulletManager._instance.SparkMany(false, this.gameObject, vector, __attackTarget.position, Quaternion.identity, 2,__attack/2);
+            BulletManager._instance.SparkMany(false, this.gameObject, firePos, __attackTarget.position, Quaternion.identity, 2,__attack/2);
         }
         SimulateBulletHit(__attackTarget, 2, __attack / 2);
         __lastAttackTime = Time.time;
-		ExplosionManager.MakeBulletEmitterAtPoint(vector + __transform.right *__direction * -10, 3, 3, 1, 3);
+		ExplosionManager.MakeBulletEmitterAtPoint(firePos + __transform.right *__direction * -10, 3, 3, 1, 3);
         HideHealthBar(false);
 	}
 	
@@ -320,30 +320,30 @@ public class E1 : BaseBody
 		positionOfAttackTarget.z = 0;
 		Debug.DrawLine(positionOfArm, positionOfAttackTarget, Color.red);
 		
-		Vector3 vector = positionOfAttackTarget - positionOfArm;
-		// num is the 0..180 degree angle between the arm-to-target line and the facing direction.
-		// num3 scales it to -1..1 over 0..90 degrees, signed by whether the target is above or
+		Vector3 armToTarget = positionOfAttackTarget - positionOfArm;
+		// angle is the 0..180 degree angle between the arm-to-target line and the facing direction.
+		// aimOffset scales it to -1..1 over 0..90 degrees, signed by whether the target is above or
 		// below the arm.
-		float num = Vector3.Angle(vector, Mathf.Sign(base.transform.localScale.x) * Vector3.right);
-		float num2 = 0.4918033f;
-		float num3 = num * Mathf.Sign(positionOfAttackTarget.y - positionOfArm.y) / 90;
+		float angle = Vector3.Angle(armToTarget, Mathf.Sign(base.transform.localScale.x) * Vector3.right);
+		float levelAimTime = 0.4918033f;
+		float aimOffset = angle * Mathf.Sign(positionOfAttackTarget.y - positionOfArm.y) / 90;
 		if (_shootState == 1)
 		{
-			// normalizedTime = num2 * (1 + num3). A level shot uses num2, a shot 90 degrees up
-			// uses 2 * num2 and one 90 degrees down uses 0. The aim clip's speed is 0, so this
-			// picks one frame.
-			_spriteAnimation["E1_stand_aim"].normalizedTime = num2 + num3 * num2;
+			// normalizedTime = levelAimTime * (1 + aimOffset). A level shot uses levelAimTime, a
+			// shot 90 degrees up uses 2 * levelAimTime and one 90 degrees down uses 0. The aim
+			// clip's speed is 0, so this picks one frame.
+			_spriteAnimation["E1_stand_aim"].normalizedTime = levelAimTime + aimOffset * levelAimTime;
 		}
 		else
 		{
-			_spriteAnimation["E1_sit_aim"].normalizedTime = num2 + num3 * num2;
+			_spriteAnimation["E1_sit_aim"].normalizedTime = levelAimTime + aimOffset * levelAimTime;
 		}
 		
 		if (!isAimOK)
 		{
-			// The delay is num3 * num2 seconds, so a steeper aim waits longer before muzzle
-			// flashes appear; the target is checked again when it fires.
-			Invoke("AimOK", num3 * num2);
+			// The delay is aimOffset * levelAimTime seconds, so a steeper aim waits longer before
+			// muzzle flashes appear; the target is checked again when it fires.
+			Invoke("AimOK", aimOffset * levelAimTime);
 		}	
 	}
 	

@@ -154,19 +154,19 @@ public class E2 : BaseBody
                 // OverlapSphere returns every enemy within range in all directions. The checks
                 // below keep the first one that has no terrain in the way and is ahead in the
                 // facing direction.
-                Collider[] it = Physics.OverlapSphere(__transform.position, _attackRange, __enermyLayer);
-                if (it.Length > 0)
+                Collider[] cols = Physics.OverlapSphere(__transform.position, _attackRange, __enermyLayer);
+                if (cols.Length > 0)
                 {
-                    for (int i = 0; i < it.Length; i++)
+                    for (int i = 0; i < cols.Length; i++)
                     {
-                        if (Physics.Linecast(__transform.position, it[i].transform.position, BaseData.SCAN_LAYER_TERRAIN) == false)
+                        if (Physics.Linecast(__transform.position, cols[i].transform.position, BaseData.SCAN_LAYER_TERRAIN) == false)
                         {
                             // Facing is encoded by __direction being +1 or -1, so a positive
                             // product means the target lies in front. For example, a target at
                             // x=40 seen from x=10 while facing -1 gives -30 and is skipped.
-                            if ((it[i].transform.position.x - __transform.position.x) * __direction > 0)
+                            if ((cols[i].transform.position.x - __transform.position.x) * __direction > 0)
                             {
-                                __attackTarget = it[i].transform;
+                                __attackTarget = cols[i].transform;
                                 break;
                             }
                         }
@@ -579,25 +579,25 @@ public class E2 : BaseBody
     public void GrowHealth()
     {
         if (isNearBasecamp == false) return;
-        float initHealth, totalHealth;
+        float maxHealth, totalHealth;
         if (__ifA)
         {
-            initHealth = totalHealth = Util.CalLevelUp(E2.initHealth, E2.healthRatio, __level, TeamA._instance.buff.healthBuff);
+            maxHealth = totalHealth = Util.CalLevelUp(E2.initHealth, E2.healthRatio, __level, TeamA._instance.buff.healthBuff);
         }
         else
         {
-            initHealth = totalHealth = Util.CalLevelUp(E2.initHealth, E2.healthRatio, __level, TeamB._instance.buff.healthBuff);
+            maxHealth = totalHealth = Util.CalLevelUp(E2.initHealth, E2.healthRatio, __level, TeamB._instance.buff.healthBuff);
         }
-        initHealth = totalHealth;
-        if (__health < initHealth)
+        maxHealth = totalHealth;
+        if (__health < maxHealth)
         {
             InGameHelper.PopRecoverHealthIcon(__transform.position + new Vector3(0, 10f, 0));
             // Each tick heals totalHealth * RECOVER_HEALTH_RATIO, capped at the maximum. With a
             // maximum of 200 and a ratio of 0.1, 190 health becomes 200 rather than 210.
             this.__health += totalHealth * BaseData.RECOVER_HEALTH_RATIO;
-            if (__health > initHealth)
+            if (__health > maxHealth)
             {
-                __health = initHealth;
+                __health = maxHealth;
             }
             if (healthControl != null) healthControl.ResetValue(__health);
         }

@@ -21,18 +21,18 @@ public class E3 : BaseBody
 	/// Per-unit stats come from the "E3" row of ARMY_DATA: index 1 is attack, 3 is range, 4 is
 	/// health, 5 is speed, 13 and 14 are growth ratios.
 	/// </summary>
-	public static int initHealth = (int)((int[])BaseData.ARMY_DATA["E3"])[4];
+	public static int initHealth = ((int[])BaseData.ARMY_DATA["E3"])[4];
 	/// <summary>
 	/// The growth ratio is stored as an integer in thousandths. For example, a stored 150 becomes
 	/// 0.15.
 	/// </summary>
-	public static float healthRatio = (int)((int[])BaseData.ARMY_DATA["E3"])[13] * 0.001f;
+	public static float healthRatio = ((int[])BaseData.ARMY_DATA["E3"])[13] * 0.001f;
 	
-	public static int initAttack = (int)((int[])BaseData.ARMY_DATA["E3"])[1];
-	public static float attackRatio = (int)((int[])BaseData.ARMY_DATA["E3"])[14] * 0.001f;
+	public static int initAttack = ((int[])BaseData.ARMY_DATA["E3"])[1];
+	public static float attackRatio = ((int[])BaseData.ARMY_DATA["E3"])[14] * 0.001f;
 	
-	public static float initSpeed = (int)((int[])BaseData.ARMY_DATA["E3"])[5];
-	public static float initAttackRange =  (int)((int[])BaseData.ARMY_DATA["E3"])[3];
+	public static float initSpeed = ((int[])BaseData.ARMY_DATA["E3"])[5];
+	public static float initAttackRange =  ((int[])BaseData.ARMY_DATA["E3"])[3];
 	private float _attackRange;
     private float _currentSpeed;
     private static GameObject missleObj;
@@ -72,7 +72,7 @@ public class E3 : BaseBody
 		// The health bar is flipped to match the body, so it does not read mirrored when the
 		// parent is scaled by -1.
 		if (healthControl != null)
-            healthControl.transform.localScale = new Vector3((float)__direction, 1, 1);
+            healthControl.transform.localScale = new Vector3(__direction, 1, 1);
 		
 		// A target found while facing the old way may now be behind the unit, so it is dropped.
 		this.__attackTarget = null;
@@ -135,8 +135,8 @@ public class E3 : BaseBody
 	    this.AddToMiniMapTrans();
 	
 		this.healthControl = InGameHelper.CreateHealthBar(__transform.position);
-        this.healthControl.Init((float)__health, base.transform, new Vector2(0, 23));
-        this.healthControl.transform.localScale = new Vector3((float)__direction,1,1);
+        this.healthControl.Init(__health, base.transform, new Vector2(0, 23));
+        this.healthControl.transform.localScale = new Vector3(__direction,1,1);
 		base.enabled = true;
 	}
 	
@@ -389,7 +389,7 @@ public class E3 : BaseBody
 		
         if (this.healthControl != null)
         {
-            this.healthControl.ResetValue((float)__health);
+            this.healthControl.ResetValue(__health);
         }
 		
         if (this.__health <= 0)

@@ -666,28 +666,28 @@ public class J2 : BaseBody
 		if (!isNearBasecamp)
 			return;
 		
-		float mH, __mH;
+		float maxHealth, levelMaxHealth;
 		
 		if (__ifA)
         {
-			__mH = Util.CalLevelUp(initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
-			mH = __mH;
+			levelMaxHealth = Util.CalLevelUp(initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
+			maxHealth = levelMaxHealth;
 		}
 		else
         {
-			__mH = Util.CalLevelUp(initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
-			mH = __mH;
+			levelMaxHealth = Util.CalLevelUp(initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
+			maxHealth = levelMaxHealth;
 		}
 		
-		mH = __mH;
+		maxHealth = levelMaxHealth;
 		
-		if (__health < mH)
+		if (__health < maxHealth)
         {
 			InGameHelper.PopRecoverHealthIcon(__transform.position + new Vector3(0, 10, 0));
-			__health += mH * BaseData.RECOVER_HEALTH_RATIO;
+			__health += maxHealth * BaseData.RECOVER_HEALTH_RATIO;
 			
-			if (__health > mH)
-				__health = mH;
+			if (__health > maxHealth)
+				__health = maxHealth;
 			
 			if (healthControl != null)
 				healthControl.ResetValue(__health);

@@ -42,8 +42,8 @@ public class T4_3 : BaseBody {
 	public override void ResetDirection( int dir )
 	{
 		__direction = dir;
-		Transform rootTran = transform.Find( "body" );
-		rootTran.localPosition = Vector3.zero;
+		Transform bodyTrans = transform.Find( "body" );
+		bodyTrans.localPosition = Vector3.zero;
 		// All offsets are mirrored by multiplying x by -__direction, so the same constants serve
 		// both facings; y stays fixed.
 		gunTrans.GetComponent<PackedSprite>().SetOffset( new Vector3( -30.32088f * -__direction, 6.675055f, 0 ) );
@@ -57,17 +57,17 @@ public class T4_3 : BaseBody {
 		// be culled.
 		if ( __direction == 1 )
 		{
-			rootTran.GetComponent< PackedSprite >().SetWindingOrder( SpriteRoot.WINDING_ORDER.CCW );
+			bodyTrans.GetComponent< PackedSprite >().SetWindingOrder( SpriteRoot.WINDING_ORDER.CCW );
 			gunTrans.GetComponent<PackedSprite>().SetWindingOrder( SpriteRoot.WINDING_ORDER.CCW );
 			zhijiaTrans.GetComponent<PackedSprite>().SetWindingOrder( SpriteRoot.WINDING_ORDER.CCW );
 		}
 		else
 		{
-			rootTran.GetComponent< PackedSprite >().SetWindingOrder( SpriteRoot.WINDING_ORDER.CW );
+			bodyTrans.GetComponent< PackedSprite >().SetWindingOrder( SpriteRoot.WINDING_ORDER.CW );
 			gunTrans.GetComponent<PackedSprite>().SetWindingOrder( SpriteRoot.WINDING_ORDER.CW );
 			zhijiaTrans.GetComponent<PackedSprite>().SetWindingOrder( SpriteRoot.WINDING_ORDER.CW );
 		}
-		rootTran.GetComponent<PackedSprite>().SetPlane( SpriteRoot.SPRITE_PLANE.XY );
+		bodyTrans.GetComponent<PackedSprite>().SetPlane( SpriteRoot.SPRITE_PLANE.XY );
 		gunTrans.GetComponent<PackedSprite>().SetPlane( SpriteRoot.SPRITE_PLANE.XY );
 		zhijiaTrans.GetComponent<PackedSprite>().SetPlane( SpriteRoot.SPRITE_PLANE.XY );
 		// Stopping tweens and zeroing rotation here keeps a turned unit from finishing an aim in

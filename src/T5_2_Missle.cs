@@ -16,7 +16,7 @@ public class T5_2_Missle : MonoBehaviour
     Transform _trail;
     Vector3 _tarPos;
     bool isLookAt;
-    float initSpeed;
+    float speed;
     float normalSpeed;
     int maxY = 500;
 
@@ -50,7 +50,7 @@ public class T5_2_Missle : MonoBehaviour
         }
         else
             Destroy(this.gameObject);
-        initSpeed=100f*BaseData.BASESPEED;
+        speed=100f*BaseData.BASESPEED;
         normalSpeed= 5000f*BaseData.BASESPEED;
         isMoving = true;
         isLookAt = false;
@@ -60,12 +60,12 @@ public class T5_2_Missle : MonoBehaviour
 
     public void Aim()
     {
-        float eulY = this.transform.eulerAngles.z;
+        float eulZ = this.transform.eulerAngles.z;
         Vector3 tarDir = this._tarPos - this.transform.position;
         float angle = Vector3.Angle(transform.up, tarDir);
         // Vector3.Angle is unsigned (0 to 180), so the turn side comes from -_direction and the
         // rotation is about z only.
-        this.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, eulY + (-_direction) * angle));
+        this.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, eulZ + (-_direction) * angle));
     }
 
     void OnTriggerEnter(Collider other)
@@ -96,7 +96,7 @@ public class T5_2_Missle : MonoBehaviour
         {
             foreach (Collider c in colliders)
             {
-                b = c.gameObject.GetComponent<BaseBody>() as BaseBody;
+                b = c.gameObject.GetComponent<BaseBody>();
                 if (b != null)
                 {
                     // The ratio table is indexed by the sum of attackType and armorType.
@@ -124,15 +124,15 @@ public class T5_2_Missle : MonoBehaviour
     {
         if (!isMoving) return;
 
-        _transform.Translate(Vector3.up * initSpeed * Time.deltaTime);
+        _transform.Translate(Vector3.up * speed * Time.deltaTime);
 
 
         
             // Gains 500 per second until it passes normalSpeed. The check runs before the add, so
             // the last step can overshoot.
-            if (initSpeed <= normalSpeed)
+            if (speed <= normalSpeed)
             {
-                initSpeed += Time.deltaTime * 500f;
+                speed += Time.deltaTime * 500f;
             }
             if (!isLookAt)
             {
