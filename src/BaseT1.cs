@@ -346,7 +346,7 @@ public abstract class BaseT1 : BaseBody
 		{
 			_beHitInfo.isKill =  true;//死亡
 			// The killer gets half of this unit's upgrade price for its level as experience.
-			_beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T1", __level)*0.5f;
+			_beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T1", __level) * BaseData.KILLED_EXPADD_RATIO;
 			_beHitInfo.power = Util.GetArmyAttr("T1", ARMY_ATTR.PROVIDE_POWER);
 			_beHitInfo.hitPos = __transform.position;
 			ExplosionManager.MakeT_DieEmitterAtPoint(__transform.position, __transform.rotation);

@@ -463,7 +463,7 @@ public abstract class BaseT2 : BaseBody
         {
             _beHitInfo.isKill = true;
             // The killer gains half this unit's upgrade price for its level.
-            _beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T2", __level) * 0.5f;
+            _beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T2", __level) * BaseData.KILLED_EXPADD_RATIO;
             _beHitInfo.power = Util.GetArmyAttr("T2", ARMY_ATTR.PROVIDE_POWER);
             _beHitInfo.hitPos = __transform.position;
 

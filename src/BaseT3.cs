@@ -383,7 +383,7 @@ public abstract class BaseT3 : BaseBody
         {
             _beHitInfo.isKill = true;
             // The killer gets half this unit's upgrade price as experience.
-            _beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T3", __level) * 0.5f;
+            _beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T3", __level) * BaseData.KILLED_EXPADD_RATIO;
             _beHitInfo.power = Util.GetArmyAttr("T3", ARMY_ATTR.PROVIDE_POWER);
             _beHitInfo.hitPos = __transform.position;
             ExplosionManager.MakeT_DieEmitterAtPoint(__transform.position, __transform.rotation);

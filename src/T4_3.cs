@@ -463,7 +463,7 @@ public class T4_3 : BaseBody {
 		{
 			_beHitInfo.isKill = true;
 			// The killer gets half of this level's upgrade price as experience.
-			_beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel( "T4", __level ) * 0.5f;
+			_beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel( "T4", __level ) * BaseData.KILLED_EXPADD_RATIO;
 			_beHitInfo.power = Util.GetArmyAttr( "T4", ARMY_ATTR.PROVIDE_POWER );
 			_beHitInfo.hitPos = __transform.position;
 			ExplosionManager.MakeT_DieEmitterAtPoint( __transform.position, __transform.rotation );

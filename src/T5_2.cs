@@ -336,7 +336,7 @@ public class T5_2 : BaseBody
             _beHitInfo.isKill = true;
             // Experience granted to the killer is half this unit's upgrade price at its current
             // level.
-            _beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T5", __level) * 0.5f;
+            _beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T5", __level) * BaseData.KILLED_EXPADD_RATIO;
             _beHitInfo.power = Util.GetArmyAttr("T5", ARMY_ATTR.PROVIDE_POWER);
             _beHitInfo.hitPos = __transform.position;
             ExplosionManager.MakeT_DieEmitterAtPoint(__transform.position, __transform.rotation);

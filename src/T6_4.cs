@@ -195,7 +195,6 @@ public class T6_4 : BaseBody
         if (__health <= 0)//死了
         {
             _beHitInfo.isKill = true;
-            // Unlike T5_2, the kill experience here uses KILLED_EXPADD_RATIO.
             _beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("T6", __level) * BaseData.KILLED_EXPADD_RATIO;
             _beHitInfo.power = Util.GetArmyAttr("T6", ARMY_ATTR.PROVIDE_POWER);
             _beHitInfo.hitPos = __transform.position;
