@@ -32,7 +32,7 @@ public abstract class BaseT1 : BaseBody
 		gunTrans.GetComponent<PackedSprite>().SetOffset(gunSpriteOffset);
 		gunTrans.localPosition = gunLocalPosition;
 		firePos.localPosition = firePosLocalPosition;
-		if(__direction == 1)//朝右
+		if(__direction == DIRECTION.RIGHT)//朝右
 		{
 			bodyTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 			gunTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
@@ -64,7 +64,7 @@ public abstract class BaseT1 : BaseBody
 	}
 
 	public override void Init(byte level, int direction){
-		__ifA = (direction==1);
+		__ifA = (direction==DIRECTION.RIGHT);
 		__level = level;
 		__direction = direction;
 		__ifWalking = true;
@@ -99,7 +99,7 @@ public abstract class BaseT1 : BaseBody
 		yield return new WaitForSeconds(1f);
 		
 		MiniMap minimap = MiniMap._instance;
-		if(1 == direction)
+		if(DIRECTION.RIGHT == direction)
 		{
 			__enermyLayer = TeamA.hitLayer;
 			__attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);

@@ -60,7 +60,7 @@ public abstract class BaseT2 : BaseBody
 
         // Direction 1 uses counter-clockwise winding, anything else clockwise, so flipping
         // direction mirrors the sprites.
-        if (__direction == 1)
+        if (__direction == DIRECTION.RIGHT)
         {
             _bodyTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
             gunTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
@@ -98,7 +98,7 @@ public abstract class BaseT2 : BaseBody
 
     public override void Init(byte level, int direction)
     {
-        __ifA = direction == 1;
+        __ifA = direction == DIRECTION.RIGHT;
         __level = level;
         __direction = direction;
         __ifWalking = true;
@@ -140,7 +140,7 @@ public abstract class BaseT2 : BaseBody
     {
         yield return new WaitForSeconds(1.0f);
 
-        if (direction == 1)
+        if (direction == DIRECTION.RIGHT)
         {
             __enermyLayer = TeamA.hitLayer;
             __attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);

@@ -59,7 +59,7 @@ public abstract class BaseT3 : BaseBody
 
         // Direction 1 uses CCW winding and -1 uses CW, which mirrors the sprites without negative
         // scale.
-        if (__direction == 1)
+        if (__direction == DIRECTION.RIGHT)
         {
             body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
             gunTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
@@ -90,7 +90,7 @@ public abstract class BaseT3 : BaseBody
     }
     public override void Init(byte level , int direction)
     {
-		__ifA = (direction == 1);
+		__ifA = (direction == DIRECTION.RIGHT);
         __level = level;
         __direction = direction;
         __ifWalking = true;
@@ -119,7 +119,7 @@ public abstract class BaseT3 : BaseBody
 	private IEnumerator OnInitEnd(int direction)
 	{
 		yield return new WaitForSeconds(1);
-		if (direction == 1)
+		if (direction == DIRECTION.RIGHT)
         {
             __enermyLayer = TeamA.hitLayer;
             __attack = Util.CalLevelUp(initAttack, attackRatio, this.__level, TeamA._instance.buff.attackBuff);

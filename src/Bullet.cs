@@ -55,7 +55,7 @@ public class Bullet : MonoBehaviour{
 
 		float angle;
 
-		if (direction == 1) {
+		if (direction == DIRECTION.RIGHT) {
 			angle = (_endPos.y - _startPos.y > 0 ? 1 : -1) * direction
 				 * Vector3.Angle (_endPos - _startPos, direction * _transform.right);
 			

@@ -201,7 +201,7 @@ public class BulletManager : MonoBehaviour
 				// width.
 				gunFireArr[i].SetOffset(new Vector3(_size.x*dir*0.3f, _size.x*0.05f, 0));
 
-				if(dir == 1)
+				if(dir == DIRECTION.RIGHT)
 					gunFireArr[i].SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 				else
 					gunFireArr[i].SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);

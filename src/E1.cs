@@ -65,7 +65,7 @@ public class E1 : BaseBody
 	{		
 		__direction = dir;
 		// A direction other than 1 or -1 leaves the scale unchanged but is still stored.
-		if (__direction == 1)
+		if (__direction == DIRECTION.RIGHT)
 		{
 			__transform.localScale = Vector3.one;		
 		}
@@ -85,7 +85,7 @@ public class E1 : BaseBody
 
 	public override void Init(byte level,int direction)
 	{
-		__ifA = direction == 1;
+		__ifA = direction == DIRECTION.RIGHT;
 		__level = level;
 		__direction = direction;
 		__ifWalking = true;
@@ -118,7 +118,7 @@ public class E1 : BaseBody
 	IEnumerator OnInitEnd(int direction)
 	{ 
 		yield return new WaitForSeconds(1);	
-		if(direction == 1)
+		if(direction == DIRECTION.RIGHT)
 		{
 			__enermyLayer = TeamB._instance.teamLayerVal;
 			__attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);

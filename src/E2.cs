@@ -50,7 +50,7 @@ public class E2 : BaseBody
     public override void ResetDirection(int dir)
     {
         __direction = dir;
-        if (__direction == 1)
+        if (__direction == DIRECTION.RIGHT)
         {
             __transform.localScale = Vector3.one;
         }
@@ -69,7 +69,7 @@ public class E2 : BaseBody
 
     public override void Init(byte level, int direction)
     {
-        __ifA = direction == 1;
+        __ifA = direction == DIRECTION.RIGHT;
         __level = level;
         __direction = direction;
         __ifWalking = true;
@@ -110,7 +110,7 @@ public class E2 : BaseBody
     private IEnumerator OnInitEnd(int direction)
     {
         yield return new WaitForSeconds(1.0f);
-        if (direction == 1)
+        if (direction == DIRECTION.RIGHT)
         {
             __enermyLayer = TeamB._instance.teamLayerVal;
             __attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);

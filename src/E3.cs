@@ -64,7 +64,7 @@ public class E3 : BaseBody
 
     public override void ResetDirection(int dir) {
         this.__direction = dir;
-		if (this.__direction == 1)
+		if (this.__direction == DIRECTION.RIGHT)
 			this.__transform.localScale = Vector3.one;
 		else
 			this.__transform.localScale = new Vector3(-1, 1, 1);
@@ -81,7 +81,7 @@ public class E3 : BaseBody
 	public override void Init(byte level, int direction)
 	{
 		// Direction 1 means team A. Layer, enemy mask and buff source all follow from this flag.
-		__ifA = (direction == 1);
+		__ifA = (direction == DIRECTION.RIGHT);
 	    this.__level = level;
 	    this.__direction = direction;
 	    this.__ifWalking = true;
@@ -119,7 +119,7 @@ public class E3 : BaseBody
 	{
 		// Stats depend on the team buff values and are computed one second after spawn.
 		yield return new WaitForSeconds(1);
-		if(direction == 1)
+		if(direction == DIRECTION.RIGHT)
 	    {
 	        this.__enermyLayer = TeamA.hitLayer;
 			__attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);

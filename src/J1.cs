@@ -50,7 +50,7 @@ public class J1 : BaseBody
 
     public override void Init(byte level, int direction)
     {
-        __ifA = direction == 1; //A = 1
+        __ifA = direction == DIRECTION.RIGHT; //A = 1
         __level = level;
         __direction = direction;
         __ifWalking = true;
@@ -98,7 +98,7 @@ public class J1 : BaseBody
         __attack = initAttack + attackRatio * initAttack * (__level + 1) * 0.5f;
         __health = initHealth + healthRatio * initHealth * (__level + 1) * 0.5f;
         
-        if (direction == 1)
+        if (direction == DIRECTION.RIGHT)
         {
             __enermyLayer = TeamB._instance.teamLayerVal;
             __attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);
@@ -127,7 +127,7 @@ public class J1 : BaseBody
     public override void ResetDirection(int dir)
     {
         __direction = dir;
-        if (__direction == 1)
+        if (__direction == DIRECTION.RIGHT)
         {
             __transform.localScale = new Vector3(-1, 1, 1);
         }

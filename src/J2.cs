@@ -66,7 +66,7 @@ public class J2 : BaseBody
     public override void Init(byte level, int direction)
     {
 		// Direction 1 marks side A; that side accepts move commands while side B ignores them.
-		__ifA = direction == 1 ? true : false;
+		__ifA = direction == DIRECTION.RIGHT ? true : false;
 		__level = level;
         __direction = direction;
 
@@ -110,7 +110,7 @@ public class J2 : BaseBody
         __attack = initAttack + attackRatio * initAttack * (__level + 1) * 0.5f;
         __health = initHealth + healthRatio * initHealth * (__level + 1) * 0.5f;
 
-		if (direction == 1)
+		if (direction == DIRECTION.RIGHT)
         {
 			__enermyLayer = TeamB._instance.teamLayerVal;
             __attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);
@@ -137,7 +137,7 @@ public class J2 : BaseBody
 	public override void ResetDirection(int dir)
 	{
 		__direction = dir;
-		if (__direction == 1)
+		if (__direction == DIRECTION.RIGHT)
 		{
 			// Facing right (direction 1) flips the sprite with a negative X scale; the art faces
 			// left by default.

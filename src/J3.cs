@@ -48,7 +48,7 @@ public class J3 : BaseBody
 
 	public override void Init(byte level, int direction)
     {
-		__ifA = direction == 1 ? true : false;
+		__ifA = direction == DIRECTION.RIGHT ? true : false;
 		__level = level;
         __direction = direction;
 
@@ -88,7 +88,7 @@ public class J3 : BaseBody
 		__attack = initAttack + attackRatio * initAttack * (__level + 1) * 0.5f;
 		__health = initHealth + healthRatio * initHealth * (__level + 1) * 0.5f;
 
-        if (direction == 1)
+        if (direction == DIRECTION.RIGHT)
         {
             // J3 uses fixed scan layer masks for the blast, plus a single layer value to detect
             // contact.
@@ -120,7 +120,7 @@ public class J3 : BaseBody
 	public override void ResetDirection(int dir)
 	{
 		__direction = dir;
-		if (__direction == 1)
+		if (__direction == DIRECTION.RIGHT)
 		{
 			__transform.localScale = new Vector3(-1f, 1f, 1f);
 		} 

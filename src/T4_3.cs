@@ -55,7 +55,7 @@ public class T4_3 : BaseBody {
 
 		// Flipping x mirrors the sprite, so the winding order must flip with it or the faces would
 		// be culled.
-		if ( __direction == 1 )
+		if ( __direction == DIRECTION.RIGHT )
 		{
 			bodyTrans.GetComponent< PackedSprite >().SetWindingOrder( SpriteRoot.WINDING_ORDER.CCW );
 			gunTrans.GetComponent<PackedSprite>().SetWindingOrder( SpriteRoot.WINDING_ORDER.CCW );
@@ -93,7 +93,7 @@ public class T4_3 : BaseBody {
 	
 	public override void Init( byte level, int direction )
 	{
-		__ifA = direction == 1;
+		__ifA = direction == DIRECTION.RIGHT;
 		__level = level;
 		__direction = direction;
 		__ifWalking = true;
@@ -132,7 +132,7 @@ public class T4_3 : BaseBody {
 	IEnumerator OnInitEnd( int direction )
 	{
 		yield return new WaitForSeconds( 1 );
-		if ( direction == 1 )
+		if ( direction == DIRECTION.RIGHT )
 		{
 			__enermyLayer = TeamA.hitLayer;
 			__attack = Util.CalLevelUp( initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff );

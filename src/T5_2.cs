@@ -46,7 +46,7 @@ public class T5_2 : BaseBody
 
         // Winding order flips which face of the quad is visible, which mirrors the sprite to match
         // the facing.
-        if (__direction == 1)
+        if (__direction == DIRECTION.RIGHT)
         {
             bodyTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
             gunTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
@@ -87,7 +87,7 @@ public class T5_2 : BaseBody
 
     public override void Init(byte level, int direction)
     {
-        __ifA = direction == 1;
+        __ifA = direction == DIRECTION.RIGHT;
         __level = level;
         __direction = direction;
 
@@ -125,7 +125,7 @@ public class T5_2 : BaseBody
     IEnumerator OnInitEnd(int direction)
     {
         yield return new WaitForSeconds(1);//延时1秒执行
-        if (direction == 1)
+        if (direction == DIRECTION.RIGHT)
         {
             __enermyLayer = (ushort)BaseData.SCAN_LAYER_B;
             __attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);

@@ -29,7 +29,7 @@ public class T6_4 : BaseBody
     public override void ResetDirection(int dir)
     {
         __direction = dir;
-        if (__direction == 1)
+        if (__direction == DIRECTION.RIGHT)
         {
             GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
         }
@@ -52,7 +52,7 @@ public class T6_4 : BaseBody
 
     public override void Init(byte level, int direction)
     {
-        __ifA = direction == 1;
+        __ifA = direction == DIRECTION.RIGHT;
         __level = level;
         __direction = direction;
 
@@ -77,7 +77,7 @@ public class T6_4 : BaseBody
     System.Collections.IEnumerator OnInitEnd(int direction)
     {
         yield return new WaitForSeconds(1);
-        if (direction == 1)
+        if (direction == DIRECTION.RIGHT)
         {
             // hitLayer is a layer mask. OnCollisionEnter compares it for exact equality with a
             // single layer bit, so only a mask holding exactly one layer ever matches.
