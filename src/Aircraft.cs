@@ -20,8 +20,8 @@ public class Aircraft : MonoBehaviour
     {
         _direction = dir;
         // dir is expected to be 1 or -1. It mirrors the sprite and sets the travel sign.
-        _transform.localScale = new Vector3((float)_direction, 1, 1);
-        vector3Speed = Vector3.right * (float)_direction * moveSpeed;
+        _transform.localScale = new Vector3(_direction, 1, 1);
+        vector3Speed = Vector3.right * _direction * moveSpeed;
         So.und.playSound(Resources.Load("Sound/4_Fire/M5_M6") as AudioClip, _transform.position);
     }
 

@@ -156,8 +156,8 @@ public class BaseBodyMaker
     public List<BaseBody> InterGetBodysAtPosWithRange(Vector3 pos, int _range)
     {
         List<BaseBody> returnVal = new List<BaseBody>();
-        float minX = pos.x - (float)_range;
-        float maxX = pos.x + (float)_range;
+        float minX = pos.x - _range;
+        float maxX = pos.x + _range;
         for (int i = 0; i < bodys.Length; i++)
         {
             // Only live, active __ifA bodies count, and only x is checked, inclusive at both ends.

@@ -28,14 +28,14 @@ public abstract class BaseF1 : BaseBody
 	/// These are instance fields, scaled in place in Start. Start must therefore run only once per
 	/// instance.
 	/// </summary>
-	private float _attackRange = (int)((int[])BaseData.ARMY_DATA["F1"])[3];
-    private float _currentSpeed = (int)((int[])BaseData.ARMY_DATA["F1"])[5];
+	private float _attackRange = ((int[])BaseData.ARMY_DATA["F1"])[3];
+    private float _currentSpeed = ((int[])BaseData.ARMY_DATA["F1"])[5];
 
-    public static int initHealth = (int)((int[])BaseData.ARMY_DATA["F1"])[4];
-    public static float healthRatio = (int)((int[])BaseData.ARMY_DATA["F1"])[13] * 0.001f;
+    public static int initHealth = ((int[])BaseData.ARMY_DATA["F1"])[4];
+    public static float healthRatio = ((int[])BaseData.ARMY_DATA["F1"])[13] * 0.001f;
 	
-    public static int initAttack = (int)((int[])BaseData.ARMY_DATA["F1"])[1];
-	public static float attackRatio = (int)((int[])BaseData.ARMY_DATA["F1"])[14] * 0.001f;
+    public static int initAttack = ((int[])BaseData.ARMY_DATA["F1"])[1];
+	public static float attackRatio = ((int[])BaseData.ARMY_DATA["F1"])[14] * 0.001f;
 	
 	private Transform gunTrans;
     private Transform firePos;
@@ -55,8 +55,8 @@ public abstract class BaseF1 : BaseBody
         }
         // Rebuilds turret and body placement and picks the winding order by facing, so a mirrored
         // sprite is not culled.
-        Transform tToAttack = transform.Find("body");
-        tToAttack.localPosition = bodyLocalPosition;
+        Transform bodyTrans = transform.Find("body");
+        bodyTrans.localPosition = bodyLocalPosition;
         gunTrans.GetComponent<PackedSprite>().SetOffset(gunSpriteOffset);
         gunTrans.localPosition = gunLocalPosition;
         this.firePos.localPosition = firePosLocalPosition;
@@ -64,15 +64,15 @@ public abstract class BaseF1 : BaseBody
         if (this.__direction == 1)
         {
             gunTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
-            tToAttack.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
+            bodyTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
         }
         else
         {
             gunTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
-            tToAttack.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
+            bodyTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
         }
         gunTrans.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
-        tToAttack.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
+        bodyTrans.GetComponent<PackedSprite>().SetPlane(SpriteRoot.SPRITE_PLANE.XY);
 
         // Stops any running turret tween before the rotation is reset, or the tween would
         // overwrite it.
@@ -137,7 +137,7 @@ public abstract class BaseF1 : BaseBody
         this.BuildBody();
 		
         this.healthControl = InGameHelper.CreateHealthBar(__transform.position);
-        this.healthControl.Init((float)__health, base.transform, new Vector2(0f, 23f));
+        this.healthControl.Init(__health, base.transform, new Vector2(0f, 23f));
         base.enabled = true;
     }
 
@@ -248,9 +248,7 @@ public abstract class BaseF1 : BaseBody
         // snaps and fires at once.
         if (Util.IsVisiableInMainCamera(gunPos) && Util.IsNeedToRotateSmooth(this.gunTrans.rotation.eulerAngles.z, ang))
         {
-            GameObject objNeedToRotateSmooth = gunTrans.gameObject;
-			
-            iTween.RotateTo(objNeedToRotateSmooth, iTween.Hash
+            iTween.RotateTo(gunTrans.gameObject, iTween.Hash
             (
                 "easetype", iTween.EaseType.linear,
                 "z", ang,
@@ -302,7 +300,7 @@ public abstract class BaseF1 : BaseBody
             BulletManager._instance.SparkMany(true, this.gameObject, this.firePos.position, __attackTarget.position, this.firePos.rotation, _BULLET_COUNT, __attack/_BULLET_COUNT);
         }
 
-        ExplosionManager.MakeBulletEmitterAtPoint(this.firePos.position - (float)this.__direction * this.firePos.right * 10, 3, 3, 1, 1);
+        ExplosionManager.MakeBulletEmitterAtPoint(this.firePos.position - this.__direction * this.firePos.right * 10, 3, 3, 1, 1);
 		
 		this.HideHealthBar(false);
     }
@@ -381,7 +379,7 @@ public abstract class BaseF1 : BaseBody
         }
 		this.HideHealthBar(false);
         // Unlike E3, this assumes healthControl is set. Init always creates it.
-        healthControl.ResetValue((float)__health);
+        healthControl.ResetValue(__health);
 		
 		if (this.__health <= 0)
         {
@@ -481,7 +479,7 @@ public abstract class BaseF1 : BaseBody
             {
                 this.__health = armyMaxHealth;
             }
-            this.healthControl.ResetValue((float)this.__health);
+            this.healthControl.ResetValue(this.__health);
         }
 		this.Invoke("GrowHealth", BaseData.RECOVER_HEALTH_INTERVAL);
     }

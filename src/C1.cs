@@ -229,16 +229,16 @@ public class C1 : BaseBody {
             return;
         }
 
-		Vector3 v1 = __attackTarget.position;
-		Vector3 v2 = gunTrans.position;
-		v1.z = 0;
-		v2.z = 0;
+		Vector3 tarPos = __attackTarget.position;
+		Vector3 curPos = gunTrans.position;
+		tarPos.z = 0;
+		curPos.z = 0;
 
 		// The interval is counted from the start of aiming, not from the shot.
 		__lastAttackTime = Time.time;
-		float body_ang=CalAng(v2, v1, __direction);
+		float body_ang=CalAng(curPos, tarPos, __direction);
 		//this bit can eliminate Aim issue, may cause performance issue
-		if(Util.IsVisiableInMainCamera(v2)==false ||
+		if(Util.IsVisiableInMainCamera(curPos)==false ||
 		Util.IsNeedToRotateSmooth(gunTrans.rotation.eulerAngles.z, body_ang)==false) {
 			
 			gunTrans.rotation = Quaternion.Euler(new Vector3(0, 0, body_ang));
@@ -304,7 +304,7 @@ public class C1 : BaseBody {
 
 		    ExplosionManager.MakeBulletEmitterAtPoint(firePos.position - __direction*(firePos.right*50f)
 		    + firePos.up* 20f,  3, 3,  
-		    (int)_BULLET_COUNT ,  (int)_BULLET_COUNT , -__direction * 20);
+		    _BULLET_COUNT ,  _BULLET_COUNT , -__direction * 20);
 		    
         }
 		

@@ -306,21 +306,21 @@ public abstract class BaseF2 : BaseBody {
         if (!isNearBasecamp) {
             return;
         }
-        float addHealth, __basedHealth;
+        float maxHealth, __basedHealth;
         if (__ifA) {
             __basedHealth = Util.CalLevelUp(initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
-            addHealth = __basedHealth;
+            maxHealth = __basedHealth;
         } else {
             __basedHealth = Util.CalLevelUp(initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
-            addHealth = __basedHealth;
+            maxHealth = __basedHealth;
         }
-        addHealth = __basedHealth;
-        if (__health < addHealth) {
+        maxHealth = __basedHealth;
+        if (__health < maxHealth) {
             InGameHelper.PopRecoverHealthIcon(__transform.position + new Vector3(0, 10, 0));
             // Each tick heals a fraction of max health, capped at max health.
-            __health += (addHealth*BaseData.RECOVER_HEALTH_RATIO);
-            if (__health > addHealth) {
-                __health = addHealth;
+            __health += (maxHealth*BaseData.RECOVER_HEALTH_RATIO);
+            if (__health > maxHealth) {
+                __health = maxHealth;
             }
             healthControl.ResetValue(__health);
         }

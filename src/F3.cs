@@ -148,7 +148,7 @@ public class F3 : BaseBody {
 				return;
 			} else {
 				//0x5C3D【忽视同一阵营目标】
-				BaseBody _tank = __attackTarget.GetComponent<BaseBody>() as BaseBody;
+				BaseBody _tank = __attackTarget.GetComponent<BaseBody>();
 				// Same-facing bodies count as allies and are skipped.
 				if (_tank != null && _tank.__direction == __direction){
 					__attackTarget = null;
@@ -180,9 +180,9 @@ public class F3 : BaseBody {
 						distance = (__transform.position.y - tarPos.y) / 6;
 						centerPos.y += distance;
 					}
-					Vector3[] vector33 = new Vector3[] { __transform.position, centerPos, tarPos };
+					Vector3[] chargePath = new Vector3[] { __transform.position, centerPos, tarPos };
 					// Reaching the end of the path triggers MakeExplo on this object.
-					iTween.MoveTo (gameObject, iTween.Hash("path", vector33, "speed", CHARGE_SPEED, "easetype", iTween.EaseType.linear, "oncomplete", "MakeExplo", "oncompletetarget", gameObject));
+					iTween.MoveTo (gameObject, iTween.Hash("path", chargePath, "speed", CHARGE_SPEED, "easetype", iTween.EaseType.linear, "oncomplete", "MakeExplo", "oncompletetarget", gameObject));
                     iTween.RotateTo(gameObject, iTween.Hash("easetype", iTween.EaseType.linear, "time", 2, "rotation", new Vector3(0, 0, -45 * __direction)));
 					HideHealthBar(false);
 				}
@@ -336,26 +336,26 @@ public class F3 : BaseBody {
         {
             return;
         }
-        float addHealth, __basedHealth;
+        float maxHealth, __basedHealth;
         if (__ifA)
         {
             __basedHealth = Util.CalLevelUp(initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
-            addHealth = __basedHealth;
+            maxHealth = __basedHealth;
         }
         else
         {
             __basedHealth = Util.CalLevelUp(initHealth, healthRatio, __level, TeamB._instance.buff.healthBuff);
-            addHealth = __basedHealth;
+            maxHealth = __basedHealth;
         }
-        addHealth = __basedHealth;
-        if (__health < addHealth)
+        maxHealth = __basedHealth;
+        if (__health < maxHealth)
         {
             InGameHelper.PopRecoverHealthIcon(__transform.position + new Vector3(0, 10, 0));
             // Each tick heals a fraction of max health, capped at max health.
-            __health += (addHealth * BaseData.RECOVER_HEALTH_RATIO);
-            if (__health > addHealth)
+            __health += (maxHealth * BaseData.RECOVER_HEALTH_RATIO);
+            if (__health > maxHealth)
             {
-                __health = addHealth;
+                __health = maxHealth;
             }
             healthControl.ResetValue(__health);
         }

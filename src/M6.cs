@@ -115,12 +115,12 @@ public class M6 : MonoBehaviour {
     private void HitPoint(Vector3 _centerPos)
     {
         BaseBody tempBody;
-        Collider[] dArray = null;
-        dArray = Physics.OverlapSphere(_centerPos, _attackRange, attackLayer);
+        Collider[] cols = null;
+        cols = Physics.OverlapSphere(_centerPos, _attackRange, attackLayer);
         float tempAttack = 0.0f;
-        if (dArray.Length > 0)
+        if (cols.Length > 0)
         {
-            foreach (Collider collider in dArray)
+            foreach (Collider collider in cols)
             {
                 tempBody = collider.gameObject.GetComponent<BaseBody>();
                 if (tempBody != null)

@@ -80,12 +80,12 @@ public class Mine : MonoBehaviour {
         ExplosionManager.MakeExplosionAtPoint(transform.position);
         ExplosionManager.ShakeCamera(transform.position, 2f, 1f);
         ExplosionManager.MakeSuperExploSound();
-        Collider[] dArray = Physics.OverlapSphere(transform.position, _attackRange, attackLayer);
+        Collider[] cols = Physics.OverlapSphere(transform.position, _attackRange, attackLayer);
         BaseBody tempBody;
         float tempAttack = 0.0f;
-        if (dArray.Length > 0)
+        if (cols.Length > 0)
         {
-            foreach (Collider collider in dArray)
+            foreach (Collider collider in cols)
             {
                 tempBody = collider.gameObject.GetComponent<BaseBody>();
                 if (tempBody != null)

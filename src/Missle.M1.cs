@@ -33,10 +33,10 @@ public class M1: MonoBehaviour {
 		BuildBody();
 		attackLayer  = (_direction == 1)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
 		attackType = BaseData.ATTACK_TYPE_Z;
-		int tmpAtk = ((int[])BaseData.ARMY_DATA["M1"])[1];
+		int baseAttack = ((int[])BaseData.ARMY_DATA["M1"])[1];
 		// Worked example: a base attack of 100 at level 3 gives 100 + 0.1 * 100 * 4 * 0.5 = 120,
 		// so each level adds 5% of the base.
-		attack = tmpAtk + attackRatio * tmpAtk * (level+1) * 0.5f;
+		attack = baseAttack + attackRatio * baseAttack * (level+1) * 0.5f;
 		CancelInvoke("Recycle");
 		isExp = false;
 		
@@ -146,13 +146,13 @@ public class M1: MonoBehaviour {
 		Vector3 curPos = _transform.position;
 		if(curPos != prePos){
 			float detx = curPos.x - prePos.x;
-			float dety = 0;
+			float slope = 0;
 			if(detx != 0){
 				// The heading is taken from the slope between frames. A vertical step (detx 0)
 				// counts as level, and Atan folds left and right motion into -90..90 degrees.
-				dety = (curPos.y - prePos.y) / detx;
+				slope = (curPos.y - prePos.y) / detx;
 			}
-			float ro = Mathf.Atan(dety) * Mathf.Rad2Deg;
+			float ro = Mathf.Atan(slope) * Mathf.Rad2Deg;
 			transform.rotation = Quaternion.Euler(new Vector3(0, 0, ro));
 		}
 		prePos = _transform.position;

@@ -50,11 +50,11 @@ public class M1_Fly : MonoBehaviour {
 		Vector3 curPos = iTween.PointOnPath(movePath, perc);
 		Vector3 lastPos = _transform.position;
 		float detx = curPos.x - lastPos.x;
-		float dety = 0;
+		float slope = 0;
 		if(detx != 0){
-			dety = (curPos.y - lastPos.y) / detx;
+			slope = (curPos.y - lastPos.y) / detx;
 		}
-		float ro = Mathf.Atan(dety) * Mathf.Rad2Deg;
+		float ro = Mathf.Atan(slope) * Mathf.Rad2Deg;
 		Debug.Log(ro+"                 Deg");
 		transform.rotation = Quaternion.Euler(new Vector3(0, 0, ro));
 	}

@@ -14,7 +14,7 @@ public class M2 : MonoBehaviour {
 	private float attack;
 	
 	private int _direction;
-	private float _tarPos;
+	private float _endX;
 	private Transform _transform;
 	private Transform _attackTarget;
 	private float _attackRange = 50;
@@ -32,19 +32,19 @@ public class M2 : MonoBehaviour {
 		
 		if(_direction == 1){
 			_transform.position = new Vector3(TeamA._instance.transform.position.x, initHeight, targetPosition.z);
-			// _tarPos is the enemy team's x. Passing it without a lock-on returns the missile to
+			// _endX is the enemy team's x. Passing it without a lock-on returns the missile to
 			// the pool.
-			_tarPos = TeamB._instance.transform.position.x;
+			_endX = TeamB._instance.transform.position.x;
 		}
 		else{
 			_transform.position = new Vector3(TeamB._instance.transform.position.x, initHeight, targetPosition.z);		
-			_tarPos = TeamA._instance.transform.position.x;
+			_endX = TeamA._instance.transform.position.x;
 		}
 		_transform.localScale = new Vector3(_direction , 1, 1);
 		attackLayer  = (_direction == 1)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
 		attackType = BaseData.ATTACK_TYPE_Z;
-		int tmpAtk = ((int[])BaseData.ARMY_DATA["M2"])[1];
-		attack = tmpAtk + attackRatio * tmpAtk * (level+1) * 0.5f;	
+		int baseAttack = ((int[])BaseData.ARMY_DATA["M2"])[1];
+		attack = baseAttack + attackRatio * baseAttack * (level+1) * 0.5f;	
 	}
 	
 	void MakeExplosion(){
@@ -91,7 +91,7 @@ public class M2 : MonoBehaviour {
 			}
 			
 			_transform.Translate(Vector3.right * _direction * Time.deltaTime * moveSpeed);	
-			if(_transform.position.x * _direction > _tarPos * _direction){
+			if(_transform.position.x * _direction > _endX * _direction){
 				ObjectPoolManager.destroyPooled(gameObject);	
 			}
 		}

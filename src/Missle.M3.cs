@@ -100,11 +100,11 @@ public class M3 : MonoBehaviour {
 		Vector3 curPos = _transform.position;
 		if(curPos != prePos){
 			float detx = curPos.x - prePos.x;
-			float dety = 0;
+			float slope = 0;
 			if(detx != 0){
-				dety = (curPos.y - prePos.y) / detx;
+				slope = (curPos.y - prePos.y) / detx;
 			}
-			float ro = Mathf.Atan(dety) * Mathf.Rad2Deg;
+			float ro = Mathf.Atan(slope) * Mathf.Rad2Deg;
 			transform.rotation = Quaternion.Euler(new Vector3(0, 0, ro));
 		}
 		prePos = _transform.position;

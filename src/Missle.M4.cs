@@ -38,8 +38,8 @@ public class M4 : MonoBehaviour {
 		while(curCnt <= totalCnt){
 			yield return new WaitForSeconds(Random.Range(0.1f, 0.5f));
 			// The int Random.Range excludes its upper bound, so this gives 1 or 2.
-			int temp = Random.Range(1,3);
-			for(int i=0; i<temp; i++){
+			int spawnCnt = Random.Range(1,3);
+			for(int i=0; i<spawnCnt; i++){
 				Vector3 pos = new Vector3(startPos.x + Random.Range(-50, 50), startPos.y + Random.Range(-20, 20), startPos.z);
 				GameObject child = ObjectPoolManager.createPooled(_childMissleRef, pos, Quaternion.identity);
 				Debug.Log(child);

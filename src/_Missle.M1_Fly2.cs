@@ -53,11 +53,11 @@ public class M1_Fly2 : MonoBehaviour {
 			Vector3 curPos = _tarPos;
 			
 			float detx = curPos.x - lastPos.x;
-			float dety = 0;
+			float slope = 0;
 			if(detx != 0){
-				dety = (curPos.y - lastPos.y) / detx;
+				slope = (curPos.y - lastPos.y) / detx;
 			}
-			float ro = Mathf.Abs(Mathf.Atan(dety) * Mathf.Rad2Deg);
+			float ro = Mathf.Abs(Mathf.Atan(slope) * Mathf.Rad2Deg);
 			
 			// Once the turn reaches the line-of-sight angle, the rotation locks and steering
 			// stops.
