@@ -287,7 +287,7 @@ public abstract class BaseC2 : BaseBody {
 		if (__health <= 0) {
 			_beHitInfo.isKill = true;
 			// Killer's exp is half this turret's upgrade price at its current level.
-			_beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("C2", __level) * 0.5f;
+			_beHitInfo.exp = Util.GetUpgradePriceWithNameAndLevel("C2", __level) * BaseData.KILLED_EXPADD_RATIO;
 			_beHitInfo.power = Util.GetArmyAttr("C2", ARMY_ATTR.PROVIDE_POWER);
 			_beHitInfo.hitPos = __transform.position;
             ExplosionManager.MakeT_DieEmitterAtPoint(__transform.position, __transform.rotation);

@@ -370,7 +370,7 @@ public class C1 : BaseBody {
             _beHitInfo.isKill = true;
             
             // Example at level 1: (100 + 0.1*100*2*0.5)*0.5 = 55 exp, using the default statics.
-            _beHitInfo.exp = (initExperience + experirenceRatio*initExperience*(__level+1)*0.5f) *0.5f;
+            _beHitInfo.exp = (initExperience + experirenceRatio*initExperience*(__level+1)*0.5f) * BaseData.KILLED_EXPADD_RATIO;
             _beHitInfo.power = Util.GetArmyAttr("C1", ARMY_ATTR.PROVIDE_POWER);
             _beHitInfo.hitPos = __transform.position;
 
