@@ -28,7 +28,7 @@ public class Aircraft : MonoBehaviour
     private void BuildBody()
     {
         PackedSprite ps = this.GetComponent<PackedSprite>();
-        if (_direction == 1)
+        if (_direction == DIRECTION.RIGHT)
         {
             ps.SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
         }

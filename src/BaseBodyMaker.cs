@@ -285,7 +285,7 @@ public class BaseBodyMaker
     public GameObject CreateObject(string _name, byte _level, int _direction, int countryId, Vector3 _initPos)
     {
         // Only direction 1 is capped and registered; other directions are created without limit.
-        if (_direction == 1 && GetBodyCnt() >= maxBodyCnt)
+        if (_direction == DIRECTION.RIGHT && GetBodyCnt() >= maxBodyCnt)
         {
             Debug.LogWarning("Can not Create body any more ......------------------!!!!!!!!!!!!!!");
             return null;
@@ -320,7 +320,7 @@ public class BaseBodyMaker
             BaseBody newBody = retVal.GetComponent<BaseBody>();
             newBody.Init(_level, _direction);
 
-            if (_direction == 1)
+            if (_direction == DIRECTION.RIGHT)
             {
                 AddBody(newBody);
                 UIMgr._instance.RefreshPopu(GetBodyCnt(), maxBodyCnt);

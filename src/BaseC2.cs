@@ -54,7 +54,7 @@ public abstract class BaseC2 : BaseBody {
 		__health = initHealth + healthRatio * initHealth * (__level + 1) * 0.5f;
 		isInCamp = true;
 		
-		if (direction == 1) {
+		if (direction == DIRECTION.RIGHT) {
 			__ifA = true;
 			gameObject.layer = TeamA._instance.teamLayer;
 			__enermyLayer = TeamA.hitLayer;

@@ -52,7 +52,7 @@ public abstract class BaseC3 : BaseBody {
 		ignoreCamp = true;
 		ignoreMoveCommand = true;
 
-		if (direction == 1) {
+		if (direction == DIRECTION.RIGHT) {
 			__ifA = true;
 			// Layers come straight from BaseData here, not from the team instances as in C2.
 			gameObject.layer = BaseData.LAYER_VALUE_A;

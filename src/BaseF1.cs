@@ -61,7 +61,7 @@ public abstract class BaseF1 : BaseBody
         gunTrans.localPosition = gunLocalPosition;
         this.firePos.localPosition = firePosLocalPosition;
         
-        if (this.__direction == 1)
+        if (this.__direction == DIRECTION.RIGHT)
         {
             gunTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
             bodyTrans.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
@@ -92,7 +92,7 @@ public abstract class BaseF1 : BaseBody
 
     public override void Init(byte level, int direction)
     {
-		__ifA = (direction == 1);
+		__ifA = (direction == DIRECTION.RIGHT);
         this.__level = level;
         this.__direction = direction;
         this.__ifWalking = true;
@@ -103,7 +103,7 @@ public abstract class BaseF1 : BaseBody
         Vector3 pos = this.__transform.position;
         pos.y = initHeight + Random.Range(-10, 10);
         this.__transform.position = pos;
-        if (direction == 1)
+        if (direction == DIRECTION.RIGHT)
         {
             this.__enermyLayer = TeamA.hitLayer;
 			__attack = Util.CalLevelUp(initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);

@@ -225,7 +225,7 @@ public class BastionMaker : MonoBehaviour
 			path=pathHead+path+countryId;
 			//不需要创建预设体，直接用当前队伍的工厂生成飞机
 			BaseTeam currentTeam;
-			if(_direction == 1){
+			if(_direction == DIRECTION.RIGHT){
 				currentTeam=TeamA._instance;
 			}else{
 				currentTeam=TeamB._instance;

@@ -53,7 +53,7 @@ public class C1 : BaseBody {
 		gun.localPosition = Vector3.zero;
 		gun.Find("firePos").localPosition = new Vector3(38 * __direction, 4, 0);
 
-		if (__direction == 1) {
+		if (__direction == DIRECTION.RIGHT) {
 			gun.GetComponent<PackedSprite>().SetOffset(new Vector3(4, 6, 0));
 			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 
@@ -85,7 +85,7 @@ public class C1 : BaseBody {
 	/// </summary>
 	public override void ResetDirection(int dir) {
 		__direction=dir;
-		if (__direction == 1) {
+		if (__direction == DIRECTION.RIGHT) {
 			__ifA = true;
 			gameObject.layer = BaseData.LAYER_VALUE_A;
 			__enermyLayer = (ushort)BaseData.SCAN_LAYER_B;
@@ -130,7 +130,7 @@ public class C1 : BaseBody {
 		healthControl = InGameHelper.CreateHealthBar(__transform.position);
 		healthControl.Init(__health, transform, new Vector2(0, 16));
 		
-        if (direction == 1) {
+        if (direction == DIRECTION.RIGHT) {
             So.und.playSound(Resources.Load("Sound/2_Build/C1_C2_C3") as AudioClip);
         }
 		// The fort stays idle until AddSoldier enables it.

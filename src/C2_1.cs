@@ -14,7 +14,7 @@ public class C2_1 : BaseC2 {
 		
 		// Mirroring flips the triangles, so the winding order must flip too or the sprite is
 		// culled.
-		if (__direction == 1) {
+		if (__direction == DIRECTION.RIGHT) {
 			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 		} else {

@@ -13,7 +13,7 @@ public class C2_2 : BaseC2 {
 		gun.Find("firePos").localPosition = new Vector3(-20 * -__direction, 0, 0);
 		
 		// Winding order flips with direction so the mirrored sprite stays visible.
-		if (__direction == 1) {
+		if (__direction == DIRECTION.RIGHT) {
 			body.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 			gun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CW);
 		} else {

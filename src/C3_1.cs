@@ -30,7 +30,7 @@ public class C3_1:BaseC3
         _tGun.GetComponent<PackedSprite>().SetOffset( new Vector3(-4 * -__direction, 3, 0) );
         _tGun.localPosition = new Vector3(0 * -__direction, 7, 0);
 
-        if(__direction == 1)
+        if(__direction == DIRECTION.RIGHT)
         {
             _tBody.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);  //Right, CCW
             _tGun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);

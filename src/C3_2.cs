@@ -23,7 +23,7 @@ public class C3_2:BaseC3 {
 		// stays 10.
 		_tGun.localPosition = new Vector3(2 * -__direction, 10, 0);
 
-		if(__direction == 1)
+		if(__direction == DIRECTION.RIGHT)
 		{
 			_tBody.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);  //Right, CCW
 			_tGun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);

@@ -22,7 +22,7 @@ public class C3_3:BaseC3
 		// Gun x is 8 * -__direction, so it is -8 facing right and 8 facing left; y stays 12.
 		_tGun.localPosition = new Vector3(8 * -__direction, 12, 0);
 
-		if(__direction == 1)
+		if(__direction == DIRECTION.RIGHT)
 		{
 			_tBody.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);  //Right, CCW
 			_tGun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);

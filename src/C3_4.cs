@@ -23,7 +23,7 @@ public class C3_4:BaseC3
         // is set.
         _tGun.localPosition = new Vector3(0 * -__direction, 8, 0);
 
-        if(__direction == 1)
+        if(__direction == DIRECTION.RIGHT)
         {
             _tBody.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);  //Right, CCW
             _tGun.GetComponent<PackedSprite>().SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);

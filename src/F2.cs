@@ -36,7 +36,7 @@ public abstract class BaseF2 : BaseBody {
 
 	public override void Init(byte level, int direction) {
 		// Direction 1 means team A; every team branch below depends on this.
-		__ifA = direction == 1;
+		__ifA = direction == DIRECTION.RIGHT;
 		__level = level;
 		__direction = direction;
 		__ifWalking = true;
@@ -49,7 +49,7 @@ public abstract class BaseF2 : BaseBody {
 		// its upper bound.
 		pos.y = initHeight + UnityEngine.Random.Range (-10, 10);
 		__transform.position = pos;
-		if (direction == 1) {
+		if (direction == DIRECTION.RIGHT) {
 			__enermyLayer = (ushort)BaseData.SCAN_LAYER_B;
 			__attack = Util.CalLevelUp (initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);
 			__health = Util.CalLevelUp (initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
@@ -351,7 +351,7 @@ public class F2_1 : BaseF2 {
 		PackedSprite sprite = GetComponent<PackedSprite>();
 		// firePos mirrors with facing, at x 35 for direction 1 and -35 for -1.
 		__transform.Find ("firePos").localPosition = new Vector3 (-35 * -__direction, -12.5f, 0);
-		if (__direction == 1) {
+		if (__direction == DIRECTION.RIGHT) {
 			sprite.SetWindingOrder (SpriteRoot.WINDING_ORDER.CCW);
 		} else {
 			sprite.SetWindingOrder (SpriteRoot.WINDING_ORDER.CW);

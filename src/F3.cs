@@ -32,7 +32,7 @@ public class F3 : BaseBody {
 		}
 		__direction = dir;
 		PackedSprite sprite = GetComponent<PackedSprite>();
-		if (__direction == 1) {
+		if (__direction == DIRECTION.RIGHT) {
 			sprite.SetWindingOrder (SpriteRoot.WINDING_ORDER.CCW);
 		} else {
 			sprite.SetWindingOrder (SpriteRoot.WINDING_ORDER.CW);
@@ -49,7 +49,7 @@ public class F3 : BaseBody {
 	}
 
 	public override void Init(byte level, int direction) {
-		__ifA = direction == 1;
+		__ifA = direction == DIRECTION.RIGHT;
 		__level = level;
 		__direction = direction;
 		__ifWalking = true;
@@ -62,7 +62,7 @@ public class F3 : BaseBody {
 		// Unlike F2, the flying height is fixed.
 		pos.y = initHeight;
 		__transform.position = pos;
-		if (direction == 1) {
+		if (direction == DIRECTION.RIGHT) {
 			__attack = Util.CalLevelUp (initAttack, attackRatio, __level, TeamA._instance.buff.attackBuff);
 			__health = Util.CalLevelUp (initHealth, healthRatio, __level, TeamA._instance.buff.healthBuff);
 			__enermyLayer = (ushort)BaseData.SCAN_LAYER_B;

@@ -58,7 +58,7 @@ public class M6 : MonoBehaviour {
         offsetX = 80 * multip;
         childCnt = Mathf.CeilToInt(level / 3f) * 20;
 
-        attackLayer = _direction == 1 ? BaseData.SCAN_LAYER_B : BaseData.SCAN_LAYER_A;
+        attackLayer = _direction == DIRECTION.RIGHT ? BaseData.SCAN_LAYER_B : BaseData.SCAN_LAYER_A;
         attackType = BaseData.ATTACK_TYPE_Z;
 
         // Per-blast damage grows with level, e.g. initAttack 100 at level 5 gives 100 +

@@ -23,7 +23,7 @@ public class Mine : MonoBehaviour {
         isBrigh = true;
 
         _direction = dir;
-        attackLayer = _direction == 1 ? BaseData.SCAN_LAYER_B : BaseData.SCAN_LAYER_A;
+        attackLayer = _direction == DIRECTION.RIGHT ? BaseData.SCAN_LAYER_B : BaseData.SCAN_LAYER_A;
         attackType = BaseData.ATTACK_TYPE_Z;
 
         int initAttack = ((int[])BaseData.ARMY_DATA["M3"])[1];
@@ -59,7 +59,7 @@ public class Mine : MonoBehaviour {
     private void Init()
     {
         isInited = true;
-        if (_direction == 1)
+        if (_direction == DIRECTION.RIGHT)
         {
             // Direction 1 uses MissleA and detonates on layer B; the other side is the mirror
             // image.

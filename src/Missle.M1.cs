@@ -31,7 +31,7 @@ public class M1: MonoBehaviour {
 		_tarPos = targetPosition;
 		
 		BuildBody();
-		attackLayer  = (_direction == 1)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
+		attackLayer  = (_direction == DIRECTION.RIGHT)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
 		attackType = BaseData.ATTACK_TYPE_Z;
 		int baseAttack = ((int[])BaseData.ARMY_DATA["M1"])[1];
 		// Worked example: a base attack of 100 at level 3 gives 100 + 0.1 * 100 * 4 * 0.5 = 120,
@@ -40,7 +40,7 @@ public class M1: MonoBehaviour {
 		CancelInvoke("Recycle");
 		isExp = false;
 		
-		float xPos = (_direction == 1) ? TeamA._instance.transform.position.x : TeamB._instance.transform.position.x;
+		float xPos = (_direction == DIRECTION.RIGHT) ? TeamA._instance.transform.position.x : TeamB._instance.transform.position.x;
 		// The dive always starts 500 units behind the target on the firing side, at the fixed fly
 		// height.
 		Vector3 startPoint = new Vector3(_tarPos.x + -_direction * 500, flyHeight, targetPosition.z);
@@ -83,7 +83,7 @@ public class M1: MonoBehaviour {
 			trail.localPosition = new Vector3(-12 * _direction, 1, 0);
 		}
 		PackedSprite ps = this.GetComponent<PackedSprite>();
-		if(_direction == 1){
+		if(_direction == DIRECTION.RIGHT){
 			ps.SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);			
 		}
 		else{

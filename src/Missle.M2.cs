@@ -30,7 +30,7 @@ public class M2 : MonoBehaviour {
 		_attackTarget = null;
 		_direction = dir;
 		
-		if(_direction == 1){
+		if(_direction == DIRECTION.RIGHT){
 			_transform.position = new Vector3(TeamA._instance.transform.position.x, initHeight, targetPosition.z);
 			// _endX is the enemy team's x. Passing it without a lock-on returns the missile to
 			// the pool.
@@ -41,7 +41,7 @@ public class M2 : MonoBehaviour {
 			_endX = TeamA._instance.transform.position.x;
 		}
 		_transform.localScale = new Vector3(_direction , 1, 1);
-		attackLayer  = (_direction == 1)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
+		attackLayer  = (_direction == DIRECTION.RIGHT)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
 		attackType = BaseData.ATTACK_TYPE_Z;
 		int baseAttack = ((int[])BaseData.ARMY_DATA["M2"])[1];
 		attack = baseAttack + attackRatio * baseAttack * (level+1) * 0.5f;	

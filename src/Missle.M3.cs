@@ -46,7 +46,7 @@ public class M3 : MonoBehaviour {
 			trail.localPosition = new Vector3(-30 * _direction, -3, 0);
 		}
 		PackedSprite ps = this.GetComponent<PackedSprite>();
-		if(_direction == 1){
+		if(_direction == DIRECTION.RIGHT){
 			ps.SetWindingOrder(SpriteRoot.WINDING_ORDER.CCW);
 		}
 		else{

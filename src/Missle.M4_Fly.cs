@@ -16,7 +16,7 @@ public class M4_Fly : MonoBehaviour {
 			// A fixed downward dive, with -45° heading right and -135° heading left.
 			_transform.rotation = Quaternion.Euler(new Vector3(0, 0, -135));
 		}
-		else if(dir == 1){
+		else if(dir == DIRECTION.RIGHT){
 			_transform.rotation = Quaternion.Euler(new Vector3(0, 0, -45));
 		}				
 		isStart = true;

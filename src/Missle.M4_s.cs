@@ -26,7 +26,7 @@ public class M4_s : MonoBehaviour {
 		if(dir == -1){
 			_transform.rotation = Quaternion.Euler(new Vector3(0, 0, -135));
 		}
-		else if(dir == 1){
+		else if(dir == DIRECTION.RIGHT){
 			_transform.rotation = Quaternion.Euler(new Vector3(0, 0, -45));
 		}				
 		isStart = true;
@@ -35,7 +35,7 @@ public class M4_s : MonoBehaviour {
 			CancelInvoke("AutoDestroy");
 		}
 		Invoke("AutoDestroy", 5f);
-		attackLayer  = (_direction == 1)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
+		attackLayer  = (_direction == DIRECTION.RIGHT)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
 		attackType = BaseData.ATTACK_TYPE_Z;
 		attack = atk;
 	}

@@ -44,7 +44,7 @@ public class M5 : MonoBehaviour {
 		_transform.rotation = Quaternion.Euler(new Vector3(0, 0, -90));
 		_transform.position = new Vector3(tarPos.x, aircraftY - 10, tarPos.z);
 		isAircraftCome = false;
-		attackLayer  = (_direction == 1)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
+		attackLayer  = (_direction == DIRECTION.RIGHT)?BaseData.SCAN_LAYER_B:BaseData.SCAN_LAYER_A;
 		attackType = BaseData.ATTACK_TYPE_Z;
 		particleCnt = 20;
 		particleRange = 90;
