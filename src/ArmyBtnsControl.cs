@@ -236,7 +236,7 @@ public class ArmyBtnsControl : MonoBehaviour
         int armyLv = Util.GetArmyLevelByName(armyName);
 
         // Level 10 is the cap; a prompt says so and offers no upgrade.
-        if (armyLv >= 10)
+        if (armyLv >= BaseData.MAX_LEVEL_INSHOP)
         {
             ShopUI.instance.PopWarnInfo(GameController._instance.languageMgr.TextStrings["LEVEL_MAX"], "OK", "CloseWarnInfo", ShopUI.instance, null, null, null);
             return;

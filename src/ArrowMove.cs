@@ -2,12 +2,12 @@ using UnityEngine;
 //显示箭头
 public class ArrowMove : MonoBehaviour {
 
-	public void StartMove(Vector3 startPosition, Vector3 direction){
+	public void StartMove(Vector3 startPosition, Vector3 targetPosition){
 		transform.position = startPosition;
 		gameObject.SetActiveRecursively(true);
 		// Ping-pongs between the start position and the given x/y as an absolute target. The other
 		// overload instead moves by a local offset.
-		iTween.MoveTo(gameObject, iTween.Hash("x", direction.x, "y", direction.y, "time", 1f,"looptype", iTween.LoopType.pingPong,
+		iTween.MoveTo(gameObject, iTween.Hash("x", targetPosition.x, "y", targetPosition.y, "time", 1f,"looptype", iTween.LoopType.pingPong,
 				"easetype", iTween.EaseType.linear));
 	}
 	public void StartMove(Vector3 direction){

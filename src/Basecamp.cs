@@ -479,8 +479,7 @@ public class Basecamp : MonoBehaviour {
 				{
 					//or is not the nearest camp
 					//random for body move out or not
-					int tempSucRate = Random.Range(0,2);
-					int tempDir = tempSucRate < 1 ? 1 : -1;
+					int tempDir = Random.Range(0,2) < 1 ? 1 : -1;
 					body.ResetDirection(tempDir);
 				}
 			}
@@ -523,8 +522,7 @@ public class Basecamp : MonoBehaviour {
 								{
 									//or is not the nearest camp
 									//random for body move out or not
-									int tempSucRate = Random.Range(0,2);
-									int tempDir = tempSucRate < 1 ? 1 : -1;
+									int tempDir = Random.Range(0,2) < 1 ? 1 : -1;
 									bodys[i].ResetDirection(tempDir);
 								}
 				
@@ -678,19 +676,19 @@ public class Basecamp : MonoBehaviour {
 	{
 		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
     	{	
-			int posNotice = int.Parse(ptr.targetObj.name);
+			int posIndex = int.Parse(ptr.targetObj.name);
 			GameObject obj;
 			if(_buildBodyName.Substring(0,1) == "C")
 			{
-				Vector3 tempPos  = buildBtns[posNotice].position;
+				Vector3 tempPos  = buildBtns[posIndex].position;
 				tempPos.z = 0;
 				obj = BastionMaker.MakeObject(_buildBodyName,(byte)Util.GetArmyLevelByName(_buildBodyName),_direction,TeamA._instance.countryId,tempPos);
-				baolei[posNotice] = obj.transform;
+				baolei[posIndex] = obj.transform;
 				obj.AddComponent<SpriteFadeIn>();
 			}
 			else if(_buildBodyName.Substring(0,1) == "F")
 			{
-				Vector3 tempPos  = buildBtns[posNotice].position;
+				Vector3 tempPos  = buildBtns[posIndex].position;
 				tempPos.z = 0;
 				obj = BastionMaker._instance.CreateAirCraft(_buildBodyName,(byte)Util.GetArmyLevelByName(_buildBodyName),_direction,TeamA._instance.countryId,tempPos);
 			}
@@ -950,10 +948,10 @@ public class Basecamp : MonoBehaviour {
 			body.ignoreMoveCommand = true;
 			
 			//hide level text
-			Transform tt = body.transform.Find("Level");
-			if(tt != null)
+			Transform levelTrans = body.transform.Find("Level");
+			if(levelTrans != null)
 			{
-				tt.GetComponent<PackedSprite>().Hide(true);
+				levelTrans.GetComponent<PackedSprite>().Hide(true);
 			}
 		}
 		else
@@ -987,10 +985,10 @@ public class Basecamp : MonoBehaviour {
 				EasyMotion2D.SpriteRenderer r = body.GetComponent<EasyMotion2D.SpriteRenderer>();
 				r.enabled = true;
 				//show level text
-				Transform tt = body.transform.Find("Level");
-				if(tt != null)
+				Transform levelTrans = body.transform.Find("Level");
+				if(levelTrans != null)
 				{
-					tt.GetComponent<PackedSprite>().Hide(false);
+					levelTrans.GetComponent<PackedSprite>().Hide(false);
 				}
 			}
 			else
@@ -1056,10 +1054,10 @@ public class Basecamp : MonoBehaviour {
 				EasyMotion2D.SpriteRenderer r = body.GetComponent<EasyMotion2D.SpriteRenderer>();
 				r.enabled = true;
 				//show level text
-				Transform tt = body.transform.Find("Level");
-				if(tt != null)
+				Transform levelTrans = body.transform.Find("Level");
+				if(levelTrans != null)
 				{
-					tt.GetComponent<PackedSprite>().Hide(false);
+					levelTrans.GetComponent<PackedSprite>().Hide(false);
 				}
 			}
 			else

@@ -70,8 +70,7 @@ public class BasecampDataHelper : MonoBehaviour
 		
 		// Entries look like "3:name:count,name:count;" where the single leading digit is the camp
 		// number, so only camps 0-9 fit the 10-slot array.
-		string combineString = BasecampData.bastionNames[levelId-2];
-		string[] strArray = combineString.Split(';');
+		string[] strArray = BasecampData.bastionNames[levelId-2].Split(';');
 		
 		string[] bastionItemArray = new string[10] ;
 		
@@ -168,8 +167,7 @@ public class BasecampDataHelper : MonoBehaviour
 				Transform tempTrans = transform.Find(i+string.Empty);
 				if(tempTrans != null){
 					Basecamp curCamp = tempTrans.GetComponent<Basecamp>();
-					int cnt = curCamp.GetBuildPointCnt(-1);
-					if(cnt>0){
+					if(curCamp.GetBuildPointCnt(-1)>0){
 						curCamp.BuildBody(_bastionName,(byte)GetBastionLevel(),TeamB._instance.countryId);
 						break;
 					}
@@ -185,8 +183,7 @@ public class BasecampDataHelper : MonoBehaviour
 				Transform tempTrans = transform.Find(i+string.Empty);
 				if(tempTrans != null){
 					Basecamp curCamp = tempTrans.GetComponent<Basecamp>();
-					int cnt = curCamp.GetBuildPointCnt(-1);
-					if(cnt>0){
+					if(curCamp.GetBuildPointCnt(-1)>0){
 						curCamp.BuildBody(_bastionName,(byte)_bastionLevel,TeamB._instance.countryId);
 						break;
 					}
@@ -207,8 +204,7 @@ public class BasecampDataHelper : MonoBehaviour
 				Transform tempTrans = transform.Find(i+string.Empty);
 				if(tempTrans != null){
 					Basecamp curCamp = tempTrans.GetComponent<Basecamp>();
-					int cnt = curCamp.GetBuildPointCnt(1);
-					if(cnt>0){
+					if(curCamp.GetBuildPointCnt(1)>0){
 						curCamp.BuildBody(_bastionName,(byte)_bastionLevel,TeamA._instance.countryId);
 						result = true;
 						break;

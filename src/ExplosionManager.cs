@@ -67,8 +67,8 @@ public class ExplosionManager {
 
 		// Offset by -forward, one unit toward the camera in z, so the sprite draws in front of
 		// whatever was hit.
-		var g_exploRight = ObjectPoolManager.createPooled(exploPref.gameObject, exploPosition - Vector3.forward, Quaternion.identity);
-		var explo	= g_exploRight.GetComponent<PackedSprite>();
+		var g_explo = ObjectPoolManager.createPooled(exploPref.gameObject, exploPosition - Vector3.forward, Quaternion.identity);
+		var explo	= g_explo.GetComponent<PackedSprite>();
 
 		// The pooled instance returns itself to the pool when its animation completes. The
 		// delegate is set before PlayAnim so every completion reaches RecycleSprite.
@@ -362,7 +362,7 @@ public class ExplosionManager {
 		So.und.playSound(allright[eAI]);
 	}
 
-	 static float lastReportTime	= 0.0f;
+	 static float lastLostReportTime	= 0.0f;
 	// -----------------------------------------------
 	public static void PlayUnitsLost() 
 	{
@@ -371,7 +371,7 @@ public class ExplosionManager {
 
 		// Throttles the cue to at most once every 8 seconds of game time. The timestamp only
 		// advances when the clip actually plays.
-		if(Time.time - lastReportTime < 8.0f)
+		if(Time.time - lastLostReportTime < 8.0f)
 			return;
 
 		if (unitsLost == null) {
@@ -379,10 +379,10 @@ public class ExplosionManager {
 		}
 		So.und.playSound(unitsLost);
 
-		lastReportTime	= Time.time;
+		lastLostReportTime	= Time.time;
 	}
 
-	static float lastReportTime1	= 0.0f;
+	static float lastKillReportTime	= 0.0f;
 	// -----------------------------------------------
 	public static void PlayUnitsKill() 
 	{
@@ -391,7 +391,7 @@ public class ExplosionManager {
 
 		// The gap is re-rolled on every call as a whole number from 8 to 19 seconds, so kill cues
 		// come at irregular intervals.
-		if(Time.time - lastReportTime1 < Random.Range(8,20))
+		if(Time.time - lastKillReportTime < Random.Range(8,20))
 			return;
 
 		if(unitsKill == null)
@@ -408,7 +408,7 @@ public class ExplosionManager {
 
 		So.und.playSound(unitsKill[eAI]);
 		
-		lastReportTime1	= Time.time;
+		lastKillReportTime	= Time.time;
 	}
 
 	// -----------------------------------------------

@@ -75,11 +75,9 @@ public class InGameHelper : MonoBehaviour {
 		if(recoverHealthIconRef == null)
 			recoverHealthIconRef = (Resources.Load("Prefab/GUI/In/RecoverHealthIcon") as GameObject).GetComponent<RecoverHealthIcon>();
 
-		GameObject newPowerText = ObjectPoolManager.createPooled(recoverHealthIconRef.gameObject, pos, Quaternion.identity);
+		GameObject newHealthIcon = ObjectPoolManager.createPooled(recoverHealthIconRef.gameObject, pos, Quaternion.identity);
 
-		RecoverHealthIcon tmp = newPowerText.GetComponent<RecoverHealthIcon>();
-		
-		tmp.Init(pos);
+		newHealthIcon.GetComponent<RecoverHealthIcon>().Init(pos);
 	}
 
 	// -------------------------------------------
@@ -93,9 +91,7 @@ public class InGameHelper : MonoBehaviour {
 		
 		GameObject newPowerText = ObjectPoolManager.createPooled(powerTextRef.gameObject, pos, Quaternion.identity);
 
-		PowerText tmp = newPowerText.GetComponent<PowerText>();
-		
-		tmp.Init(_gold + 1000,pos);
+		newPowerText.GetComponent<PowerText>().Init(_gold + 1000,pos);
 	}
 
 	// -------------------------------------------
@@ -109,9 +105,7 @@ public class InGameHelper : MonoBehaviour {
 
 		GameObject newPowerText = ObjectPoolManager.createPooled(powerTextRef.gameObject, pos, Quaternion.identity);
 
-		PowerText tmp = newPowerText.GetComponent<PowerText>();
-		
-		tmp.Init(coin,pos);
+		newPowerText.GetComponent<PowerText>().Init(coin,pos);
 	}
 
 	// -------------------------------------------
@@ -125,9 +119,7 @@ public class InGameHelper : MonoBehaviour {
 		
 		GameObject newPowerText = ObjectPoolManager.createPooled(powerTextRef.gameObject, pos, Quaternion.identity);
 		
-		PowerText tmp = newPowerText.GetComponent<PowerText>();
-		
-		tmp.Init(coin,pos);
+		newPowerText.GetComponent<PowerText>().Init(coin,pos);
 	}
 
 	// -------------------------------------------

@@ -30,7 +30,7 @@ public class MiniMap : MonoBehaviour {
 	public float teamAx;
 
 	int index;
-	float tmpA,tmpB;
+	float miniScale,miniOffset;
 
 	Transform _btn_map_touch;
 	
@@ -69,11 +69,11 @@ public class MiniMap : MonoBehaviour {
 
 		mapWidth = TeamB._instance.transform.position.x - teamAx;
 		
-		// World to minimap is linear: miniX = worldX*tmpA - tmpB, so TeamA's base maps to 0 and
-		// TeamB's to miniWidth. With miniWidth 200 and mapWidth 4000, world x 2000 past TeamA
-		// gives 100.
-		tmpA = miniWidth/mapWidth;
-		tmpB = teamAx * tmpA;
+		// World to minimap is linear: miniX = worldX*miniScale - miniOffset, so TeamA's base maps
+		// to 0 and TeamB's to miniWidth. With miniWidth 200 and mapWidth 4000, world x 2000 past
+		// TeamA gives 100.
+		miniScale = miniWidth/mapWidth;
+		miniOffset = teamAx * miniScale;
 		
 		// Sky units are lifted by this height on the minimap; ground units stay at y 0.
 		miniY = 10*GameController._instance.gameResolution;
@@ -115,13 +115,13 @@ public class MiniMap : MonoBehaviour {
 		
 		index = 0;
 		foreach(KeyValuePair<int, Transform> _pair in teamATrans){
-			miniX = _pair.Value.position.x * tmpA - tmpB;
+			miniX = _pair.Value.position.x * miniScale - miniOffset;
 			point1Arr[index].x = miniX;
 			index++;
 		}
 		index = 0;
 		foreach(KeyValuePair<int, Transform> _pair in teamBTrans){
-			miniX = _pair.Value.position.x * tmpA - tmpB;
+			miniX = _pair.Value.position.x * miniScale - miniOffset;
 			point2Arr[index].x = miniX;
 			index++;
 		}
@@ -131,7 +131,7 @@ public class MiniMap : MonoBehaviour {
 		foreach(KeyValuePair<int, Transform> _pair in teamATrans2){
 			try
 			{
-				miniX = _pair.Value.position.x* tmpA - tmpB;
+				miniX = _pair.Value.position.x* miniScale - miniOffset;
 			}
 			catch
 			{
@@ -146,7 +146,7 @@ public class MiniMap : MonoBehaviour {
 		}
 		index = 0;
 		foreach(KeyValuePair<int, Transform> _pair in teamBTrans2){
-			miniX = _pair.Value.position.x * tmpA - tmpB;
+			miniX = _pair.Value.position.x * miniScale - miniOffset;
 			point4Arr[index].x = miniX;
 
 			if(_pair.Value.tag == BaseData.SKY_TAG){
@@ -157,7 +157,7 @@ public class MiniMap : MonoBehaviour {
 
 		index =0;
 		foreach(KeyValuePair<int, Transform> _pair in baseTrans){
-			miniX = _pair.Value.position.x* tmpA - tmpB;
+			miniX = _pair.Value.position.x* miniScale - miniOffset;
 			pointCampArr[index].x = miniX;
 			// Camp y holds its side shifted to 0, 1 or 2 so it stays non-negative.
 			pointCampArr[index].y = _pair.Value.GetComponent<Basecamp>()._direction+1;

@@ -150,11 +150,11 @@ public class RobotAI : MonoBehaviour
 			return;
 		}
 		
-		Dictionary<int, Transform> teamATrans = MiniMap._instance.teamBTrans;
-		Dictionary<int, Transform> teamATrans2 = MiniMap._instance.teamBTrans2;
+		Dictionary<int, Transform> teamBTrans = MiniMap._instance.teamBTrans;
+		Dictionary<int, Transform> teamBTrans2 = MiniMap._instance.teamBTrans2;
 		
 		int actCnt = 0;
-		foreach(KeyValuePair<int, Transform> item in teamATrans)
+		foreach(KeyValuePair<int, Transform> item in teamBTrans)
 		{
 			BaseBody walker = item.Value.GetComponent<BaseBody>();
 			if(walker != null && !walker.ignoreCamp)
@@ -163,7 +163,7 @@ public class RobotAI : MonoBehaviour
 			}
 		}
 		
-		foreach(KeyValuePair<int, Transform> item in teamATrans2)
+		foreach(KeyValuePair<int, Transform> item in teamBTrans2)
 		{
 			BaseBody walker = item.Value.GetComponent<BaseBody>();
 			if(walker != null && !walker.ignoreCamp)
@@ -180,7 +180,7 @@ public class RobotAI : MonoBehaviour
 			int seed = UnityEngine.Random.Range(0, 100);
 			if(seed < prob)
 			{
-				foreach(KeyValuePair<int, Transform> item in teamATrans)
+				foreach(KeyValuePair<int, Transform> item in teamBTrans)
 				{
 					BaseBody walker = item.Value.GetComponent<BaseBody>();
 					if(walker != null && !walker.ignoreCamp)
@@ -193,7 +193,7 @@ public class RobotAI : MonoBehaviour
 					}
 				}
 				
-				foreach(KeyValuePair<int, Transform> item in teamATrans2)
+				foreach(KeyValuePair<int, Transform> item in teamBTrans2)
 				{
 					BaseBody walker = item.Value.GetComponent<BaseBody>();
 					if(walker != null && !walker.ignoreCamp)
@@ -340,8 +340,8 @@ public class RobotAI : MonoBehaviour
 		int fieldCnt = 0;
 		// With at least 5 team A field units counted, the fire chance is 20% plus 5 points per
 		// unit over 5; the test is seed <= prob, so 20% becomes 21 of 100 outcomes.
-		int campCnt = 240;
-		Vector3 tarPos = Util.GetSuperWeaponTarPosInTeamA(campCnt, ref fieldCnt);
+		int coverWidth = 240;
+		Vector3 tarPos = Util.GetSuperWeaponTarPosInTeamA(coverWidth, ref fieldCnt);
 		
 		if(fieldCnt >= 5)
 		{
@@ -367,7 +367,7 @@ public class RobotAI : MonoBehaviour
 				
 				GameObject o2Fire = ObjectPoolManager.createPooled((GameObject)Resources.Load("Prefab/Fire/SuperWarn")
 					, spawnPos
-					, Quaternion.identity) as GameObject;
+					, Quaternion.identity);
 				TargetEffect effect = o2Fire.GetComponent<TargetEffect>();
 				
 				invokeOnce = true;

@@ -61,10 +61,10 @@ public class SuperWeaponMaker : MonoBehaviour {
     private Transform _lineV;
     private Transform _lineH;
 
-    private Camera ca;
+    private Camera camera2D;
 
 	void Awake () {
-        ca = GameObject.Find("Camera2D").GetComponent<Camera>();
+        camera2D = GameObject.Find("Camera2D").GetComponent<Camera>();
 	    isMaking = false;
         // Update only runs while aiming; InnerPrepareMake turns it on and releasing the touch
         // turns it off again.
@@ -142,9 +142,8 @@ public class SuperWeaponMaker : MonoBehaviour {
 	        if(Input.touches.Length > 0)//如果正在滑屏，火炮可视部分随着滑屏运动
 	        {
 	            // Vector3.forward moves the reticle one unit in z off the camera's near plane.
-	            buildPosIcon.position = ca.ScreenToWorldPoint(Input.touches[0].position) + Vector3.forward;
-	            Transform v = _lineV;
-	            _lineH.position = v.position = buildPosIcon.position;
+	            buildPosIcon.position = camera2D.ScreenToWorldPoint(Input.touches[0].position) + Vector3.forward;
+	            _lineH.position = _lineV.position = buildPosIcon.position;
 	        }
 	        else
 	        {

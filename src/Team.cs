@@ -27,19 +27,19 @@ public abstract class BaseTeam : MonoBehaviour {
         if(attackName == "T2")
         {
             // T2 spawns 25 units behind the base, toward its own side.
-            pos += Vector3.right * (float)(-direction) * 25f;
+            pos += Vector3.right * -direction * 25f;
         }
-        GameObject gba =  BaseBodyMaker.MakeObject(attackName, level, direction, countryId, pos);
-        if(gba != null)
+        GameObject memberObj =  BaseBodyMaker.MakeObject(attackName, level, direction, countryId, pos);
+        if(memberObj != null)
         {
-            BaseBody baseBody = gba.GetComponent<BaseBody>();
+            BaseBody baseBody = memberObj.GetComponent<BaseBody>();
             if(attackName == "F4")
             {
-                gba.GetComponent<F4>().SetDestX(GetBuildF45Pos());
+                memberObj.GetComponent<F4>().SetDestX(GetBuildF45Pos());
             }
             else if(attackName == "F5")
             {
-                gba.GetComponent<F5>().SetDestX(GetBuildF45Pos());
+                memberObj.GetComponent<F5>().SetDestX(GetBuildF45Pos());
             }
             baseBody.transform.parent = transform;
 
@@ -53,15 +53,15 @@ public abstract class BaseTeam : MonoBehaviour {
                 baseBody.gameObject.name = baseBody.gameObject.GetInstanceID().ToString();
             }
         }
-        return gba;
+        return memberObj;
     }
 
     public string AddMember(string attackName, string gameObjName, byte level)
     {
-        GameObject gba = AddMemberObj(attackName, gameObjName, level);
-        if(gba != null)
+        GameObject memberObj = AddMemberObj(attackName, gameObjName, level);
+        if(memberObj != null)
         {
-            return gba.gameObject.name;
+            return memberObj.gameObject.name;
         }
         return null;
     }

@@ -96,11 +96,11 @@ public class TestAI : MonoBehaviour
 			return;
 		}
 		
-		Dictionary<int, Transform> teamATrans = MiniMap._instance.teamBTrans;
-		Dictionary<int, Transform> teamATrans2 = MiniMap._instance.teamBTrans2;
+		Dictionary<int, Transform> teamBTrans = MiniMap._instance.teamBTrans;
+		Dictionary<int, Transform> teamBTrans2 = MiniMap._instance.teamBTrans2;
 		
 		int actCnt = 0;
-		foreach(KeyValuePair<int, Transform> item in teamATrans)
+		foreach(KeyValuePair<int, Transform> item in teamBTrans)
 		{
 			BaseBody walker = item.Value.GetComponent<BaseBody>();
 			if(walker != null && !walker.ignoreCamp)
@@ -109,7 +109,7 @@ public class TestAI : MonoBehaviour
 			}
 		}
 		
-		foreach(KeyValuePair<int, Transform> item in teamATrans2)
+		foreach(KeyValuePair<int, Transform> item in teamBTrans2)
 		{
 			BaseBody walker = item.Value.GetComponent<BaseBody>();
 			if(walker != null && !walker.ignoreCamp)
@@ -124,7 +124,7 @@ public class TestAI : MonoBehaviour
 			int seed = UnityEngine.Random.Range(0, 100);
 			if(seed < prob)
 			{
-				foreach(KeyValuePair<int, Transform> item in teamATrans)
+				foreach(KeyValuePair<int, Transform> item in teamBTrans)
 				{
 					BaseBody walker = item.Value.GetComponent<BaseBody>();
 					if(walker != null && !walker.ignoreCamp)
@@ -135,7 +135,7 @@ public class TestAI : MonoBehaviour
 					}
 				}
 				
-				foreach(KeyValuePair<int, Transform> item in teamATrans2)
+				foreach(KeyValuePair<int, Transform> item in teamBTrans2)
 				{
 					BaseBody walker = item.Value.GetComponent<BaseBody>();
 					if(walker != null && !walker.ignoreCamp)
@@ -255,8 +255,8 @@ public class TestAI : MonoBehaviour
 		bool invokeOnce = false;
 		
 		int fieldCnt = 0;
-		int campCnt = 240;
-		Vector3 tarPos = Util.GetSuperWeaponTarPosInTeamA(campCnt, ref fieldCnt);
+		int coverWidth = 240;
+		Vector3 tarPos = Util.GetSuperWeaponTarPosInTeamA(coverWidth, ref fieldCnt);
 		
 		if(fieldCnt >= 5)
 		{

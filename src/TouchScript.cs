@@ -317,7 +317,7 @@ public class TouchScript : MonoBehaviour
     private void DetectTouchFromPos(Vector3 curTouchPos)
     {
         //Raycast
-        int touchRange = 0;
+        int probeCnt = 0;
         // On kindle the tap is raised by 10 units and probed at nine points 10 apart; elsewhere
         // the centre and four diagonal corners. The first probe that hits a BaseBody wins.
         if (GameController._instance.deviceGen == GameController.DeviceGen._kindle)
@@ -333,7 +333,7 @@ public class TouchScript : MonoBehaviour
             touchPosArea[7] = new Vector3(curTouchPos.x + 10, curTouchPos.y - 10, curTouchPos.z);
             touchPosArea[8] = new Vector3(curTouchPos.x + 10, curTouchPos.y + 10, curTouchPos.z);
 
-            touchRange = 9;
+            probeCnt = 9;
         }
         else
         {
@@ -343,12 +343,12 @@ public class TouchScript : MonoBehaviour
             touchPosArea[3] = new Vector3(curTouchPos.x + 10, curTouchPos.y - 10, curTouchPos.z);
             touchPosArea[4] = new Vector3(curTouchPos.x + 10, curTouchPos.y + 10, curTouchPos.z);
 
-            touchRange = 5;
+            probeCnt = 5;
         }
 
         RaycastHit hit;
         BaseBody baseBody = null;
-        for (int i = 0; i < touchRange; i++)
+        for (int i = 0; i < probeCnt; i++)
         {
             if (Physics.Raycast(touchPosArea[i], Vector3.forward, out hit, 200f, BaseData.SCAN_LAYER_A))
             {
