@@ -179,7 +179,7 @@ public class Basecamp : MonoBehaviour {
 		{
 			yield return new WaitForSeconds(5);
 			
-			if(_direction == 1&&curBodyCnt > 0)
+			if(_direction == DIRECTION.RIGHT&&curBodyCnt > 0)
 			{
 				// Each housed body earns 3 power every 5 seconds, for example 4 bodies give 12;
 				// team B camps earn nothing.
@@ -200,7 +200,7 @@ public class Basecamp : MonoBehaviour {
 		
 		int oldDir = _direction;
 		_direction = _dir;
-		if(_direction == 1)
+		if(_direction == DIRECTION.RIGHT)
 		{				
 			int campIdNumber = int.Parse(this.gameObject.name);
 			// Population cap grows with the camp id taken from the object name: camp 1 gives 20,
@@ -291,7 +291,7 @@ public class Basecamp : MonoBehaviour {
 		// The meat coroutine is stopped on every direction change and only restarted for team A,
 		// so at most one copy runs at a time.
 		StopCoroutine("IncreaseMeat");
-		if(_dir==1)
+		if(_dir==DIRECTION.RIGHT)
 		{
 			StartCoroutine("IncreaseMeat");
 		}
@@ -338,7 +338,7 @@ public class Basecamp : MonoBehaviour {
 				}
 				else
 				{	//other bastion
-					if(_direction == 1)
+					if(_direction == DIRECTION.RIGHT)
 					{
 						// Team A fills free bastion spots from the right end and team B from the
 						// left, always skipping the C1 spot; when every spot is taken nothing is
@@ -601,7 +601,7 @@ public class Basecamp : MonoBehaviour {
 	{
 		// Build spots show only for team A and only once until HideBuildPoint resets the flag; a
 		// repeat call returns 0 and creates no buttons.
-		if(_direction != 1||isShowBuildPos)
+		if(_direction != DIRECTION.RIGHT||isShowBuildPos)
 		{
 			return 0;
 		}
@@ -631,7 +631,7 @@ public class Basecamp : MonoBehaviour {
 	//for deploy body
 	public int ShowDeployPoint(string buildBodyName)
 	{
-		if(_direction != 1||isShowBuildPos)
+		if(_direction != DIRECTION.RIGHT||isShowBuildPos)
 		{
 			return 0;
 		}
@@ -762,7 +762,7 @@ public class Basecamp : MonoBehaviour {
 	//ground range
 	void ScanPos(int dir,Vector3 pos)
 	{
-		if(dir == 1)
+		if(dir == DIRECTION.RIGHT)
 		{
 			List<BaseBody> bodys = BaseBodyMaker.GetBodysAtPosWithRange(pos,_range);
 			foreach(BaseBody body in bodys)
@@ -865,7 +865,7 @@ public class Basecamp : MonoBehaviour {
 		}
 		
 		//for auto train
-		if(_direction == 1)
+		if(_direction == DIRECTION.RIGHT)
 		{
 			if(body.ignoreCamp)//先前身跳過建築
 				return;
@@ -874,7 +874,7 @@ public class Basecamp : MonoBehaviour {
 				return;
 			}
 			
-			if(body.__ifA && body.__direction == 1 && !body.isControled)
+			if(body.__ifA && body.__direction == DIRECTION.RIGHT && !body.isControled)
 			{
 				body.StayInCamp(true,GetCurrentStopBodyDelayTime()*0.5f);
 			}
@@ -908,7 +908,7 @@ public class Basecamp : MonoBehaviour {
 		// Marking the body stops the camp housing it again or counting it for team B.
 		body.ignoreCamp = true;//e1 skip this camp
 		
-		if(_direction == 1)
+		if(_direction == DIRECTION.RIGHT)
 		{
 			//add body into controled group
 			for(int i=0;i<_size;i++)
@@ -1004,7 +1004,7 @@ public class Basecamp : MonoBehaviour {
 			soldierInPillbox.RemoveAt(0);
 		}
 		
-		if(_direction == 1)
+		if(_direction == DIRECTION.RIGHT)
 		{
 			//stop all bodys but not control bodys
 			for(int i=0;i<_size;i++)
@@ -1073,7 +1073,7 @@ public class Basecamp : MonoBehaviour {
 			soldierInPillbox.RemoveAt(0);
 		}
 		
-		if(_direction == 1)
+		if(_direction == DIRECTION.RIGHT)
 		{
 			//stop all bodys but not control bodys
 			for(int i=0;i<_size;i++)
@@ -1114,7 +1114,7 @@ public class Basecamp : MonoBehaviour {
 		buildC1RestTimeText.transform.parent = _transform;
 		buildC1RestTimeText.transform.position = btnCenterPos+new Vector3(-10,-20,0);
 		
-			if(_direction == 1)
+			if(_direction == DIRECTION.RIGHT)
 			{
 				isPillboxOpen = true;
 				if(goBtn != null)
@@ -1175,7 +1175,7 @@ public class Basecamp : MonoBehaviour {
 		}		
 
 		//position arrangement
-		bool ifTeamA = (_direction == 1);
+		bool ifTeamA = (_direction == DIRECTION.RIGHT);
 		
 		// Recounted on every trigger entry; only live, housed bodies of the owning side count, and
 		// for team B a body already sheltered in the pillbox (ignoreCamp) is left out of the

@@ -113,7 +113,7 @@ public class BasecampDataHelper : MonoBehaviour
 						
 						
 						for(int k=0; k<campCnt; k++){
-							if(curDir == 1){
+							if(curDir == DIRECTION.RIGHT){
 								int tempLevel = Util.GetArmyLevelByName(campName);
 								
 								// Unknown or zero army levels are raised to 1 so the cast to byte
@@ -254,7 +254,7 @@ public class BasecampDataHelper : MonoBehaviour
 		campDir[campId-1] = dir;
 		
 		// When TeamA takes a camp that becomes its front-most one, its units are sent out to it.
-		if(dir == 1 && IsTheFirstCamp(campId,dir)){
+		if(dir == DIRECTION.RIGHT && IsTheFirstCamp(campId,dir)){
 			BaseBodyMaker.TeamAMemeberGoOutCamp();
 		}
 	}
@@ -269,7 +269,7 @@ public class BasecampDataHelper : MonoBehaviour
 			return false;
 		}
 		
-		if(dir == 1){
+		if(dir == DIRECTION.RIGHT){
 			for(int i=campDir.Length-1;i>=0;i--){
 				if(campDir[i] == 1){
 					result = (i == campId-1);
@@ -299,7 +299,7 @@ public class BasecampDataHelper : MonoBehaviour
 			return false;
 		}
 
-		if(dir == 1){
+		if(dir == DIRECTION.RIGHT){
 			for(int i=0;i<campDir.Length;i++){
 				if(campDir[i] == dir){
 					result = (i == campId-1);

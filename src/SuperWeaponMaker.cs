@@ -299,7 +299,7 @@ public class SuperWeaponMaker : MonoBehaviour {
         // Only kills count. Direction 1 kills give experience, power and a kill count to TeamA; a
         // kill by the other side counts as a TeamA unit lost.
         if(!_hitOtherInfo.isKill)return;
-        if(_weaponDir == 1)
+        if(_weaponDir == DIRECTION.RIGHT)
         {
             TeamA._instance.expAdd += _hitOtherInfo.exp;
             PowerScript._instance.AddPower(_hitOtherInfo.power);

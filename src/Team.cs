@@ -80,7 +80,7 @@ public abstract class BaseTeam : MonoBehaviour {
         {
             BasecampDataHelper bh = go.GetComponent<BasecampDataHelper>();
             Transform moveDes;
-            if (direction == 1)
+            if (direction == DIRECTION.RIGHT)
             {
                 moveDes = bh.GetTeamAFrontCamp();
             }

@@ -442,7 +442,7 @@ public class Train : MonoBehaviour {
 
     public void OnTapAllRight(int dir)
     {
-        if (dir == 1)
+        if (dir == DIRECTION.RIGHT)
         {
             ifFinishStep[4] = true;
         }
