@@ -108,22 +108,22 @@ public class ArmyInfoControl : MonoBehaviour
 		if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ru)
 		{
 			// Russian sizes scale with gameResolution, while Korean sizes below are fixed values.
-			_t_label_cmdName.SetCharacterSize((float)GameController._instance.gameResolution*26);
-			_label_name.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_lv_from.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_lv_to.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_t_label_speed.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_t_label_exp.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_t_label_attack.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_t_label_armor.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_t_label_lv2.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_armor_from.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_armor_to.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_attack_from.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_attack_to.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_cost.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_cost_val.SetCharacterSize((float)GameController._instance.gameResolution*20);
-			_label_speed_from.SetCharacterSize((float)GameController._instance.gameResolution*20);
+			_t_label_cmdName.SetCharacterSize(GameController._instance.gameResolution*26);
+			_label_name.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_lv_from.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_lv_to.SetCharacterSize(GameController._instance.gameResolution*20);
+			_t_label_speed.SetCharacterSize(GameController._instance.gameResolution*20);
+			_t_label_exp.SetCharacterSize(GameController._instance.gameResolution*20);
+			_t_label_attack.SetCharacterSize(GameController._instance.gameResolution*20);
+			_t_label_armor.SetCharacterSize(GameController._instance.gameResolution*20);
+			_t_label_lv2.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_armor_from.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_armor_to.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_attack_from.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_attack_to.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_cost.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_cost_val.SetCharacterSize(GameController._instance.gameResolution*20);
+			_label_speed_from.SetCharacterSize(GameController._instance.gameResolution*20);
 		}
 		else if(GameController._instance.languageMgr.GetLanguage() == LanguageType.ko)
 		{
@@ -173,21 +173,21 @@ public class ArmyInfoControl : MonoBehaviour
 		iconSprite.PlayAnim(_name);
 		
 		// A negative type means the unit has none, so the icon is hidden.
-		int d_target = Util.GetArmyAttr(_name,ARMY_ATTR.AMR_TYPE); 
+		int armorType = Util.GetArmyAttr(_name,ARMY_ATTR.AMR_TYPE); 
 		
-		if(d_target<0)
+		if(armorType<0)
 		{
 			armorSprite.Hide(true);
 		}
 		else
 		{
 			armorSprite.Hide(false);
-			armorSprite.PlayAnim(d_target);
+			armorSprite.PlayAnim(armorType);
 		}
 		
 		
-		int a_target = Util.GetArmyAttr(_name,ARMY_ATTR.ATK_TYPE);
-		if(a_target<0)
+		int attackType = Util.GetArmyAttr(_name,ARMY_ATTR.ATK_TYPE);
+		if(attackType<0)
 		{
 			attackSprite.Hide(true);
 		}
@@ -196,7 +196,7 @@ public class ArmyInfoControl : MonoBehaviour
 			attackSprite.Hide(false);
 			// Attack icons are grouped three types per frame, for example types 3, 4 and 5 all
 			// show frame 1.
-			attackSprite.PlayAnim(a_target/3);
+			attackSprite.PlayAnim(attackType/3);
 		}
 		
 		// A name holding '&' lists one variant per country, indexed by countryId.

@@ -202,8 +202,7 @@ public class BattleUI : MonoBehaviour {
                     }
                     spark_normal.transform.parent = levels[i].transform;
                     spark_normal.transform.localPosition = Vector3.zero;
-                    Spark sn = spark_normal.AddComponent<Spark>();
-                    sn.SparkFade(1f, 0f);
+                    spark_normal.AddComponent<Spark>().SparkFade(1f, 0f);
                     levels[i].transform.Find("Label").localPosition = -Vector3.forward * 5f + Vector3.right * 14f * GameController._instance.gameResolution;
                     levels[i].GetComponent<AutoSpriteControlBase>().AddInputDelegate(PopLevelDelegate);
                 }
@@ -218,8 +217,7 @@ public class BattleUI : MonoBehaviour {
                     }
                     spark_train.transform.parent = levels[i].transform;
                     spark_train.transform.localPosition = Vector3.zero;
-                    Spark ss = spark_train.AddComponent<Spark>();
-                    ss.SparkFade(1f, 0f);
+                    spark_train.AddComponent<Spark>().SparkFade(1f, 0f);
                     levels[i].transform.Find("Label").localPosition = -Vector3.forward * 5f + Vector3.right * 14f * GameController._instance.gameResolution;
                     levels[i].GetComponent<AutoSpriteControlBase>().AddInputDelegate(PopLevelDelegate);
 
@@ -583,17 +581,17 @@ public class BattleUI : MonoBehaviour {
                     label_des.transform.parent.Find("Label_Objective").GetComponent<SpriteText>().Text = GameController._instance.languageMgr.TextStrings["OBJECTIVE"] + GameController._instance.languageMgr.TextStrings["OBJ_TOWER"];
                     // Star flags 0, 1 and 2 match the kill, time and loss goals in levelStarData.
                     // Earned goals show yellow and the rest grey.
-                    bool[] getLevelStar = Util.GetStarInSave(level_select);
+                    bool[] levelStars = Util.GetStarInSave(level_select);
                     int starNum = 0;
-                    for (int i = 0; i < getLevelStar.Length; i++) {
-                        if (getLevelStar[i]) {
+                    for (int i = 0; i < levelStars.Length; i++) {
+                        if (levelStars[i]) {
                             starNum++;
                         }
                     }
                     byte[] levelStarData = BaseData.GetLevelStar(chamLv);
 
                     string needStarDes;
-                    if (getLevelStar[0]) {
+                    if (levelStars[0]) {
                         // yellow
                         needStarDes = MessageManager.yellowColor + GameController._instance.languageMgr.TextStrings["OBJ_KILL"] + levelStarData[0];
                     }
@@ -601,7 +599,7 @@ public class BattleUI : MonoBehaviour {
                         // white
                         needStarDes = Color.grey + GameController._instance.languageMgr.TextStrings["OBJ_KILL"] + levelStarData[0];
                     }
-                    if (getLevelStar[1]) {
+                    if (levelStars[1]) {
                         // yellow
                         needStarDes += MessageManager.yellowColor + "\n" + GameController._instance.languageMgr.TextStrings["OBJ_TIME"] + levelStarData[1] + "min";
                     }
@@ -609,7 +607,7 @@ public class BattleUI : MonoBehaviour {
                         //white
                         needStarDes += Color.grey + "\n" + GameController._instance.languageMgr.TextStrings["OBJ_TIME"] + levelStarData[1] + "min";
                     }
-                    if (getLevelStar[2]) {
+                    if (levelStars[2]) {
                         // yellow
                         needStarDes += MessageManager.yellowColor + "\n" + GameController._instance.languageMgr.TextStrings["OBJ_LOST"] + levelStarData[2];
                     }

@@ -150,9 +150,7 @@ public class CammanderUI : MonoBehaviour {
         if (ifLevelUp) {
             GameObject upTitle = transform.parent.Find("UpTitle").gameObject;
             upTitle.SetActiveRecursively(true);
-            Spark sprk = upTitle.transform.Find("Label").gameObject.AddComponent<Spark>();
-
-            sprk.SparkInTime(3);
+            upTitle.transform.Find("Label").gameObject.AddComponent<Spark>().SparkInTime(3);
         }
     }
 }

@@ -331,9 +331,9 @@ public class DeployUI : MonoBehaviour {
 	
 	public void PopArmyWarningPanel(){
 
-		UIButton[] lbs = transform.GetComponentsInChildren<UIButton>();
-		foreach(UIButton l in lbs){
-			l.controlIsEnabled = false;
+		UIButton[] buttons = transform.GetComponentsInChildren<UIButton>();
+		foreach(UIButton button in buttons){
+			button.controlIsEnabled = false;
 		}
 		if(infoPanelObj==null){
 			infoPanelObj = (GameObject)Instantiate(Resources.Load("Prefab/GUI/Out/InfoPanel"));
@@ -375,9 +375,9 @@ public class DeployUI : MonoBehaviour {
 			return;
 		}
 		slotId = (byte)slotIndex;
-		UIButton[] lbs = transform.GetComponentsInChildren<UIButton>();
-		foreach(UIButton l in lbs){
-			l.controlIsEnabled = false;
+		UIButton[] buttons = transform.GetComponentsInChildren<UIButton>();
+		foreach(UIButton button in buttons){
+			button.controlIsEnabled = false;
 		}
 		int needGold = 20000*(slotIndex-2);
 		if(infoPanelObj==null){
@@ -442,9 +442,9 @@ public class DeployUI : MonoBehaviour {
 	}
 	
 	void HideUnlockPanel(){
-		UIButton[] lbs = transform.GetComponentsInChildren<UIButton>();
-		foreach(UIButton l in lbs){
-			l.controlIsEnabled = true;
+		UIButton[] buttons = transform.GetComponentsInChildren<UIButton>();
+		foreach(UIButton button in buttons){
+			button.controlIsEnabled = true;
 		}
 		Debug.Log("Hide Unlock Panel");
 		GameController._instance.ReleaseMask();
@@ -461,34 +461,34 @@ public class DeployUI : MonoBehaviour {
 		Color textColor = new Color(0.11764706f, 0.99215686f, 0f);
 		switch (card.type) {
 		case CARD_SLOT_TYPE.SKILL:
-			int[] lvs = null;
+			int[] levelValues = null;
 			switch(card.cardName){
 			case "I1":
-				lvs = new int[]{ 10, 15, 20, 25 };
+				levelValues = new int[]{ 10, 15, 20, 25 };
 				break;
 			case "I2":
-				lvs = new int[]{ 10, 15, 20, 25 };
+				levelValues = new int[]{ 10, 15, 20, 25 };
 				break;
 			case "I3":
-				lvs = new int[]{ 10, 15, 20, 25 };
+				levelValues = new int[]{ 10, 15, 20, 25 };
 				break;
 			case "I4":
-				lvs = new int[]{ 10, 15, 20, 25 };
+				levelValues = new int[]{ 10, 15, 20, 25 };
 				break;
 			case "I5":
-				lvs = new int[]{ 25, 50, 75, 100 };
+				levelValues = new int[]{ 25, 50, 75, 100 };
 				break;
 			case "I6":
-				lvs = new int[]{ 10, 20, 30, 40 };
+				levelValues = new int[]{ 10, 20, 30, 40 };
 				break;
 			case "I7":
-				lvs = new int[]{ 15, 30, 45, 60 };
+				levelValues = new int[]{ 15, 30, 45, 60 };
 				break;
 			case "I8":
-				lvs = new int[]{ 10, 20, 30, 40 };
+				levelValues = new int[]{ 10, 20, 30, 40 };
 				break;
 			}
-			label_lv_up.Text = string.Format(GameController._instance.languageMgr.TextStrings["I_"+card.cardName], lvs[card.level-1]);
+			label_lv_up.Text = string.Format(GameController._instance.languageMgr.TextStrings["I_"+card.cardName], levelValues[card.level-1]);
 			label_attr1_up.Text = string.Empty;
 			label_attr2_up.Text = string.Empty;
 			label_attr3_up.Text = string.Empty;
@@ -575,28 +575,28 @@ public class DeployUI : MonoBehaviour {
 	}
 	
 	void ClearSlot(){
-		SpriteRoot[] scs0 = label_army_right.transform.GetComponentsInChildren<SpriteRoot>();
-		foreach(SpriteRoot s in scs0){
+		SpriteRoot[] listSprites = label_army_right.transform.GetComponentsInChildren<SpriteRoot>();
+		foreach(SpriteRoot s in listSprites){
 			Destroy(s.gameObject);
 		}
 
-		UIButton[] scs1 = label_army_left.transform.parent.Find("Slot_Army").GetComponentsInChildren<UIButton>();
-		foreach(UIButton s in scs1){
+		UIButton[] slotButtons = label_army_left.transform.parent.Find("Slot_Army").GetComponentsInChildren<UIButton>();
+		foreach(UIButton s in slotButtons){
 			Destroy(s.gameObject);
 		}
 		
-		scs0 = label_super_right.transform.GetComponentsInChildren<SpriteRoot>();
-		foreach(SpriteRoot s in scs0){
+		listSprites = label_super_right.transform.GetComponentsInChildren<SpriteRoot>();
+		foreach(SpriteRoot s in listSprites){
 			Destroy(s.gameObject);
 		}
 		
-		scs1 = label_super_left.transform.parent.Find("Slot_Super").GetComponentsInChildren<UIButton>();
-		foreach(UIButton s in scs1){
+		slotButtons = label_super_left.transform.parent.Find("Slot_Super").GetComponentsInChildren<UIButton>();
+		foreach(UIButton s in slotButtons){
 			Destroy(s.gameObject);
 		}
 		
-		scs0 = label_skill_right.transform.GetComponentsInChildren<SpriteRoot>();
-		foreach(SpriteRoot s in scs0){
+		listSprites = label_skill_right.transform.GetComponentsInChildren<SpriteRoot>();
+		foreach(SpriteRoot s in listSprites){
 			Destroy(s.gameObject);
 		}
 

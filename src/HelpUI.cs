@@ -161,8 +161,7 @@ public class HelpUI : MonoBehaviour
         // little to its left, so it marks where the typed text begins.
         _pointTrans.localPosition = new Vector3(-122, -12, -1.0f) * GameController._instance.gameResolution + Vector3.up * _introText.transform.localPosition.y;
 
-        PackedSprite A1 = transform.Find("H1/Sprite1").GetComponent<PackedSprite>();
-        A1.DoAnim(0);
+        transform.Find("H1/Sprite1").GetComponent<PackedSprite>().DoAnim(0);
 
         // BringIn comes after the labels are moved, so they come in with the panel.
         panelMgr.BringIn("H1");
@@ -176,8 +175,7 @@ public class HelpUI : MonoBehaviour
     {
         StartCoroutine(ShowPoint());
 
-        PackedSprite A1 = transform.Find("H1/Sprite1").GetComponent<PackedSprite>();
-        A1.DoAnim(1);
+        transform.Find("H1/Sprite1").GetComponent<PackedSprite>().DoAnim(1);
 
         _introText.transform.localPosition = new Vector3(-110.0f, -20.0f, -1.0f) * GameController._instance.gameResolution;
 
@@ -246,8 +244,7 @@ public class HelpUI : MonoBehaviour
         _pointTrans.transform.parent = transform.Find("H4");
         
 
-        PackedSprite A1 = transform.Find("H4/Sprite1").GetComponent<PackedSprite>();
-        A1.DoAnim(0);
+        transform.Find("H4/Sprite1").GetComponent<PackedSprite>().DoAnim(0);
 
         _titleText.transform.localPosition = new Vector3(0.0f, 195.0f, -1.0f) * GameController._instance.gameResolution;
         _introText.transform.localPosition = new Vector3(-110.0f, -20.0f, -1.0f) * GameController._instance.gameResolution;
@@ -267,8 +264,7 @@ public class HelpUI : MonoBehaviour
     {
         StartCoroutine(ShowPoint());
 
-        PackedSprite A1 = transform.Find("H4/Sprite1").GetComponent<PackedSprite>();
-        A1.DoAnim(1);
+        transform.Find("H4/Sprite1").GetComponent<PackedSprite>().DoAnim(1);
 
         _typer.StartType(GameController._instance.languageMgr.TextStrings["HELP_4_2"]);
 
@@ -278,8 +274,7 @@ public class HelpUI : MonoBehaviour
     {
         StartCoroutine(ShowPoint());
 
-        PackedSprite A1 = transform.Find("H4/Sprite1").GetComponent<PackedSprite>();
-        A1.DoAnim(2);
+        transform.Find("H4/Sprite1").GetComponent<PackedSprite>().DoAnim(2);
 
         _typer.StartType(GameController._instance.languageMgr.TextStrings["HELP_4_3"]);
 
@@ -299,19 +294,18 @@ public class HelpUI : MonoBehaviour
 
        // H5/Sprite1 has one animation per language. English uses 0, and every other language uses
        // its LanguageType value as the index, so that value must be a valid animation index.
-       int anim0;
+       int animIndex;
        if (GameController._instance.languageMgr.GetLanguage() == LanguageType.en)
        {
-            anim0 = 0;
+            animIndex = 0;
        }
        else
        {
-            anim0 = (int)GameController._instance.languageMgr.GetLanguage();
+            animIndex = (int)GameController._instance.languageMgr.GetLanguage();
        }
        
 
-        PackedSprite A1 = transform.Find("H5/Sprite1").GetComponent<PackedSprite>();
-        A1.DoAnim(anim0);
+        transform.Find("H5/Sprite1").GetComponent<PackedSprite>().DoAnim(animIndex);
 
         panelMgr.BringIn("H5");
 
@@ -370,9 +364,7 @@ public class HelpUI : MonoBehaviour
 
         _typer.StartType(GameController._instance.languageMgr.TextStrings["HELP_6_3"]);
 
-        PackedSprite SPRITE1 = transform.Find("H6/Sprite1").GetComponent<PackedSprite>();
-
-        SPRITE1.DoAnim(1);
+        transform.Find("H6/Sprite1").GetComponent<PackedSprite>().DoAnim(1);
 
 
     }

@@ -223,7 +223,7 @@ public class Item : MonoBehaviour {
                         break;
                     case ITEM_TYPE.DEFENCE:
                         // Defences need GetBuildPointCnt(1) above zero and no BuilderUI2 open.
-                        if (BastionMaker.GetBuildPointCnt((byte)1) > 0 && BuilderUI2._instance==null)
+                        if (BastionMaker.GetBuildPointCnt(1) > 0 && BuilderUI2._instance==null)
                         {
                             bool buildResult = BasecampDataHelper.instance.BuildTeamABastion(itemCode, level);
                             if (buildResult)
@@ -265,9 +265,9 @@ public class Item : MonoBehaviour {
                 }
                 else if (currentBodyCnt >= maxBodyCnt)
                 {
-                    // A cap of exactly 50 shows POPULATION_FULL; any other cap shows
+                    // A cap of exactly _limitSize shows POPULATION_FULL; any other cap shows
                     // NEED_MORE_TERRITORIES.
-                    if (maxBodyCnt == 50)
+                    if (maxBodyCnt == BaseBodyMaker._limitSize)
                     {
                         if (!isAutoBuild)
                             MessageManager._instance.Message(GameController._instance.languageMgr.TextStrings["POPULATION_FULL"],MessageManager.greenColor);
@@ -322,7 +322,7 @@ public class Item : MonoBehaviour {
         {
             return (float)exp / BaseData.UNIT_BUILD_TIME[level - 1];
         }
-        if (level == 12)
+        if (level == BaseData.MAX_LEVEL_INGAME)
         {
             return 1.0f;
         }

@@ -8,9 +8,9 @@ public class ItemNamesSorter : IComparer<string>
  {
 	public int Compare(string a, string b)
 	{
-		int _c = Util.GetItemsAttr(a,ITEMS_ATTR.LIMIT_LEVEL);
-		int _d = Util.GetItemsAttr(b,ITEMS_ATTR.LIMIT_LEVEL);
+		int levelA = Util.GetItemsAttr(a,ITEMS_ATTR.LIMIT_LEVEL);
+		int levelB = Util.GetItemsAttr(b,ITEMS_ATTR.LIMIT_LEVEL);
 		// Subtraction is safe here only while the level values stay small.
-		return _c-_d;
+		return levelA-levelB;
 	}
 }

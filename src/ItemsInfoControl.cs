@@ -80,39 +80,39 @@ public class ItemsInfoControl : MonoBehaviour {
 		RefreshGold();
 		
 		// The name must have a family part in I1..I8 and a level from 1 to 4. Any other family
-		// leaves idxs null and throws. A level outside 1..4 goes out of bounds.
+		// leaves levelValues null and throws. A level outside 1..4 goes out of bounds.
 		string[] strs = _name.Split('_');
-		int[] idxs = null;
+		int[] levelValues = null;
 
 		switch(strs[0]){
 			case "I1":
 				// Per-level values for the family, indexed by level minus 1. Example: I5_3 shows
 				// 75.
-				idxs = new int[]{10, 15, 20, 25};
+				levelValues = new int[]{10, 15, 20, 25};
 				break;
 			case "I2":
-				idxs = new int[]{10, 15, 20, 25};
+				levelValues = new int[]{10, 15, 20, 25};
 				break;
 			case "I3":
-				idxs = new int[]{10, 15, 20, 25};
+				levelValues = new int[]{10, 15, 20, 25};
 				break;
 			case "I4":
-				idxs = new int[]{10, 15, 20, 25};
+				levelValues = new int[]{10, 15, 20, 25};
 				break;
 			case "I5":
-				idxs = new int[]{25, 50, 75, 100};
+				levelValues = new int[]{25, 50, 75, 100};
 				break;
 			case "I6":
-				idxs = new int[]{10, 20, 30, 40};
+				levelValues = new int[]{10, 20, 30, 40};
 				break;
 			case "I7":
-				idxs = new int[]{15, 30, 45, 60};
+				levelValues = new int[]{15, 30, 45, 60};
 				break;
 			case "I8":
-				idxs = new int[]{10, 20, 30, 40};
+				levelValues = new int[]{10, 20, 30, 40};
 				break;
 		}
-		ShopUI.instance.label_info.Text = string.Format(GameController._instance.languageMgr.TextStrings["I_" + strs[0]], idxs[int.Parse(strs[1]) - 1]);
+		ShopUI.instance.label_info.Text = string.Format(GameController._instance.languageMgr.TextStrings["I_" + strs[0]], levelValues[int.Parse(strs[1]) - 1]);
 		
 		//skills
 		_t_label_name.Text = GameController._instance.languageMgr.TextStrings[strs[0]] + GameController._instance.languageMgr.TextStrings["APPEND_SKILL_LV" + strs[1]] +" x 3";

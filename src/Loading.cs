@@ -91,8 +91,7 @@ public class Loading : MonoBehaviour
         spriteColor = Color.white;
         spriteColor.a = -1;
         sprite_plane.SetColor(spriteColor);
-        Hashtable ht = iTween.Hash("from", 0, "to", 1.0f, "time", 1.5f, "onupdate", "changeAlphaOnStart", "oncomplete", "StartMidAlpha", "oncompletetarget", gameObject);
-        iTween.ValueTo(gameObject, ht);
+        iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1.0f, "time", 1.5f, "onupdate", "changeAlphaOnStart", "oncomplete", "StartMidAlpha", "oncompletetarget", gameObject));
         startTime = Time.time;
     }
 
@@ -119,8 +118,7 @@ public class Loading : MonoBehaviour
     {
         Debug.Log("Loading complete ");
 
-        Hashtable ht = iTween.Hash("from", 1, "to", 0f, "time", 0.5f, "onupdate", "changeAlphaOnEnd");
-        iTween.ValueTo(gameObject, ht);
+        iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0f, "time", 0.5f, "onupdate", "changeAlphaOnEnd"));
 
         yield return new WaitForSeconds(0.5f);
 

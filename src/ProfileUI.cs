@@ -107,11 +107,11 @@ public class ProfileUI : MonoBehaviour
 		
 		// In German the kill and medal labels are shrunk to 90% so the longer text fits.
 		if( GameController._instance.languageMgr.GetLanguage() == LanguageType.de ){
-			SpriteText _gold_medal = transform.Find("InfoBG/Label_Kill").GetComponent<SpriteText>();
-			_gold_medal.SetCharacterSize(_gold_medal.characterSize*0.9f);
+			SpriteText shrunkLabel = transform.Find("InfoBG/Label_Kill").GetComponent<SpriteText>();
+			shrunkLabel.SetCharacterSize(shrunkLabel.characterSize*0.9f);
 			
-			_gold_medal = transform.Find("InfoBG/Label_Medal").GetComponent<SpriteText>();
-			_gold_medal.SetCharacterSize(_gold_medal.characterSize*0.9f);
+			shrunkLabel = transform.Find("InfoBG/Label_Medal").GetComponent<SpriteText>();
+			shrunkLabel.SetCharacterSize(shrunkLabel.characterSize*0.9f);
 		}
 	}
 	

@@ -107,7 +107,7 @@ public class SkillCard : BaseCard {
 							_transform.parent = hit.transform;
 							_dragTarget = hit.transform;
 							card.transform.parent = tmpTrans;
-							((BaseCard)card)._dragTarget = tmpTrans;
+							card._dragTarget = tmpTrans;
 							card.transform.localPosition = Vector3.forward * -10;
 						}
 					}

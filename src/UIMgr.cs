@@ -169,8 +169,8 @@ public class UIMgr : MonoBehaviour {
 			_camara2D.orthographicSize = 160;
 			_camara2D.screenWidth = 550;
 			
-			SimpleSprite fogOnjSp = _camara2D.transform.Find("fogObj").GetComponent<SimpleSprite>();
-			fogOnjSp.SetSize(560, 560 * fogOnjSp.height / fogOnjSp.width);
+			SimpleSprite fogObjSp = _camara2D.transform.Find("fogObj").GetComponent<SimpleSprite>();
+			fogObjSp.SetSize(560, 560 * fogObjSp.height / fogObjSp.width);
 			
 			_camara2D.transform.Find("midBG").Translate(-20*Vector3.right);
 			_camara2D.transform.Find("farBG").Translate(-20*Vector3.right);
@@ -427,9 +427,9 @@ public class UIMgr : MonoBehaviour {
 				// twice would throw on Hashtable.Add.
 				string[] tempA = GameController._instance.languageMgr.TextStrings[s].Split('&');
 				if(tempA.Length > 1) {
-					armyNameHT.Add(s, tempA[(int)Player._instance.countryId] as string);
+					armyNameHT.Add(s, tempA[(int)Player._instance.countryId]);
 				} else {
-					armyNameHT.Add(s, tempA[0] as string);
+					armyNameHT.Add(s, tempA[0]);
 				}
 			}
 		}
@@ -438,9 +438,9 @@ public class UIMgr : MonoBehaviour {
 			if(s != null && s != BaseData.SLOT_EMPTY) {
 				string[] tempA = GameController._instance.languageMgr.TextStrings[s].Split('&');
 				if(tempA.Length > 1) {
-					armyNameHT.Add(s, tempA[(int)Player._instance.countryId] as string);
+					armyNameHT.Add(s, tempA[(int)Player._instance.countryId]);
 				} else {
-					armyNameHT.Add(s, tempA[0] as string);
+					armyNameHT.Add(s, tempA[0]);
 				}
 			}
 		}
@@ -467,14 +467,14 @@ public class UIMgr : MonoBehaviour {
 			gap = 85;
 		}
 		
-		int ifAllowCnt = 0;
+		int filledSlotCnt = 0;
 		Transform tempParent = transform.Find("GamePanel/Build");
 		foreach(string s in Player._instance.armySlots) {
 			if(s != null && s != BaseData.SLOT_EMPTY) {
 				Debug.Log(s);
 				temp = Instantiate(Resources.Load(path + s)) as GameObject;
 				temp.transform.parent 		= tempParent;
-				temp.transform.localPosition 	= (Vector3)(tarPos * GameController._instance.gameResolution);
+				temp.transform.localPosition 	= tarPos * GameController._instance.gameResolution;
 				
 				Item myItem				= temp.GetComponent<Item>();
 				Debug.Log(Time.time + "--------------" + myItem.itemCode);
@@ -516,16 +516,16 @@ public class UIMgr : MonoBehaviour {
 				}
 
 				tarPos.x += gap;
-				ifAllowCnt ++;
+				filledSlotCnt ++;
 			}
 		}
 		
 		// If six or more slots are filled, no padding is added.
-		for(;ifAllowCnt < 6; ifAllowCnt++) {
+		for(;filledSlotCnt < 6; filledSlotCnt++) {
 			temp = Instantiate(Resources.Load("Prefab/GUI/In/BuildBG_Army")) as GameObject;
 			temp.GetComponent<PackedSprite>().RenderCamera = camera;
 			temp.transform.parent = tempParent;
-			temp.transform.localPosition = (Vector3)(tarPos * GameController._instance.gameResolution);
+			temp.transform.localPosition = tarPos * GameController._instance.gameResolution;
 			temp.GetComponent<PackedSprite>().SetSize(82*GameController._instance.gameResolution, 82*GameController._instance.gameResolution);
 			
 			tarPos.x += gap;
@@ -572,13 +572,13 @@ public class UIMgr : MonoBehaviour {
 			gap = 85;
 		}
 		
-		int ifAllowCnt = 0;
+		int filledSlotCnt = 0;
 		Transform tempParent = transform.Find("GamePanel/Build");
 		foreach(string s in Player._instance.superSlots) {
 			if(s != null && s != BaseData.SLOT_EMPTY) {
 				temp = Instantiate(Resources.Load(path + s)) as GameObject;
 				temp.transform.parent 		= tempParent;
-				temp.transform.localPosition 	= (Vector3)(tarPos * GameController._instance.gameResolution);
+				temp.transform.localPosition 	= tarPos * GameController._instance.gameResolution;
 				Item myItem			= temp.GetComponent<Item>();
 				string armyAttrStr		= (string)Player._instance.ht_army[myItem.itemCode];
 				string[] armyAttrStrSplit	= armyAttrStr.Split(',');
@@ -610,15 +610,15 @@ public class UIMgr : MonoBehaviour {
 				}
 				
 				tarPos.x += gap;
-				ifAllowCnt ++;
+				filledSlotCnt ++;
 			}
 		}
 		
-		for(;ifAllowCnt < 3; ifAllowCnt++) {
+		for(;filledSlotCnt < 3; filledSlotCnt++) {
 			temp = Instantiate(Resources.Load("Prefab/GUI/In/BuildBG_Super")) as GameObject;
 			temp.GetComponent<PackedSprite>().RenderCamera = camera;
 			temp.transform.parent = tempParent;
-			temp.transform.localPosition = (Vector3)(tarPos * GameController._instance.gameResolution);
+			temp.transform.localPosition = tarPos * GameController._instance.gameResolution;
 			temp.GetComponent<PackedSprite>().SetSize(82*GameController._instance.gameResolution, 82*GameController._instance.gameResolution);
 			
 			tarPos.x += gap;
@@ -652,7 +652,7 @@ public class UIMgr : MonoBehaviour {
 		
 		int cnt = 0;
 		string skillProgress, skillName;
-		int bodyCnt = 0;
+		int totalSkillCnt = 0;
 		int level;
 		
 		Transform tempParent = transform.Find("GamePanel/SkillA");
@@ -703,7 +703,7 @@ public class UIMgr : MonoBehaviour {
 			}
 		}
 		
-		bodyCnt += cnt;
+		totalSkillCnt += cnt;
 		// Using four skills in one battle grants the MASTER achievement, and only reports it once.
 		if(cnt == 4 && !Player._instance.achievementMgr.GetAchievement(AchievementMgr.ACHIEVEMENT.MASTER)) {
 			Player._instance.achievementMgr.ReportAchievement(AchievementMgr.ACHIEVEMENT.MASTER);
@@ -748,7 +748,7 @@ public class UIMgr : MonoBehaviour {
 			}
 		}
 		
-		bodyCnt += cnt;
+		totalSkillCnt += cnt;
 		
 		// Cross-applies enemy-targeting buffs. TeamB first gains TeamA's enemy buffs, then TeamA's
 		// enemy buffs are increased by TeamB's already-updated totals, so this order changes the
@@ -761,7 +761,7 @@ public class UIMgr : MonoBehaviour {
 		
 		// With no skills on either side, both rows are removed at once and the skill reveal
 		// animation never runs.
-		if(bodyCnt == 0) {
+		if(totalSkillCnt == 0) {
 			Destroy(transform.Find("GamePanel/SkillA").gameObject);
 			Destroy(tempParent.gameObject);
 			GameController._instance.GC();
@@ -800,11 +800,9 @@ public class UIMgr : MonoBehaviour {
 		MessageManager._instance.Message(GameController._instance.languageMgr.TextStrings["SKILL_USED"], MessageManager.yellowColor);
 		yield return new WaitForSeconds(4.0f);
 		
-		GameObject skillATransObj = transform.Find("GamePanel/SkillA").gameObject;
-		iTween.Stop(skillATransObj);
+		iTween.Stop(transform.Find("GamePanel/SkillA").gameObject);
 		
-		GameObject skillBTransObj = transform.Find("GamePanel/SkillB").gameObject;
-		iTween.Stop(skillBTransObj);
+		iTween.Stop(transform.Find("GamePanel/SkillB").gameObject);
 		
 		GameController._instance.GC();
 	}
@@ -851,10 +849,10 @@ public class UIMgr : MonoBehaviour {
 		GameObject tempObj = Instantiate(Resources.Load("Prefab/GUI/In/SuperSpawn/" + item.itemCode), item.transform.position, Quaternion.identity) as GameObject;
 		
 		Transform parent = transform.Find("GamePanel/Skill");
-		int ii = 0;
+		int freeSlotIndex = 0;
 		for(int i = 0; i < 3; ++i) {
 			if(parent.Find(i.ToString()) == null) {
-				ii = i;
+				freeSlotIndex = i;
 				tempObj.name = i.ToString();
 			}
 		}
@@ -863,9 +861,8 @@ public class UIMgr : MonoBehaviour {
 			Util.ResetUI(tempObj.transform);
 		}
 		
-		Vector3 tarPos = new Vector3(5, -ii*75, 0)*GameController._instance.gameResolution;
-		SuperSpawner temp = tempObj.GetComponent<SuperSpawner>();
-		temp.Init(item, tarPos);
+		Vector3 tarPos = new Vector3(5, -freeSlotIndex*75, 0)*GameController._instance.gameResolution;
+		tempObj.GetComponent<SuperSpawner>().Init(item, tarPos);
 	}
 	
 	/// <summary>
