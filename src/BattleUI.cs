@@ -185,10 +185,10 @@ public class BattleUI : MonoBehaviour {
             }
             // Save states: 0 is locked and hidden, 1 is newly unlocked and not yet finished,
             // anything else counts as done.
-            if (Player._instance.levels[i] == 0) {
+            if (Player._instance.levels[i] == (byte)BaseData.LEVEL.LOCK) {
                 levels[i].gameObject.SetActiveRecursively(false);
             }
-            else if (Player._instance.levels[i] == 1) {
+            else if (Player._instance.levels[i] == (byte)BaseData.LEVEL.NEW) {
                 Debug.Log("Unlock Level:" + i);
                 // Mode 1 (mission) and mode 0 (train) get the "NEW" state and a spark when first
                 // unlocked. Only the last such spark of each kind is kept in spark_normal and
@@ -233,8 +233,8 @@ public class BattleUI : MonoBehaviour {
                     // Completing a mode-2 or higher mission on unlock also unlocks the next slot,
                     // so mode 2 (and 3 and 4) never block progress. It reads index i + 1, which
                     // goes past the end when the last saved level has mode above 1.
-                    if (Player._instance.levels[i + 1] == 0) {
-                        Player._instance.levels[i + 1] = 1;
+                    if (Player._instance.levels[i + 1] == (byte)BaseData.LEVEL.LOCK) {
+                        Player._instance.levels[i + 1] = (byte)BaseData.LEVEL.NEW;
                     }
                 }
             }

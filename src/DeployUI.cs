@@ -182,16 +182,16 @@ public class DeployUI : MonoBehaviour {
 		string[] armySlots;
 
 		switch(Player._instance.countryId){
-		case 1:
+		case Country.BLUFOR:
 			armySlots = new string[]{"E1","E2","E3","T1","T2","T3","F2","F4","F5","C2","C3"};
 			break;
-		case 2:
+		case Country.OPFOR:
 			armySlots = new string[]{"E1","E2","E3","T1","T2","F1","T5","F4","F5","C2","C3"};
 			break;
-		case 3:
+		case Country.INDFOR:
 			armySlots = new string[]{"E1","E2","E3","T1","T3","F1","T4","F4","F5","C2","C3"};
 			break;
-		case 4:
+		case Country.REDFOR:
 			armySlots = new string[]{"E1","E2","E3","T1","T2","T3","F1","T6","F3","C2","C3"};
 			break;
 		default:

@@ -139,9 +139,9 @@ public class UIMgr : MonoBehaviour {
 		
 		gamePanel.transform.Find("Btn_Pause").GetComponent<UIButton>().scriptWithMethodToInvoke = this;
 		
-		// Device generation 0 is the low-resolution path. It uses a 160 orthographic size and
+		// The _1x device class is the low-resolution path. It uses a 160 orthographic size and
 		// makes the item overlay colours more transparent.
-		if((int)GameController._instance.deviceGen == 0) {
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 			camera.orthographicSize = 160;
 			Item.blackCol.a = 0.3F;
 			Item.transCol.a = 0.2F;
@@ -224,7 +224,7 @@ public class UIMgr : MonoBehaviour {
 		_nameText	= gamePanelTrans.Find("Sprite_Item/Label_Name").GetComponent<SpriteText>();
 		
 		
-		if((int)GameController._instance.deviceGen == 0) {
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 			Util.ResetUI(transform);
 		}
 		
@@ -239,7 +239,7 @@ public class UIMgr : MonoBehaviour {
 			}
 		}
 		
-		if((int)GameController._instance.deviceGen == 0) {
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 			_nameText.maxWidth = 40;
 			_nameText.SetLineSpacing(0.8f);
 		}
@@ -511,7 +511,7 @@ public class UIMgr : MonoBehaviour {
 				newPriceControlerText.CharacterSpacing*=value;
 				
 				//resize UI
-				if((int)GameController._instance.deviceGen == 0) {
+				if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 					Util.ResetUISize(temp.transform);
 				}
 
@@ -605,7 +605,7 @@ public class UIMgr : MonoBehaviour {
 				newPriceControlerText.CharacterSpacing*=value;
 				
 				//resize UI
-				if((int)GameController._instance.deviceGen == 0) {
+				if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 					Util.ResetUISize(temp.transform);
 				}
 				
@@ -637,7 +637,7 @@ public class UIMgr : MonoBehaviour {
 		if(GameController._instance.deviceGen == GameController.DeviceGen._hd) {
 			transform.Find("GamePanel/Skill").localPosition = new Vector3(-452, 150, -10)*GameController._instance.gameResolution;
 		} else {
-			if((int)GameController._instance.deviceGen == 0) {
+			if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 				transform.Find("GamePanel/Skill").localPosition = new Vector3((-UnityEngine.Screen.width+35)*0.5f, 100, -10) ;
 			} else if(GameController._instance.deviceGen == GameController.DeviceGen._kindle) {
 				transform.Find("GamePanel/Skill").localPosition = new Vector3(-UnityEngine.Screen.width*0.5f + 35, 100, -10) ;
@@ -857,7 +857,7 @@ public class UIMgr : MonoBehaviour {
 			}
 		}
 		tempObj.transform.parent = parent;
-		if((int)GameController._instance.deviceGen == 0) {
+		if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 			Util.ResetUI(tempObj.transform);
 		}
 		
@@ -1038,7 +1038,7 @@ public class UIMgr : MonoBehaviour {
 			
 			if(GameController._instance.deviceGen == GameController.DeviceGen._kindle) {
 				helpBtn.transform.localPosition = new Vector3(484f, -170f, -10);
-			} else if((int)GameController._instance.deviceGen == 0) {
+			} else if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 				helpBtn.GetComponent<UIButton>().SetSize(29.5f, 20.5f);
 				helpBtn.transform.localPosition = new Vector3(456.9f, -152f, -10)*GameController._instance.gameResolution;
 			} else {
@@ -1092,7 +1092,7 @@ public class UIMgr : MonoBehaviour {
 			tempSimpleSp.SetPixelDimensions(1024, 512);
 			tempSimpleSp.SetUVs(new Rect(0, 1, 1, 1));
 			tempSimpleSp.UpdateUVs();
-		} else if((int)GameController._instance.deviceGen == 0) {
+		} else if(GameController._instance.deviceGen == GameController.DeviceGen._1x) {
 			SimpleSprite tempSimpleSp = BG.GetComponent<SimpleSprite>();
 			tempSimpleSp.SetSize(480, 320);
 			tempSimpleSp.SetPixelDimensions(512, 512);
