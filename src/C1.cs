@@ -154,7 +154,7 @@ public class C1 : BaseBody {
 		    /// If still has time to recover gun from last firing
 			if (Time.time - __lastAttackTime > ATTACK_INTERVAL) {
 			    
-			    if (Util.IsVisiable(__transform.position, __attackTarget.position, _attackRange) == false) {
+			    if (Util.IsOutOfRange(__transform.position, __attackTarget.position, _attackRange) == false) {
 			        /// Avoid __attackTarget be destroyed when Unit.HP == 0
 			        isFiring = true;
 		            Aim();

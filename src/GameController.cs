@@ -506,25 +506,19 @@ public class GameController : MonoBehaviour, IGameController
 
     void GameSuccess()
     {
-        E1[] e1TeamA;
-        e1TeamA = TeamA._instance.transform.GetComponentsInChildren<E1>();
-        foreach (E1 enemy in e1TeamA)
+        foreach (E1 soldier in TeamA._instance.transform.GetComponentsInChildren<E1>())
         {
-            enemy.DoCheerAnim();
+            soldier.DoCheerAnim();
         }
 
-        E2[] e2TeamA;
-        e2TeamA = TeamA._instance.transform.GetComponentsInChildren<E2>();
-        foreach (E2 enemy in e2TeamA)
+        foreach (E2 soldier in TeamA._instance.transform.GetComponentsInChildren<E2>())
         {
-            enemy.DoCheerAnim();
+            soldier.DoCheerAnim();
         }
 
-        E3[] e3TeamA;
-        e3TeamA = TeamA._instance.transform.GetComponentsInChildren<E3>();
-        foreach (E3 enemy in e3TeamA)
+        foreach (E3 soldier in TeamA._instance.transform.GetComponentsInChildren<E3>())
         {
-            enemy.DoCheerAnim();
+            soldier.DoCheerAnim();
         }
 
         TeamB._instance.OnEnd();
@@ -533,23 +527,17 @@ public class GameController : MonoBehaviour, IGameController
 
     void GameFailed()
     {
-        E1[] e1TeamB;
-        e1TeamB = TeamB._instance.transform.GetComponentsInChildren<E1>();
-        foreach (E1 enemy in e1TeamB)
+        foreach (E1 enemy in TeamB._instance.transform.GetComponentsInChildren<E1>())
         {
             enemy.DoCheerAnim();
         }
 
-        E2[] e2TeamB;
-        e2TeamB = TeamB._instance.transform.GetComponentsInChildren<E2>();
-        foreach (E2 enemy in e2TeamB)
+        foreach (E2 enemy in TeamB._instance.transform.GetComponentsInChildren<E2>())
         {
             enemy.DoCheerAnim();
         }
 
-        E3[] e3TeamB;
-        e3TeamB = TeamB._instance.transform.GetComponentsInChildren<E3>();
-        foreach (E3 enemy in e3TeamB)
+        foreach (E3 enemy in TeamB._instance.transform.GetComponentsInChildren<E3>())
         {
             enemy.DoCheerAnim();
         }

@@ -63,7 +63,7 @@ public class MessageManager : MonoBehaviour {
 		
 		if(dropShadow) {
 			GameObject temp = (GameObject)Instantiate(messageDisplay.gameObject, messageDisplay.transform.position + dropShadowOffset, messageDisplay.transform.rotation);
-			dropShadowDisplay = (SpriteText)temp.GetComponent<SpriteText>();
+			dropShadowDisplay = temp.GetComponent<SpriteText>();
 		}
 		
 		if(GameController._instance.languageMgr.GetLanguage()==LanguageType.ko){
@@ -185,9 +185,7 @@ public class MessageManager : MonoBehaviour {
 				if(i>=cnt) {
 					formattedShadow+="\n";
 				}else {
-					Message oldmsg=messages[cnt-i-1];
-					float nonColorA=oldmsg.color.a;
-					Color shadowColor=new Color(0,0,0,nonColorA);
+					Color shadowColor=new Color(0,0,0,messages[cnt-i-1].color.a);
 					formattedShadow+=shadowColor +messages[cnt-i-1].text+"\n";
 				}
 				dropShadowDisplay.Text =formattedShadow;

@@ -253,13 +253,13 @@ public class Player : MonoBehaviour
                 {
                     levels[a] = reader.ReadByte();
                 }
-                string key;
+                string entry;
                 string[] tempSplits;
                 ht_army = new Hashtable();
                 for (int i = 0; i < 22; i++)
                 {
-                    key = reader.ReadString();
-                    tempSplits = key.Split('&');
+                    entry = reader.ReadString();
+                    tempSplits = entry.Split('&');
                     // Entries are stored as "key&value"; a duplicate key makes Hashtable.Add
                     // throw, which also lands in the reset path.
                     ht_army.Add(tempSplits[0], tempSplits[1]);
@@ -267,8 +267,8 @@ public class Player : MonoBehaviour
                 ht_skill = new Hashtable();
                 for (int i = 0; i < 32; i++)
                 {
-                    key = reader.ReadString();
-                    tempSplits = key.Split('&');
+                    entry = reader.ReadString();
+                    tempSplits = entry.Split('&');
                     ht_skill.Add(tempSplits[0], int.Parse(tempSplits[1]));
                 }
                 for (int i = 0; i < achievementMgr.ITEMS.Length; i++)
@@ -360,7 +360,7 @@ public class Player : MonoBehaviour
                     writer.Write(BaseData.SLOT_EMPTY);
                     continue;
                 }
-                writer.Write(skillSlots[i].ToString());
+                writer.Write(skillSlots[i]);
             }
             for (int i = 0; i < BaseData.MAX_SAVE_LEVEL; i++)
             {

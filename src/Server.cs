@@ -65,11 +65,11 @@ public class Server : MonoBehaviour {
             UISlider slider = transform.Find("Slider").GetComponent<UISlider>();
             slider.stopKnobFromEdge *= GameController._instance.gameResolution;
             slider.knobSize *= GameController._instance.gameResolution;
-            (transform.Find("BG").GetComponent<SimpleSprite>() as SimpleSprite).SetUVs(new Rect(0, 1, 1, 1));
+            transform.Find("BG").GetComponent<SimpleSprite>().SetUVs(new Rect(0, 1, 1, 1));
         }
         else if (GameController._instance.deviceGen == GameController.DeviceGen._kindle)
         {
-            SimpleSprite bg = (transform.Find("BG").GetComponent<SimpleSprite>() as SimpleSprite);
+            SimpleSprite bg = transform.Find("BG").GetComponent<SimpleSprite>();
             bg.SetSize(1024,687);
             bg.SetPixelDimensions(1024, 512);
             bg.SetUVs(new Rect(0, 1, 1, 1));
@@ -77,11 +77,11 @@ public class Server : MonoBehaviour {
         }
         else if (GameController._instance.deviceGen == GameController.DeviceGen._hd)
         {
-            (transform.Find("BG").GetComponent<SimpleSprite>() as SimpleSprite).SetSize(1080, 720);
+            transform.Find("BG").GetComponent<SimpleSprite>().SetSize(1080, 720);
         }
         else if (GameController._instance.deviceGen == GameController.DeviceGen._2x)
         {
-            (transform.Find("BG").GetComponent<SimpleSprite>() as SimpleSprite).SetSize(960.0f * GameController._instance.bgResolutionRatio, 640.0f * GameController._instance.bgResolutionRatio);
+            transform.Find("BG").GetComponent<SimpleSprite>().SetSize(960.0f * GameController._instance.bgResolutionRatio, 640.0f * GameController._instance.bgResolutionRatio);
         }
         TextAsset inailAsset = GameController._instance.textAssetInail;
         Material inailMat = GameController._instance.fontInailMat;
@@ -117,7 +117,7 @@ public class Server : MonoBehaviour {
         label_refresh.Text = GameController._instance.languageMgr.TextStrings["REFRESH"];
         label_cancel.Text = GameController._instance.languageMgr.TextStrings["BACK"];
 
-        (transform.Find("Sprite_Country").GetComponent<PackedSprite>() as PackedSprite).DoAnim(Player._instance.countryId - 1);
+        transform.Find("Sprite_Country").GetComponent<PackedSprite>().DoAnim(Player._instance.countryId - 1);
 
     }
 
@@ -146,7 +146,7 @@ public class Server : MonoBehaviour {
     private void OnTapCancel()
     {
         Debug.Log("OnTapCancel");
-        iTween.MoveTo(this.gameObject, iTween.Hash("x", (float)1600.0f*GameController._instance.gameResolution, "time",0.6f, "islocal",true));
+        iTween.MoveTo(this.gameObject, iTween.Hash("x", 1600.0f*GameController._instance.gameResolution, "time",0.6f, "islocal",true));
         OutUIMgr._instance.PlaySwitchAudio();
         this.transform.parent.GetComponent<UIPanelManager>().BringIn("BattlePanel");
         this.transform.parent.Find("BattlePanel").GetComponent<BattleUI>().OnBringIn();
@@ -302,11 +302,11 @@ public class Server : MonoBehaviour {
                 }
             }
 
-            (item.transform.Find("Item/Label_Name").GetComponent<SpriteText>() as SpriteText).Text = ht["name"] as string;
-            (item.transform.Find("Item/Label_Level").GetComponent<SpriteText>() as SpriteText).Text = "Lv" + ht["level"] as string;
-            (item.transform.Find("Item/Label_Credit").GetComponent<SpriteText>() as SpriteText).Text = ht["credit"] as string;
-            (item.transform.Find("Item/Sprite_Country").GetComponent<PackedSprite>() as PackedSprite).DoAnim(int.Parse(ht["country"] as string) - 1);
-            (item.GetComponentInChildren<UIListItem>() as UIListItem).AddInputDelegate(new EZInputDelegate(OnElementTapDelegate));
+            item.transform.Find("Item/Label_Name").GetComponent<SpriteText>().Text = ht["name"] as string;
+            item.transform.Find("Item/Label_Level").GetComponent<SpriteText>().Text = "Lv" + ht["level"];
+            item.transform.Find("Item/Label_Credit").GetComponent<SpriteText>().Text = ht["credit"] as string;
+            item.transform.Find("Item/Sprite_Country").GetComponent<PackedSprite>().DoAnim(int.Parse(ht["country"] as string) - 1);
+            item.GetComponentInChildren<UIListItem>().AddInputDelegate(new EZInputDelegate(OnElementTapDelegate));
             // The item name holds the row index, which the tap handler reads back from the parent
             // name.
             item.name = i.ToString();
@@ -376,15 +376,15 @@ public class Server : MonoBehaviour {
             }
             else if (GameController._instance.deviceGen == GameController.DeviceGen._hd)
             {
-                (playerInfoPanel.transform.Find("Mask").GetComponent<SimpleSprite>() as SimpleSprite).SetSize(1024,768);
+                playerInfoPanel.transform.Find("Mask").GetComponent<SimpleSprite>().SetSize(1024,768);
             }
             else if (GameController._instance.deviceGen == GameController.DeviceGen._kindle)
             {
-                (playerInfoPanel.transform.Find("Mask").GetComponent<SimpleSprite>() as SimpleSprite).SetSize(1024, 600);
+                playerInfoPanel.transform.Find("Mask").GetComponent<SimpleSprite>().SetSize(1024, 600);
             }
         }
         playerInfoPanel.GetComponent<PlayerInfoUI>().Init(ht);
-        iTween.MoveTo(playerInfoPanel, iTween.Hash("y", (float)10.0f*GameController._instance.gameResolution, "time", 0.5f, "islocal", true));
+        iTween.MoveTo(playerInfoPanel, iTween.Hash("y", 10.0f*GameController._instance.gameResolution, "time", 0.5f, "islocal", true));
         // Remembered for Attack, which reads the same row.
         select_index = index;
     }
@@ -407,7 +407,7 @@ public class Server : MonoBehaviour {
     {
         // Closes the detail panel and restores the buttons before leaving for DeployPanel.
         OnTapCancelInPlayerInfoUI();
-        iTween.MoveTo(this.gameObject, iTween.Hash("x", (float)1600.0f*GameController._instance.gameResolution, "time", 0.6f, "islocal", true));
+        iTween.MoveTo(this.gameObject, iTween.Hash("x", 1600.0f*GameController._instance.gameResolution, "time", 0.6f, "islocal", true));
         this.transform.parent.GetComponent<UIPanelManager>().BringIn("DeployPanel");
         this.transform.parent.Find("DeployPanel").GetComponent<DeployUI>().OnBringIn();
         Hashtable ht = (serverList[select_index] as Hashtable);

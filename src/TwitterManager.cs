@@ -97,7 +97,7 @@ public class TwitterManager {
     private void PopXLogin()
     {
         EtceteraAndroid.showAlertPromptWithTwoFields("Share @Twitter", string.Empty, "Username:", "Password:", "Text1", "Text2", "Submit", "Cancel");
-        EtceteraAndroidManager.twoFieldPromptFinishedWithTextEvent += (arg1, arg2) => { Debug.Log(arg1); LoginTwitter(arg1, arg2); };
+        EtceteraAndroidManager.twoFieldPromptFinishedWithTextEvent += (username, password) => { Debug.Log(username); LoginTwitter(username, password); };
     }
 
     private void PopOLogin()

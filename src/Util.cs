@@ -64,7 +64,7 @@ public class Util
 	/// <summary>
 	/// Returns true when the x distance exceeds range.
 	/// </summary>
-	public static bool IsVisiable( Vector3 pos1,Vector3 pos2,float range)
+	public static bool IsOutOfRange( Vector3 pos1,Vector3 pos2,float range)
 	{
 		if(Mathf.Abs(pos1.x-pos2.x)>range)
 		{
@@ -365,7 +365,7 @@ public class Util
 	{
 		int[] armyAttrs=(int[])BaseData.ARMY_DATA[_armyName];
 		int initAttack= armyAttrs[(int)ARMY_ATTR.ATTACK];
-		return (int)Mathf.CeilToInt(CalLevelUp(initAttack,armyAttrs[(int)ARMY_ATTR.UP_ATK]*0.001f,_level,1));
+		return Mathf.CeilToInt(CalLevelUp(initAttack,armyAttrs[(int)ARMY_ATTR.UP_ATK]*0.001f,_level,1));
 	}
 	//根据名称和等级生成dps
 	public static int GetDPSWithNameAndLevel(string _armyName,int _level)
@@ -398,28 +398,25 @@ public class Util
 		// Saved army entries are comma-separated with the level first.
 		string str=Player._instance.ht_army[_name].ToString();
 		string[] strs=str.Split(',');
-		int _level=int.Parse(strs[0]);
-		return _level;
+		return int.Parse(strs[0]);
 	}
 
 	//获取道具的属性 
-	public static int GetItemsAttr(string _armyName, ITEMS_ATTR _attr)
+	public static int GetItemsAttr(string _itemName, ITEMS_ATTR _attr)
 	{
-		int[] val = (int[])BaseData.ITEMS_DATA[_armyName];
+		int[] val = (int[])BaseData.ITEMS_DATA[_itemName];
 		return val[(int)_attr];
 	}
 	//获取道具的数量
 	public static int GetItemsCntByName(string _name) 	
 	{
-		int val = (int)Player._instance.ht_skill[_name];
-		return val;
+		return (int)Player._instance.ht_skill[_name];
 	}	
 	public static int GetItemLevelByName(string _name)
 	{
 		// Item names carry the level after the first underscore, and one must be present.
 		string[] strs=_name.Split('_');
-		int _level=int.Parse(strs[1]);
-		return _level;
+		return int.Parse(strs[1]);
 	}
 	public static string Md5Sum(string strToEncrypt)
 	{

@@ -35,7 +35,7 @@ namespace UnityEngine
             if (original is GameObject go) return Cloner.CloneTree(go, null, null);
             if (original is Component c)
             {
-                GameObject copy = Cloner.CloneTree(c.gameObject, null, null, out Dictionary<object, object> map);
+                Cloner.CloneTree(c.gameObject, null, null, out Dictionary<object, object> map);
                 return (Object)map[c];
             }
             Object clone = (Object)Activator.CreateInstance(original.GetType(), true);
