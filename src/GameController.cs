@@ -458,7 +458,7 @@ public class GameController : MonoBehaviour, IGameController
             {
                 yield return new WaitForSeconds(3.0f);
 
-                if (dir == 1)
+                if (dir == DIRECTION.RIGHT)
                 {
                     MessageManager._instance.Message(
                         string.Format(_instance.languageMgr.TextStrings["WIN_IN_TIME"],
@@ -482,7 +482,7 @@ public class GameController : MonoBehaviour, IGameController
 
         if (ifEndGame)
         {
-            if (dir == 1)
+            if (dir == DIRECTION.RIGHT)
             {
                 MessageManager._instance.Message(_instance.languageMgr.TextStrings["YOU_WIN"], MessageManager.greenColor);
                 Debug.Log("GameSuccess");

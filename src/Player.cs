@@ -166,7 +166,7 @@ public class Player : MonoBehaviour
             ifFirst = false;
         }
         levels = new byte[BaseData.MAX_SAVE_LEVEL];
-        levels[0] = 1;
+        levels[0] = (byte)BaseData.LEVEL.NEW;
         ifMusicOn = true;
         ifSoundOn = true;
         ifBuyPack1 = false;

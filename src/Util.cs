@@ -529,8 +529,8 @@ public class Util
 		bool b=true;
 		for(int i=0;i<Player._instance.levels.Length;i++)
 		{
-			// Value 9 counts as all stars on mode-1 levels.
-			if(BaseData.level_mode[i]==1 && 9!=Player._instance.levels[i]) 
+			// DONE_1_1_1 counts as all stars on Champion levels.
+			if(BaseData.level_mode[i]==(byte)GameController.BattleMode.Champion && (byte)BaseData.LEVEL.DONE_1_1_1!=Player._instance.levels[i]) 
 			{
 				b=false;
 				break;
@@ -547,7 +547,7 @@ public class Util
 		int cnt=0;
 		for(int i=0;i<Player._instance.levels.Length;i++)
 		{
-			if(BaseData.level_mode[i]==1 && 9==Player._instance.levels[i]) 
+			if(BaseData.level_mode[i]==(byte)GameController.BattleMode.Champion && (byte)BaseData.LEVEL.DONE_1_1_1==Player._instance.levels[i]) 
 			{
 				cnt++;
 			}
@@ -559,8 +559,8 @@ public class Util
 		bool b=true;
 		for(int i=0;i<Player._instance.levels.Length;i++)
 		{
-			// Challenge levels (mode 4) count as won when the saved value is at least 2.
-			if(BaseData.level_mode[i]==4 && Player._instance.levels[i]<2) 
+			// Challenge levels (Special) count as won when the saved value is at least DONE_0_0_0.
+			if(BaseData.level_mode[i]==(byte)GameController.BattleMode.Special && Player._instance.levels[i]<(byte)BaseData.LEVEL.DONE_0_0_0) 
 			{
 				b=false;
 				break;
